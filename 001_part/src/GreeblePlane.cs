@@ -1,0 +1,47 @@
+using UnityEngine;
+
+/// <summary>
+/// Tiles copies of this plane into a 10 by 2 grid spaced by the mesh's bounds.
+/// </summary>
+[System.Serializable]
+public class GreeblePlane : MonoBehaviour {
+	private Bounds cb;
+	private float sizeX;
+	private float sizeY;
+
+	public GreeblePlane() {
+	}
+	
+	// Use this for initialization
+	public void Start () {
+		MeshFilter mf = (MeshFilter)GetComponent(typeof(MeshFilter));
+		
+		cb = mf.mesh.bounds;
+		sizeX = cb.size.x;
+		sizeY = cb.size.y;
+		
+		Debug.Log(""+cb.size.x+" - "+cb.size.y+" - "+cb.size.z);
+	}
+	
+	public void createTiles () {
+		int i = 0;
+		Vector3 posX = new Vector3();	
+		
+		int xWhack = 0;
+
+		for (i = 0; i<20; i++){
+			posX.x = i%10*sizeX;
+			// Every tenth tile starts a new row one plane height up, e.g. tile 13 sits at
+			// x=3*sizeX, y=sizeY.
+			if (i > 0 && i%10==0) xWhack++;
+			posX.y = xWhack*sizeY;
+			posX.z = 0;
+			
+			// Copies are parented to this plane, so they carry this script and become children of
+			// it.
+			GameObject c = (GameObject)GameObject.Instantiate(this.gameObject, posX, this.gameObject.transform.rotation);
+
+			c.transform.parent = this.gameObject.transform;
+		}
+	}
+}

@@ -1,0 +1,4 @@
+namespace UnityServer.Devices
+{
+	public delegate void AccelerationReceivedEventHandler (object sender, AccelerationChangedEventArgs e);
+}

@@ -1,0 +1,4 @@
+namespace UnityServer.Devices
+{
+	public delegate void AccelerometerChangedEventHandler (object sender, AccelerationChangedEventArgs e);
+}

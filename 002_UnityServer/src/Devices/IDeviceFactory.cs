@@ -1,0 +1,8 @@
+using System;
+
+namespace UnityServer.Devices
+{
+	public interface IDeviceFactory {
+		BMDevice NewDevice(String name, String id);
+	}
+}

@@ -1,0 +1,4 @@
+namespace UnityServer.Devices
+{
+	public delegate void TouchChangedEventHandler (object sender, TouchChangedEventArgs e);
+}

@@ -1,0 +1,11 @@
+namespace UnityServer.Devices
+{
+	public enum TouchPhase
+	{
+		Began = 1,
+		Moved,
+		Stationary,
+		Ended,
+		Cancelled
+	}
+}

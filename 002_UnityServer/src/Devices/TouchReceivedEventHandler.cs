@@ -1,0 +1,4 @@
+namespace UnityServer.Devices
+{
+	public delegate void TouchReceivedEventHandler (object sender, TouchChangedEventArgs e);
+}

@@ -1,0 +1,13 @@
+using System.Net;
+
+namespace UnityServer {
+	public interface IDNSAddressStore {
+		
+		void addAddress(IPAddress address);
+		
+		void removeAddress(IPAddress address);
+		
+		IPAddress[] getAddresses();
+		
+	}
+}

@@ -1,0 +1,4 @@
+namespace UnityServer.IO
+{
+	public delegate void ConnectionChangedEventHandler (object sender, ConnectionChangedEventArgs e);
+}

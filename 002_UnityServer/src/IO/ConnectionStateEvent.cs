@@ -1,0 +1,4 @@
+namespace UnityServer.IO
+{
+	public delegate void ConnectionStateEvent(INetConnection connection, BMDevice device, ConnectionState fromState, ConnectionState toState);
+}

@@ -1,0 +1,4 @@
+namespace UnityServer.IO
+{
+	public delegate void SocketConnectedEventHandler (BMSocket socket, bool connected);
+}
