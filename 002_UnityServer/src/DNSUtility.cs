@@ -45,7 +45,7 @@ namespace UnityServer {
 					try {
 						socks.Bind(EP);
 					}
-					catch (Exception e) {
+					catch (Exception e) when (!(e is SocketException)) {
 						log.Debug ("bind failure: {0}", e.Message);
 					}
 					if (socks.IsBound) {

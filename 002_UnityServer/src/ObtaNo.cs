@@ -22,6 +22,10 @@ namespace UnityServer {
 		/// </summary>
 		public static double MAX_RTT = 0.7;
 		public static int FLOOD_TIMER_DURATION = 2000;
+		/// <summary>
+		/// Where the game's pings go (BMBroadcastSocket, UDPNetConnection); runs and tests set 127.0.0.1.
+		/// </summary>
+		public static System.Net.IPAddress BROADCAST_ADDRESS = System.Net.IPAddress.Broadcast;
 		private static ILogger log = LoggerFactory.GetLogger("ObtaNo");
 		private IDeviceStore deviceStore;
 		public ArrayList listeners;

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using UnityServer.IO;
 using UnityServer.Util.Logging;
-using UnityServer.Util.Math;
+using Object = System.Object;
 
 namespace UnityServer.Devices
 {
@@ -110,6 +110,7 @@ namespace UnityServer.Devices
         {
             if (connectionState == ConnectionState.CONNECTED)
             {
+                messageChannel.Call(method, responder, paramsList);
             }
         }
 		

@@ -26,14 +26,15 @@ namespace UnityServer.IO
         }
 
         /// <summary>
-        /// The given address only supplies the port; the datagram goes to the local broadcast
-        /// address. Errors are logged but, unlike the base class, not passed to listeners.
+        /// The given address only supplies the port; the datagram goes to the broadcast address
+        /// setting, ObtaNo.BROADCAST_ADDRESS. Errors are logged but, unlike the base class, not
+        /// passed to listeners.
         /// </summary>
         public override void SendOnSocket(Packet packet, BMAddress address)
         {
             try
             {
-                EndPoint remote = new IPEndPoint(IPAddress.Broadcast, address.unreliablePort);
+                EndPoint remote = new IPEndPoint(ObtaNo.BROADCAST_ADDRESS, address.unreliablePort);
                 int sent = SendTo(packet.ToStream().Buffer, remote);
             }
             catch (SocketException e)

@@ -55,7 +55,7 @@ namespace UnityServer.IO {
 			ackList = new List<BMDevice>();
 			
 			// Broadcast traffic uses ports 9050 and 9051; the device socket uses 9054 and 9055.
-			broadcastAddress = new BMAddress(IPAddress.Broadcast, 9050, 9051);
+			broadcastAddress = new BMAddress(ObtaNo.BROADCAST_ADDRESS, 9050, 9051);
 
 			// Reading AddressList here probes every local address on first use, so construction
 			// can block on socket binds.
