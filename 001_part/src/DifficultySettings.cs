@@ -4,9 +4,9 @@ public class DifficultySettings  {
 		
 	public static int difficulty;
 	
-	public static int EASY = 0;
-	public static int MEDIUM = 1;
-	public static int HARD = 2;
-	public static int JEDI = 3;
+	public const int EASY = 0;
+	public const int MEDIUM = 1;
+	public const int HARD = 2;
+	public const int JEDI = 3;
 
 }

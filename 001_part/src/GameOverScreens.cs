@@ -9,7 +9,7 @@ public class GameOverScreens : MonoBehaviour
 	public static string VIEW_ARCADE_SCORE = "viewArcadeScore";
 	public static string VIEW_MISSION_SCORE = "viewMissionSuccessScore";
 	public static string VIEW_FAILURE = "viewMissionFailure";
-	private	static LeaderboardManager instance;
+	private	static GameOverScreens instance;
 	
 	public static string currentView;
 	public static float score;
@@ -36,11 +36,11 @@ public class GameOverScreens : MonoBehaviour
 	private Rect submitMissionRect = new Rect(336, 158, 123, 24);
 	private bool doReplay = false;
 	
-	public static LeaderboardManager getInstance()
+	public static GameOverScreens getInstance()
 	{
 		if (!instance)
 		{
-			instance = (LeaderboardManager)FindObjectOfType(typeof(LeaderboardManager));
+			instance = (GameOverScreens)FindObjectOfType(typeof(GameOverScreens));
 			if (!instance) Debug.LogError ("There needs to be one active LeaderboardManager script on a GameObject in your scene.");
 		}
 		return instance;

@@ -126,7 +126,7 @@ public class IphonesAvailable : MonoBehaviour
         
          // The device list is fetched again on every OnGUI pass, so rows, indices and the
          // selection follow whatever the store holds this frame.
-         UnityScript.Lang.Array devices = (UnityScript.Lang.Array)(System.Array)DeviceStore.GetInstance().GetDevicesOfType(UnityServer.DeviceType.iPhoneEngine);
+         UnityScript.Lang.Array devices = (UnityScript.Lang.Array)(System.Array)DeviceStore.GetInstance().GetDevicesOfType(UnityServer.DeviceType.iPhone);
         
          if (devices.length == 1)
            selectedDevice = 0;

@@ -229,9 +229,9 @@ public class PlayNow : MonoBehaviour
 	private bool isDarthSelected = false;
 	private bool isExhaustSelected = false;
 	/// <summary>
-	/// 0 is also what each difficulty change resets to, alongside isEscapeSelected.
+	/// ESCAPE is also what each difficulty change resets to, alongside isEscapeSelected.
 	/// </summary>
-	private int selectedMissionLevel = 0;
+	private int selectedMissionLevel = GameLevels.ESCAPE;
 	private int highest;
 	
 	//images to show for arcade
@@ -456,7 +456,7 @@ public class PlayNow : MonoBehaviour
 	{
 		var pn = this;
 		
-		// Any difficulty change puts the mission selection back to escape (0). The difficulty
+		// Any difficulty change puts the mission selection back to escape. The difficulty
 		// branches also run only when isMouseDown is set for this frame.
 		if(easyRect.Contains(new Vector2(mx,my)) && isMouseDown)
 		{
@@ -464,7 +464,7 @@ public class PlayNow : MonoBehaviour
 			difficultySelection = DifficultySettings.EASY;
 			MainMenu.getInstance().StartCoroutine(MainMenu.getInstance().playUIButton());
 			pn.resetSelectedMissions();
-			selectedMissionLevel = 0;
+			selectedMissionLevel = GameLevels.ESCAPE;
 			isEscapeSelected = true;
 		}
 		else if(mediumRect.Contains(new Vector2(mx,my)) && isMouseDown)
@@ -473,7 +473,7 @@ public class PlayNow : MonoBehaviour
 			difficultySelection = DifficultySettings.MEDIUM;
 			MainMenu.getInstance().StartCoroutine(MainMenu.getInstance().playUIButton());
 			pn.resetSelectedMissions();
-			selectedMissionLevel = 0;
+			selectedMissionLevel = GameLevels.ESCAPE;
 			isEscapeSelected = true;
 		}
 		else if(hardRect.Contains(new Vector2(mx,my)) && isMouseDown)
@@ -482,7 +482,7 @@ public class PlayNow : MonoBehaviour
 			difficultySelection = DifficultySettings.HARD;
 			MainMenu.getInstance().StartCoroutine(MainMenu.getInstance().playUIButton());
 			pn.resetSelectedMissions();
-			selectedMissionLevel = 0;
+			selectedMissionLevel = GameLevels.ESCAPE;
 			isEscapeSelected = true;
 		}
 		else if(jediRect.Contains(new Vector2(mx,my)) && isMouseDown)
@@ -491,7 +491,7 @@ public class PlayNow : MonoBehaviour
 			difficultySelection = DifficultySettings.JEDI;
 			MainMenu.getInstance().StartCoroutine(MainMenu.getInstance().playUIButton());
 			pn.resetSelectedMissions();
-			selectedMissionLevel = 0;
+			selectedMissionLevel = GameLevels.ESCAPE;
 			isEscapeSelected = true;
 		}
 		
