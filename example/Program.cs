@@ -78,6 +78,11 @@ namespace Example {
 					output.WriteLine("-- screen (scene " + Application.loadedLevel + ", " + Screen.width + "x" + Screen.height + ")");
 					foreach (ScreenRecord.Item item in ScreenRecord.Items) output.WriteLine(item);
 					break;
+				case "add":
+					// Places one of the project's scripts in the current scene, as the editor would: a new object holding it.
+					new GameObject(w[1]).AddComponent(w[1]);
+					Engine.Frame();
+					break;
 				case "page":
 					// The hosting page's call into the player: OBJECT.METHOD ARG, OBJECT a GameObject's or a script's name.
 					string target = w[1].Substring(0, w[1].LastIndexOf('.')), method = w[1].Substring(w[1].LastIndexOf('.') + 1);

@@ -20,6 +20,9 @@ namespace Example {
 
 		static partial void BuildMainMenu();
 		static partial void BuildGameScene(int n);
+		/// <summary>Scene 3's own objects (trench, cannons, obstacles, Y-wings, Darth Vader, exhaust port), built after
+		/// what every game scene holds.</summary>
+		static partial void BuildTrench();
 		static partial void BuildGameOver();
 		static partial void BuildVideo();
 

@@ -1,7 +1,6 @@
 // Replaces UnityScript.Lang.Array, the UnityScript runtime's growable JavaScript-style array.
 using System;
 using System.Collections;
-using System.Text;
 
 namespace UnityScript.Lang {
 	public class Array : CollectionBase {
@@ -42,14 +41,7 @@ namespace UnityScript.Lang {
 			InnerList.InsertRange(index, items);
 			return removed;
 		}
-		public string join(string separator) {
-			StringBuilder sb = new StringBuilder();
-			for (int i = 0; i < InnerList.Count; i++) {
-				if (i > 0) sb.Append(separator);
-				sb.Append(InnerList[i]);
-			}
-			return sb.ToString();
-		}
-		public override string ToString() { return join(","); }
+		// The elements joined with commas.
+		public override string ToString() { return string.Join(",", InnerList.ToArray()); }
 	}
 }

@@ -43,7 +43,6 @@ namespace Boo.Lang.Runtime {
 
 		public static string op_Addition(string lhs, string rhs) { return string.Concat(lhs, rhs); }
 		public static string op_Addition(string lhs, object rhs) { return string.Concat(lhs, rhs); }
-		public static string op_Addition(object lhs, string rhs) { return string.Concat(lhs, rhs); }
 
 		// Numbers compare by value across types (1 == 1.0); otherwise Equals, so a destroyed engine object equals null.
 		public static bool EqualityOperator(object lhs, object rhs) {

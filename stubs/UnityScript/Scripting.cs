@@ -5,13 +5,12 @@ namespace UnityScript.Scripting {
 		string[] GetImports();
 	}
 
-	// Holds what evaluations in one domain share.
+	// What evaluations in one domain share; the scripts only create it.
 	public class EvaluationDomain {
-		public readonly System.Collections.Hashtable Cache = new System.Collections.Hashtable();
 	}
 
 	public abstract class EvaluationContext {
-		public readonly IEvaluationDomainProvider ScriptContainer;
-		protected EvaluationContext(IEvaluationDomainProvider container) { ScriptContainer = container; }
+		// The scripts never read the container back.
+		protected EvaluationContext(IEvaluationDomainProvider container) { }
 	}
 }

@@ -4,7 +4,7 @@ using System.Collections;
 
 namespace UnityScript.Lang {
 	public static class UnityRuntimeServices {
-		public static readonly IEnumerator EmptyEnumerator = new object[0].GetEnumerator();
+		static readonly IEnumerator EmptyEnumerator = new object[0].GetEnumerator();
 
 		public static IEnumerator GetEnumerator(object obj) {
 			if (obj == null) return EmptyEnumerator;
