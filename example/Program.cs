@@ -9,9 +9,13 @@ using UnityEngine;
 namespace Example {
 	public class Host {
 		readonly TextWriter output;
+		/// <summary>What started sounding since the last `sounds` command, with when.</summary>
+		readonly System.Collections.Generic.List<string> sounds = new System.Collections.Generic.List<string>();
 
 		public Host(TextWriter output) {
 			this.output = output;
+			AudioSource.OnPlay += (source, clip) => sounds.Add(string.Format(CultureInfo.InvariantCulture, "{0:F2}s {1} (volume {2:F2})",
+				Time.realtimeSinceStartup, clip.name, source.volume));
 			Engine.sceneBuilder = Scenes.Build;
 			Engine.levelNames = Scenes.Names;
 			UnityServer.ObtaNo.BROADCAST_ADDRESS = System.Net.IPAddress.Loopback;
@@ -77,6 +81,13 @@ namespace Example {
 				case "screen":
 					output.WriteLine("-- screen (scene " + Application.loadedLevel + ", " + Screen.width + "x" + Screen.height + ")");
 					foreach (ScreenRecord.Item item in ScreenRecord.Items) output.WriteLine(item);
+					break;
+				case "sounds":
+					output.WriteLine("-- sounds");
+					foreach (string s in sounds) output.WriteLine(s);
+					sounds.Clear();
+					foreach (AudioSource a in UnityEngine.Object.FindObjectsOfType(typeof(AudioSource)))
+						if (a.isPlaying && a.clip != null) output.WriteLine("playing " + a.clip.name);
 					break;
 				case "add":
 					// Places one of the project's scripts in the current scene, as the editor would: a new object holding it.

@@ -45,8 +45,10 @@ public class IE8Alert : MonoBehaviour
 			//if paused, don't fade
 			if(Time.timeScale == 0)
 				finalizeHide();
-			else
+			else {
+				doShow = false;
 				StartCoroutine(hide());
+			}
 		}
 		
 		//draws the screen as faded black

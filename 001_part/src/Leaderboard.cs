@@ -407,6 +407,7 @@ public class Leaderboard : MonoBehaviour
 		GUI.DrawTexture(new Rect(0, 0, sw, sh), enterNameBG);
 		GUI.skin = fontM24;
 		userNameEntered = GUI.TextField(txtNameRect, userNameEntered, 10);
+		Update(); // filters what the field just took in (Update ran before it), so the Submit button sends no rejected character
 		if(txtNameRect.Contains(new Vector2(mx, my)) && isMouseDown && userNameEntered == "Enter Name")
 			userNameEntered = string.Empty;
 			

@@ -18,7 +18,7 @@ public class ObtaNoDetection : MonoBehaviour {
 	protected IphonesAvailable iPhonesAvailable;
 	protected FloodWarning floodWarning;
 	protected UDPNetConnection connection;
-	public bool keyboardControl=true;
+	public static bool keyboardControl=true;
 	private bool waitingDevice=false;
 	private bool deviceConnected=false;
 	private static ObtaNoDetection instance;
@@ -75,7 +75,7 @@ public class ObtaNoDetection : MonoBehaviour {
 		// callbacks on the shared connection.
 		connection.clearEvents();
 		connection.DeviceStateChange += OnDeviceStateChange;
-		connection.FloodWarning += OnFloodWarning;
+		connection.FloodWarning += flooding => OnFloodWarning((object)flooding);
 		connection.ServerError += OnServerError;
 		
 
@@ -377,7 +377,7 @@ public class ObtaNoDetection : MonoBehaviour {
 		connection = UDPNetConnection.GetInstance();
 		connection.clearEvents();
 		connection.DeviceStateChange += OnDeviceStateChange;
-		connection.FloodWarning += OnFloodWarning;
+		connection.FloodWarning += flooding => OnFloodWarning((object)flooding);
 		connection.ServerError += OnServerError;
 		if (!connection.EstablishConnection()) return; 
 		

@@ -58,7 +58,9 @@ public class ScoreDisplay : MonoBehaviour {
   }
   
   public void showScoreDisplay(bool value) {
-    
+    doShow = value;
+    if(doShow) StartCoroutine(show());
+    else StartCoroutine(hide());
   }
 
   void finalize () {

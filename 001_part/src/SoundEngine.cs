@@ -663,7 +663,7 @@ public class SoundEngine : MonoBehaviour
         {
             return;
         }
-        this.StartCoroutine_Auto(this.playVO(this.voPath + "R2D2 Yeow"));
+        this.StartCoroutine_Auto(this.playVO("R2D2 Yeow"));
     }
     private IEnumerator playVO(string soundName)
     {

@@ -15,6 +15,7 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 
 class Entry
@@ -54,8 +55,10 @@ static class Program
 		builder.Logging.ClearProviders();
 		WebApplication app = builder.Build();
 		app.Run(Handle);
+		app.Start();
+		// printed once it listens: a test starting it waits for this line
 		Console.WriteLine("Leaderboard stand-in on http://127.0.0.1:" + port + "/ web=" + webRoot + " file=" + file);
-		app.Run();
+		app.WaitForShutdown();
 	}
 
 	static async Task Handle(HttpContext ctx)

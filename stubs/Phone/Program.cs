@@ -26,8 +26,8 @@ using UnityServer.Util;
 class Phone : ISocketListener
 {
 	const int GAME_PING_PORT = 9050, GAME_BROADCAST_PORT = 9051, SEND_PERIOD = 50;
-	// Without an echo for this long the game has dropped the phone, which then waits for a new ACK.
-	static readonly int ECHO_TIMEOUT = 3 * ObtaNo.KEEP_ALIVE_TIMER_FREQ;
+	// Without an echo for as long as the game keeps a silent phone, the game has dropped it; it then waits for a new ACK.
+	static readonly int ECHO_TIMEOUT = ObtaNo.MAX_KEEPALIVE_TIMER;
 
 	readonly string id, name;
 	readonly BMAddress address;

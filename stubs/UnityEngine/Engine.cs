@@ -115,6 +115,7 @@ namespace UnityEngine {
 				pendingLevel = -1;
 				LoadScene(n);
 			}
+			Screen.ApplyResolution();
 			Input.EndFrame();
 		}
 

@@ -12,7 +12,13 @@ namespace UnityEngine {
 		static string typed = "";
 
 		/// <summary>Host: mouse position in pixels with a top-left origin.</summary>
-		public static void SetMousePosition(float x, float yFromTop) { mousePosition = new Vector3(x, Screen.height - yFromTop, 0f); }
+		public static void SetMousePosition(float x, float yFromTop) {
+			Vector3 to = new Vector3(x, Screen.height - yFromTop, 0f);
+			// as in the engine, the axes "Mouse X" / "Mouse Y" are the mouse's movement this frame (input manager sensitivity 0.1)
+			mouseDelta += (to - mousePosition) * 0.1f;
+			mousePosition = to;
+		}
+		static Vector3 mouseDelta;
 		public static void SetMouseButton(int button, bool down) {
 			if (buttons[button] == down) return;
 			buttons[button] = down;
@@ -21,6 +27,8 @@ namespace UnityEngine {
 		public static void SetKey(KeyCode key, bool down) {
 			if (keys.Contains(key) == down) return;
 			if (down) { keys.Add(key); keysDown.Add(key); } else { keys.Remove(key); keysUp.Add(key); }
+			// as in the engine, pressing Return or Backspace also types "\n" or "\b" into inputString
+			if (down && (key == KeyCode.Return || key == KeyCode.Backspace)) typed += key == KeyCode.Return ? "\n" : "\b";
 		}
 		public static void SetAxis(string name, float value) { axes[name] = value; }
 		public static void TypeText(string text) { typed += text; }
@@ -31,12 +39,17 @@ namespace UnityEngine {
 		public static bool GetKey(KeyCode key) { return keys.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
-		public static float GetAxis(string axisName) { float v; return axes.TryGetValue(axisName, out v) ? v : 0f; }
+		public static float GetAxis(string axisName) {
+			float v = axisName == "Mouse X" ? mouseDelta.x : axisName == "Mouse Y" ? mouseDelta.y : 0f;
+			float set;
+			return axes.TryGetValue(axisName, out set) ? v + set : v;
+		}
 		public static string inputString { get { return typed; } }
 
 		/// <summary>End of a frame: Down/Up states and typed text are over.</summary>
 		internal static void EndFrame() {
 			for (int i = 0; i < 3; i++) buttonsDown[i] = buttonsUp[i] = false;
+			mouseDelta = Vector3.zero;
 			keysDown.Clear();
 			keysUp.Clear();
 			typed = "";

@@ -17,15 +17,25 @@ namespace UnityEngine {
 			};
 		}
 		public static void SetResolution(int width, int height, bool fullscreen) { SetResolution(width, height, fullscreen, 0); }
+		/// <summary>As in the engine, the new mode takes effect at the end of the frame (Engine.Frame).</summary>
 		public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate) {
-			Screen.width = width;
-			Screen.height = height;
-			fullScreen = fullscreen;
+			pendingMode = new Resolution { width = width, height = height, refreshRate = preferredRefreshRate };
+			pendingFullScreen = fullscreen;
+		}
+		static Resolution? pendingMode;
+		static bool pendingFullScreen;
+		internal static void ApplyResolution() {
+			if (pendingMode == null) return;
+			width = pendingMode.Value.width;
+			height = pendingMode.Value.height;
+			fullScreen = pendingFullScreen;
+			pendingMode = null;
 		}
 		internal static void Reset() {
 			width = 810;
 			height = 540;
 			fullScreen = lockCursor = false;
+			pendingMode = null;
 			showCursor = true;
 			resolutions = DefaultResolutions();
 		}

@@ -38,7 +38,7 @@ namespace UnityEngine {
 
 	public class AudioSource : Behaviour {
 		/// <summary>Raised when a source starts sounding (Play, PlayOneShot), so the host can show what plays.</summary>
-		public static event Action<AudioSource> OnPlay;
+		public static event Action<AudioSource, AudioClip> OnPlay;
 
 		AudioClip clipValue;
 		float pitchValue = 1f;
@@ -93,7 +93,7 @@ namespace UnityEngine {
 			if (playing) position = 0f;
 			playing = true;
 			startClock = Clock;
-			if (OnPlay != null) OnPlay(this);
+			if (OnPlay != null) OnPlay(this, clipValue);
 		}
 		/// <summary>Plays after a delay given in samples at 44.1 kHz.</summary>
 		public void Play(ulong delay) {
@@ -105,7 +105,7 @@ namespace UnityEngine {
 		public void PlayOneShot(AudioClip clip, float volumeScale) {
 			if (clip == null) return;
 			oneShotEnds.Add(Clock + clip.length / (pitchValue > 0f ? pitchValue : 1f));
-			if (OnPlay != null) OnPlay(this);
+			if (OnPlay != null) OnPlay(this, clip);
 		}
 		public void Pause() {
 			if (!playing) return;

@@ -33,10 +33,13 @@ namespace UnityEngine {
 			if (ignore) ignored.Add(Key(collider1, collider2)); else ignored.Remove(Key(collider1, collider2));
 		}
 
-		/// <summary>Enabled colliders on active scene objects.</summary>
+		/// <summary>Enabled colliders on active scene objects (one scaled to nothing on an axis has no shape, as in the engine).</summary>
 		internal static List<Collider> ActiveColliders() {
 			var list = new List<Collider>();
-			foreach (Object o in Object.FindObjectsOfType(typeof(Collider))) if (((Collider)o).enabled) list.Add((Collider)o);
+			foreach (Object o in Object.FindObjectsOfType(typeof(Collider))) {
+				Vector3 s = ((Collider)o).transform.lossyScale;
+				if (((Collider)o).enabled && s.x != 0f && s.y != 0f && s.z != 0f) list.Add((Collider)o);
+			}
 			return list;
 		}
 
