@@ -1,46 +1,225 @@
+// The trench (job 7's trench missions, with 6, 9 and 10 as they play there): each mission started from the menu's
+// Play Now in scene 3 as the start program builds it and flown with mouse and keys; then the rules they rest on
+// (a cannon's hits and score, a cannon firing back, a crash and the roll-in, the exhaust port missed, a finished
+// course unlocking the next mission). Runs are the start program's host in this process, so that the test can look
+// at the game's objects; the missions are played on easy.
 using System.Runtime.CompilerServices;
 using UnityEngine;
-using Xunit.Abstractions;
 
 public class TrenchTests {
-	readonly ITestOutputHelper output;
-	public TrenchTests(ITestOutputHelper output) { this.output = output; }
 	static string Root([CallerFilePath] string source = "") { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "..", "001_part")); }
 
-	static Example.Host Fly(string mission, params (string key, int value)[] progress) {
+	static readonly string[] Missions = { "cannons", "obstacles", "han solo", "darth vader", "exhaust port" };
+
+	/// <summary>The clicks on the menu: Play Now, easy, the trench mission, Play.</summary>
+	static string Menu(string mission) {
+		return "wait 2\nclick 400 40\nwait 1\nclick 127 175\nclick 271 " + (199 + 25 * Array.IndexOf(Missions, mission)) + "\nclick 213 333\n";
+	}
+
+	/// <summary>The start program's host in this process, a fresh install whose progress unlocks the missions up to
+	/// the one asked for (or as given); the menu's clicks made, then frames until the mission is being played (the
+	/// controls tip gone).</summary>
+	static Example.Host Fly(string mission, int highestComplete = 6) {
 		Engine.Reset();
 		Resources.root = Path.Combine(Root(), "Resources");
 		WWW.webRoot = Path.Combine(Root(), "web");
 		PlayerPrefs.FilePath = ExampleRun.NewPrefs();
-		PlayerPrefs.SetInt("highestMissionLevelComplete", 6);
-		foreach (var p in progress) PlayerPrefs.SetInt(p.key, p.value);
+		PlayerPrefs.SetInt("highestMissionLevelComplete", highestComplete);
 		var host = new Example.Host(TextWriter.Null);
-		int my = 199 + 25 * Array.IndexOf(new[] { "cannons", "obstacles", "han solo", "darth vader", "exhaust port" }, mission);
-		foreach (string line in ("wait 2\nclick 400 40\nwait 1\nclick 127 175\nclick 271 " + my + "\nclick 213 333\n").Split('\n')) host.Do(line);
+		foreach (string line in Menu(mission).Split('\n')) host.Do(line);
+		Until(() => Application.loadedLevel == 3 && GameEngine.GAME_STATE == GameEngine.GAME_STATE_IS_PLAYING && GameEngine.canDoUIUpdate
+			&& !ControlsDisplay.doShowControls, 20);
 		return host;
 	}
 
-	void Log(string what) {
-		var xfc = XWingFlightControls.getInstance();
-		var xm = XwingManager.getInstance();
-		output.WriteLine(what + " " + Time.time.ToString("0.0") + " " + GameEngine.GAME_STATE + " lvl " + GameLevels.currentLevel + " sec " + TrenchContainerSettings.currentSection + " ship " + (xfc ? xfc.transform.position.ToString() : "-") + " dist " + StateManager.courseListDistance + " score " + ScoreManager.currentScore + " shields " + (xm ? xm.shieldHits + "/" + xm.xwingLives : "") + " last " + (xm && xm.lastCollider ? xm.lastCollider.name : "-") + " scene " + Application.loadedLevel);
+	/// <summary>Frames until the condition holds (fails after that many simulated seconds).</summary>
+	static void Until(Func<bool> condition, float seconds) {
+		float end = Time.realtimeSinceStartup + seconds;
+		while (!condition()) {
+			Assert.True(Time.realtimeSinceStartup < end, "timed out");
+			Engine.Frame();
+		}
 	}
 
-	[Theory]
-	[InlineData("cannons", "move 213 250")]
-	[InlineData("obstacles", "move 213 250")]
-	[InlineData("han solo", "down")]
-	[InlineData("darth vader", "")]
-	[InlineData("exhaust port", "down")]
-	public void Scratch(string mission, string cmd) {
-		var t0 = DateTime.Now;
-		var host = Fly(mission);
-		for (int i = 0; i < 30; i++) {
-			Engine.Run(1);
-			if (i == 4) host.Do(cmd);
-			Log(mission);
-		}
-		output.WriteLine("real " + (DateTime.Now - t0));
-		foreach (var e in Engine.errors.GroupBy(e => e.StackTrace.Split('\n')[0])) output.WriteLine("ERR " + e.Count() + " " + e.First().GetType().Name + " " + e.Key);
+	static Transform Ship() { return XWingFlightControls.getInstance().transform; }
+	static bool Shows(string texture) { return ScreenRecord.Items.Any(i => i.texture == texture); }
+	/// <summary>The trench HUD's line: score, distance left, lives.</summary>
+	static string HudText() { return ScreenRecord.Items.Single(i => i.kind == "label" && i.rect.x == 574).text; }
+
+	/// <summary>The nearest cannon standing in the trench at least that far ahead of the ship.</summary>
+	static Cannon CannonAhead(float distance) {
+		float z = Ship().position.z + distance;
+		return UnityEngine.Object.FindObjectsOfType(typeof(Cannon)).Cast<Cannon>()
+			.Where(c => !c.isHidden && c.transform.position.z > z).OrderBy(c => c.transform.position.z).First();
+	}
+
+	// ---- one test per mission ----
+
+	[Fact]
+	public void CannonsMissionFromPlayNowShootsDownACannon() {
+		Example.Host host = Fly("cannons");
+		Assert.Equal(GameLevels.CANNONS, GameLevels.currentLevel);
+		Assert.Matches("^0 +\\d+m +3$", HudText());
+		// The guns' line starts 1000 ahead of the ship: a cannon beyond that, moved across into the ship's line.
+		Cannon cannon = CannonAhead(1100);
+		Transform mount = cannon.transform.parent;
+		mount.position = new Vector3(Ship().position.x, mount.position.y, mount.position.z);
+		host.Do("down");
+		Until(() => cannon.isHidden, 2);
+		host.Do("up");
+		Assert.Equal(4, cannon.hitCount);
+		Assert.Equal(100, ScoreManager.currentScore);
+		Assert.Equal(1f, ScoreManager.getInstance().cannonsShot);
+		Engine.Frame();
+		Assert.StartsWith("100 ", HudText());
+	}
+
+	[Fact]
+	public void ObstaclesMissionScoresTheObstaclesFlownOver() {
+		Example.Host host = Fly("obstacles");
+		Assert.Equal(GameLevels.OBSTACLES, GameLevels.currentLevel);
+		host.Do("move 213 321"); // the mouse a little up: the ship climbs to the top of the trench, above the bars
+		Until(() => Ship().position.y > 15, 5);
+		Until(() => ScoreManager.currentScore >= 500, 20);
+		// Over a bar: in full (250) where under was the easy way, half (125) where under was the harder way.
+		Assert.Equal(0, ScoreManager.currentScore % 125);
+		Engine.Frame();
+		Assert.StartsWith(ScoreManager.currentScore.ToString("n0") + " ", HudText());
+	}
+
+	[Fact]
+	public void HanSoloTurretShootsASurfaceCannonWhileTheYWingsFlyEscort() {
+		Example.Host host = Fly("han solo");
+		Assert.True(XWingFlightControls.getInstance().turretMode); // the player is in the Falcon's turret
+		Assert.Equal(LaserManager.MODE_FALCON_LASERS, LaserManager.MODE);
+		Assert.True(Shows("ywingGreen")); // the escorts' panel, all three undamaged
+		Assert.Equal(3, ScreenRecord.Items.Count(i => i.texture == "ywingGreen"));
+		Until(() => GameObject.FindGameObjectsWithTag("SurfaceCannon").Length > 0, 20);
+		GameObject cannon = GameObject.FindGameObjectsWithTag("SurfaceCannon")[0];
+		Transform cam = Camera.main.transform;
+		cannon.transform.position = cam.position + cam.forward * 300 - new Vector3(0, 7.5f, 0); // in the turret's aim
+		host.Do("down");
+		Until(() => !cannon, 2);
+		host.Do("up");
+		Assert.Single(GameObject.FindGameObjectsWithTag("SurfaceCannonDestroyed")); // its wreck
+		Assert.Equal(100, ScoreManager.currentScore);
+	}
+
+	[Fact]
+	public void DarthVaderChaseShowsTheTipThenHisLasersTakeShields() {
+		Fly("darth vader"); // the control tips are on (a fresh install)
+		XWingFlightControls xfc = XWingFlightControls.getInstance();
+		XwingManager xm = XwingManager.getInstance();
+		Until(() => xfc.darthVaderView, 20);
+		Until(() => Shows("darthTip"), 5);
+		Assert.True(GameObject.Find("Cockpit_Darth_Chase").renderer.enabled);
+		Assert.Equal(5, xm.shieldHits);
+		Until(() => !SettingsManager.getInstance().showDarthTip, 5); // gone after four seconds
+		Engine.Frame();
+		Assert.False(Shows("darthTip"));
+		Until(() => xm.shieldHits < 5, 10); // the ship held in his sights
+		Assert.True(Shows("xwing_shield_" + xm.shieldHits));
+	}
+
+	[Fact]
+	public void ExhaustPortTorpedoWinsTheMission() {
+		Example.Host host = Fly("exhaust port");
+		Until(() => LaserManager.MODE == LaserManager.MODE_TORPEDOES && ExhaustPortManager.isPortInPlay, 20);
+		host.Do("down"); // torpedoes away, the port dead ahead
+		Until(() => ExhaustPort.didHitExhaustPort, 2);
+		host.Do("up");
+		host.Do("move 213 300"); // and pull up out of the trench
+		Until(() => GameEngine.GAME_STATE == GameEngine.GAME_STATE_GAME_OVER, 10);
+		Assert.True(GameEngine.didWin);
+		Until(() => Application.loadedLevel == 5, 5); // the success video
+		Assert.Equal(GameOverScreens.VIEW_MISSION_SCORE, GameOverScreens.currentView);
+		Assert.True(GameOverScreens.score > 0); // the bonus for the distance of the shot
+	}
+
+	// ---- the rules ----
+
+	[Fact]
+	public void ACannonFallsToItsFourthHitScoresAndStandsAgainWhenReused() {
+		Fly("cannons");
+		Cannon cannon = CannonAhead(300);
+		ScoreManager sm = ScoreManager.getInstance();
+		for (int i = 0; i < 3; i++) cannon.increaseHitCount();
+		Assert.False(cannon.isHidden);
+		Assert.Equal(0, ScoreManager.currentScore);
+		cannon.increaseHitCount();
+		Assert.True(cannon.isHidden);
+		Assert.Equal(cannon.originalX - 250, cannon.transform.localPosition.x);
+		Assert.Equal(100, ScoreManager.currentScore);
+		cannon.increaseHitCount(); // down already: nothing more
+		Assert.Equal(100, ScoreManager.currentScore);
+		Assert.Equal(1f, sm.cannonTotal);
+		cannon.resetCannon(); // its container moved on down the trench
+		Assert.False(cannon.isHidden);
+		Assert.Equal(cannon.originalX, cannon.transform.localPosition.x);
+		for (int i = 0; i < 4; i++) cannon.increaseHitCount();
+		Assert.Equal(200, ScoreManager.currentScore);
+		Assert.Equal(2f, sm.cannonTotal);
+	}
+
+	[Fact]
+	public void ACannonInReachFiresOnTheShip() {
+		Fly("cannons");
+		XwingManager xm = XwingManager.getInstance();
+		Cannon cannon = CannonAhead(300);
+		float total = ScoreManager.getInstance().cannonTotal;
+		// Moved to stand 100 ahead of the ship, where the surface cannons' emitter reaches.
+		cannon.transform.parent.position = new Vector3(0, -13, Ship().position.z + 110);
+		Until(() => xm.shieldHits < 5, 1);
+		Assert.Equal(4, xm.shieldHits);
+		Assert.Equal(total + 1, ScoreManager.getInstance().cannonTotal);
+		Assert.True(SurfaceCannonEmitterController.getInstance().emitter.particleCount > 0);
+	}
+
+	[Fact]
+	public void CrashingIntoAnObstacleCostsALifeAndTheShipRollsInBehindTheSection() {
+		Fly("obstacles");
+		XwingManager xm = XwingManager.getInstance();
+		Obstacle obstacle = UnityEngine.Object.FindObjectsOfType(typeof(Obstacle)).Cast<Obstacle>().First(o => o.name != "Obstacle_2(Clone)");
+		Transform ship = Ship();
+		obstacle.transform.position = ship.position + new Vector3(0, -obstacle.median, 5); // its bar across the ship's way
+		obstacle.enableColliders();
+		Until(() => xm.isDead, 1);
+		Assert.Equal(2, xm.xwingLives);
+		Assert.Equal("obstacle_colliders", xm.lastCollider.name);
+		Until(() => !XWingFlightControls.getInstance().isDead, 3);
+		TrenchManager tm = TrenchManager.getInstance();
+		float rollIn = tm.trenchContainer_deathRollin.transform.position.z;
+		Assert.Equal(tm.currentTrenchContainerTransform.position.z - tm.trenchContainerLength, rollIn);
+		Assert.InRange(ship.position.z, rollIn, rollIn + 200);
+		Assert.Equal(5, xm.shieldHits);
+	}
+
+	[Fact]
+	public void MissingTheExhaustPortEndsTheMissionInFailure() {
+		Fly("exhaust port");
+		XwingManager xm = XwingManager.getInstance();
+		Until(() => ExhaustPortManager.isPortInPlay, 20);
+		// No torpedo: close to the port the game slows, the ship meets the back wall, and the mission ends lost.
+		Until(() => Time.timeScale < 1, 30);
+		Until(() => GameEngine.GAME_STATE == GameEngine.GAME_STATE_GAME_OVER, 10);
+		Assert.False(GameEngine.didWin);
+		Assert.Equal(2, xm.xwingLives);
+		Until(() => Application.loadedLevel == 5, 5); // the failure video
+		Assert.Equal(GameOverScreens.VIEW_FAILURE, GameOverScreens.currentView);
+	}
+
+	[Fact]
+	public void FinishingTheCannonsCourseUnlocksTheObstacles() {
+		Fly("cannons", 1); // cannons reached, obstacles still locked
+		XwingManager.getInstance().debugMode = true; // the game's own switch: no hits taken, the course flown to its end
+		Until(() => DataManager.getHighestMissionlevelComplete() == 2, 60);
+		Assert.Equal(GameLevels.OBSTACLES, PlayerPrefs.GetInt("startingLevel"));
+		Assert.True(PlayerPrefs.HasKey("missionScore0"));
+		Engine.Frame();
+		Assert.True(Shows("missionLevelComplete"));
+		string screen = ExampleRun.Run("wait 2\nclick 400 40\nwait 1\nscreen", PlayerPrefs.FilePath,
+			new Dictionary<string, string> { ["RESOURCES_ROOT"] = Resources.root, ["WEB_ROOT"] = WWW.webRoot });
+		Assert.Contains("texture [208,214 127x20] <obstacles-btn-deselected>", screen); // no longer locked
+		Assert.Contains("<han-solo-btn-locked>", screen);
 	}
 }

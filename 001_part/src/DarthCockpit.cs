@@ -138,6 +138,7 @@ public class DarthCockpit : MonoBehaviour {
 		if (SettingsManager.getInstance().showDarthTip && !startTestingTime) {
 			startTime = Time.realtimeSinceStartup;
 			startTestingTime=true;
+			alpha = 1;
 				
 		} else 
 			finalizeFadeIn();

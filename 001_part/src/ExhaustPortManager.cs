@@ -78,6 +78,8 @@ public class ExhaustPortManager : MonoBehaviour {
 		// The condition is true once the ship is within distanceFromPort of the manager's z and
 		// monitoring is on.
 		if(!(xwingTransform.position.z < transform.position.z - distanceFromPort) && canMonitor == true) {
+			canMonitor = false;
+			StartCoroutine(handleSlowMotion());
 		}
 	}
 	

@@ -14,8 +14,9 @@ namespace UnityEngine {
 	public sealed class WWW : IDisposable {
 		/// <summary>The folder relative URLs are read from (env WEB_ROOT, else 001_part/web).</summary>
 		public static string webRoot = WorldPaths.Find("WEB_ROOT", "web");
-		/// <summary>The HTTP proxy absolute URLs go through, e.g. "http://127.0.0.1:8080" (env WWW_PROXY); none when empty.</summary>
-		public static string proxy = Environment.GetEnvironmentVariable("WWW_PROXY");
+		/// <summary>The HTTP proxy absolute URLs go through (env WWW_PROXY, else the leaderboard stand-in on this machine),
+		/// so that no run sends to an address the game names.</summary>
+		public static string proxy = Environment.GetEnvironmentVariable("WWW_PROXY") ?? "http://127.0.0.1:8091";
 
 		static readonly Dictionary<string, HttpClient> clients = new Dictionary<string, HttpClient>();
 
