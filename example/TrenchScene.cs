@@ -208,9 +208,9 @@ namespace Example {
 		}
 
 		/// <summary>Obstacle n: a bar across the trench that the ship passes over or under (median: the height that
-		/// divides the two ways; lowerIsMore: under is the harder way and scores in full). Its box is on the child
-		/// "obstacle_colliders" (the name tells the ship it crashed into an obstacle). Obstacle_2 is the shootable one: a
-		/// block from the floor up, its box on itself (the name the lasers' line looks for).</summary>
+		/// divides the two ways; lowerIsMore: under is the harder way and scores in full). Its box, a trigger, is on the
+		/// child "obstacle_colliders" (the name tells the ship it crashed into an obstacle). Obstacle_2 is the shootable
+		/// one: a block from the floor up, its box on itself (the name the lasers' line looks for).</summary>
 		static GameObject TrenchObstacle(int n) {
 			GameObject root = Engine.MakePrefab(Obj("Obstacle_" + n));
 			Obstacle obstacle = Add<Obstacle>(root);
@@ -225,6 +225,7 @@ namespace Example {
 				Vector3 center = new Vector3(0, (4 + TrenchFloorY) * 0.5f, 0);
 				GameModel("ObstacleBlock", root, center, size);
 				BoxCollider box = Add<BoxCollider>(root);
+				box.isTrigger = true;
 				box.center = center;
 				box.size = size;
 				return root;
@@ -238,6 +239,7 @@ namespace Example {
 			Vector3 barSize = new Vector3(width, 4, depth);
 			GameModel("ObstacleBar", root, new Vector3(0, y, 0), barSize);
 			BoxCollider bar = Add<BoxCollider>(colliders);
+			bar.isTrigger = true;
 			bar.center = new Vector3(0, y, 0);
 			bar.size = barSize;
 			return root;

@@ -1,11 +1,8 @@
 // Results (job 11): after a game the video scene plays the success or failure video, then the game-over scene shows
 // its view with the score and level; its buttons lead to the main menu, the leaderboard, the name entry or the game.
-using System.Runtime.CompilerServices;
 using UnityEngine;
 
 public class ResultsTests {
-	static string Root([CallerFilePath] string source = "") { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "..", "001_part")); }
-
 	// Main menu: Play Now on the button bar, then in its panel the mission Play (escape is picked), the dog fight
 	// arcade tab and the arcade Play. In a game: P pauses, E on the pause screen quits.
 	const string PlayNow = "wait 2\nclick 400 40\nwait 1\n";
@@ -15,8 +12,7 @@ public class ResultsTests {
 
 	/// <summary>The screens the start program printed, each from its scene line on.</summary>
 	static string[] Screens(string commands) {
-		var env = new Dictionary<string, string> { ["RESOURCES_ROOT"] = Path.Combine(Root(), "Resources"), ["WEB_ROOT"] = Path.Combine(Root(), "web") };
-		return ExampleRun.Run(commands, null, env).Split("-- screen").Skip(1).ToArray();
+		return ExampleRun.Run(commands).Split("-- screen").Skip(1).ToArray();
 	}
 
 	[Fact]
@@ -60,24 +56,28 @@ public class ResultsTests {
 
 	[Fact]
 	public void WonMissionShowsSuccessVideoThenScoreWhoseSubmitOpensTheNameEntry() {
-		// The start program in this process, for a player who has reached the exhaust port; the torpedoes are fired
-		// (mouse held) on the way to the port.
+		// The start program in this process, for a player who has reached the exhaust port (easy): torpedoes fired
+		// with the port dead ahead, then the ship pulls up out of the trench.
 		Engine.Reset();
-		Resources.root = Path.Combine(Root(), "Resources");
-		WWW.webRoot = Path.Combine(Root(), "web");
+		Resources.root = Path.Combine(ExampleRun.GamePart(), "Resources");
+		WWW.webRoot = Path.Combine(ExampleRun.GamePart(), "web");
 		PlayerPrefs.FilePath = ExampleRun.NewPrefs();
 		PlayerPrefs.SetInt("highestMissionLevelComplete", 5);
 		var host = new Example.Host(TextWriter.Null);
-		foreach (string line in (PlayNow + "click 271 299\nclick 213 333\nwait 8\ndown 405 270").Split('\n')) host.Do(line);
-		Until(() => Application.loadedLevel == 5, 90);
-		host.Do("up 405 270");
-		Assert.True(GameEngine.didWin);
+		foreach (string line in (PlayNow + "click 127 175\nclick 271 299\nclick 213 333").Split('\n')) host.Do(line);
+		Until(() => Application.loadedLevel == 3 && LaserManager.MODE == LaserManager.MODE_TORPEDOES && ExhaustPortManager.isPortInPlay, 40);
+		host.Do("down");
+		Until(() => ExhaustPort.didHitExhaustPort, 2);
+		host.Do("up");
+		host.Do("move 213 300");
+		Until(() => Application.loadedLevel == 5, 15);
+		host.Do("wait 0.5");
 		Assert.True(Shows("SuccessVideo_withSound"));
-		Until(() => Application.loadedLevel == 4, 5);
+		Until(() => Application.loadedLevel == 4, 3);
 		host.Do("wait 1");
 		Assert.True(Shows("gameOver_missionSuccess"));
-		Assert.Contains(ScreenRecord.Items, i => i.kind == "label" && i.rect.y == 118 && i.text == GameOverScreens.score.ToString("n0"));
 		Assert.True(GameOverScreens.score > 0);
+		Assert.Contains(ScreenRecord.Items, i => i.kind == "label" && i.rect.y == 118 && i.text == GameOverScreens.score.ToString("n0"));
 		foreach (string line in (SubmitMission + "wait 2").Split('\n')) host.Do(line);
 		Assert.Equal(0, Application.loadedLevel);
 		Assert.True(Shows("leaderboard-enter-name"));

@@ -68,10 +68,12 @@ public class TrenchTests {
 		Until(() => cannon.isHidden, 2);
 		host.Do("up");
 		Assert.Equal(4, cannon.hitCount);
-		Assert.Equal(100, ScoreManager.currentScore);
-		Assert.Equal(1f, ScoreManager.getInstance().cannonsShot);
+		// 100 a cannon (the shots' particles may down another one on their way)
+		float downed = ScoreManager.getInstance().cannonsShot;
+		Assert.InRange(downed, 1, 3);
+		Assert.Equal(100 * downed, ScoreManager.currentScore);
 		Engine.Frame();
-		Assert.StartsWith("100 ", HudText());
+		Assert.StartsWith(ScoreManager.currentScore + " ", HudText());
 	}
 
 	[Fact]
@@ -85,6 +87,21 @@ public class TrenchTests {
 		Assert.Equal(0, ScoreManager.currentScore % 125);
 		Engine.Frame();
 		Assert.StartsWith(ScoreManager.currentScore.ToString("n0") + " ", HudText());
+
+		// The keys: Space brakes (the force slows time), C the cockpit view, P pauses.
+		host.Do("keydown space");
+		Engine.Run(1);
+		Assert.Equal(0.7f, Time.timeScale, 3);
+		host.Do("keyup space");
+		Assert.Equal(1f, Time.timeScale);
+		host.Do("key c");
+		Assert.True(XWingFlightControls.getInstance().cockpitView);
+		Assert.True(GameObject.Find("Cockpit_XWing").renderer.enabled);
+		host.Do("key c");
+		Assert.False(XWingFlightControls.getInstance().cockpitView);
+		host.Do("key p");
+		Assert.Equal(GameEngine.GAME_STATE_PAUSED, GameEngine.GAME_STATE);
+		Assert.True(Shows("pauseScreen"));
 	}
 
 	[Fact]
@@ -92,6 +109,7 @@ public class TrenchTests {
 		Example.Host host = Fly("han solo");
 		Assert.True(XWingFlightControls.getInstance().turretMode); // the player is in the Falcon's turret
 		Assert.Equal(LaserManager.MODE_FALCON_LASERS, LaserManager.MODE);
+		Engine.Frame();
 		Assert.True(Shows("ywingGreen")); // the escorts' panel, all three undamaged
 		Assert.Equal(3, ScreenRecord.Items.Count(i => i.texture == "ywingGreen"));
 		Until(() => GameObject.FindGameObjectsWithTag("SurfaceCannon").Length > 0, 20);
@@ -162,6 +180,21 @@ public class TrenchTests {
 	}
 
 	[Fact]
+	public void TheShootableObstacleFallsToFourHits() {
+		Example.Host host = Fly("obstacles");
+		// The shootable kind (a block from the floor up) placed ahead, beyond where the guns' line starts.
+		GameObject block = (GameObject)UnityEngine.Object.Instantiate(ObstaclesManager.getInstance().obs2, Ship().position + new Vector3(0, 0, 1200), Quaternion.identity);
+		Obstacle obstacle = block.GetComponent<Obstacle>();
+		Engine.Frame();
+		host.Do("down");
+		Until(() => block.transform.position.x == -50, 2);
+		host.Do("up");
+		Assert.False(obstacle.colliders.active);
+		Assert.True(ScoreManager.getInstance().getShotsHit() >= 4);
+		Assert.Equal(0, ScoreManager.currentScore); // it only clears the way: the score is for passing obstacles
+	}
+
+	[Fact]
 	public void ACannonInReachFiresOnTheShip() {
 		Fly("cannons");
 		XwingManager xm = XwingManager.getInstance();
@@ -183,6 +216,7 @@ public class TrenchTests {
 		Transform ship = Ship();
 		obstacle.transform.position = ship.position + new Vector3(0, -obstacle.median, 5); // its bar across the ship's way
 		obstacle.enableColliders();
+		Engine.Frame();
 		Until(() => xm.isDead, 1);
 		Assert.Equal(2, xm.xwingLives);
 		Assert.Equal("obstacle_colliders", xm.lastCollider.name);

@@ -833,6 +833,8 @@ public class SettingsService{
 		{
 			dogFightArcadeSettings.startingDogFightArcadeSubLevel = PlayerPrefs.GetInt ("startingDogFightArcadeSubLevel");
 			dogFightArcadeSettings.score = PlayerPrefs.GetInt ("score");
+			// Starting at sub-level 1 is a new game: no score carried over (as applyDistPlayerPrefs).
+			if(dogFightArcadeSettings.startingDogFightArcadeSubLevel == 1) ScoreManager.getInstance().setStartingScore(0);
 			
 			// Dog fight arcade starts at speed 550, so minimum speed is 275.
 			xWingSettings.setSpeed (550);
@@ -888,6 +890,7 @@ public class SettingsService{
 				trenchRunArcadeSettings.startingTrenchRunArcadeSubLevel = PlayerPrefs.GetInt ("startingTrenchRunArcadeSubLevel");
 			
 			trenchRunArcadeSettings.score = PlayerPrefs.GetInt ("score");
+			if(trenchRunArcadeSettings.startingTrenchRunArcadeSubLevel == 1) ScoreManager.getInstance().setStartingScore(0);
 			
 			// Arcade trench modes always run at HARD, replacing the difficulty chosen in
 			// setupDemo.

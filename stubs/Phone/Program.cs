@@ -5,7 +5,8 @@
 // touches on channel 2) and KEEP_ALIVE packets, and prints each message the game sends it on
 // channel 3 (vibrate, playSystemSound). Ending it is how the phone is lost.
 //
-//   dotnet run --project stubs/Phone -- [--id ID] [--name NAME] [--port N] [--uid UID] [--host ADDR] ["COMMAND" ...]
+//   dotnet run --project stubs/Phone -- [--id ID] [--name NAME] [--port N] [--uid UID] [--host ADDR] [--address ADDR] ["COMMAND" ...]
+// --address is the address it gives the game as its own (default: the host), e.g. one on another network.
 // Defaults: phone1, "Phone", port 9056, the game's UID YOUR_APP_UID, host 127.0.0.1 (where its pings and
 // packets go; the game must set ObtaNo.BROADCAST_ADDRESS to it too). Closing standard input leaves it running.
 // Commands (as arguments or lines on standard input):
@@ -31,6 +32,7 @@ class Phone : ISocketListener
 
 	readonly string id, name;
 	readonly BMAddress address;
+	readonly IPAddress host;
 	readonly BMBroadcastSocket broadcastSocket = new BMBroadcastSocket();
 	readonly UnreliableSocket deviceSocket = new UnreliableSocket();
 	readonly Dictionary<int, TouchState> touches = new Dictionary<int, TouchState>();
@@ -41,11 +43,12 @@ class Phone : ISocketListener
 	double measuredRtt, extraRtt;
 	Timer timer;
 
-	Phone(string id, string name, IPAddress host, int port)
+	Phone(string id, string name, IPAddress host, IPAddress own, int port)
 	{
+		this.host = host;
 		this.id = id;
 		this.name = name;
-		address = new BMAddress(host, port, port + 1);
+		address = new BMAddress(own, port, port + 1);
 		broadcastSocket.BindSocket(new BMAddress(IPAddress.Any, GAME_PING_PORT, GAME_BROADCAST_PORT));
 		broadcastSocket.AddListener(this);
 		broadcastSocket.BeginWaitingForData();
@@ -136,10 +139,10 @@ class Phone : ISocketListener
 		}
 	}
 
-	// The game is reached on loopback at the ports it names.
+	// The game is reached at the host, on the ports it names.
 	BMAddress GameAddress(BMAddress named)
 	{
-		return new BMAddress(address.address, named.unreliablePort, named.reliablePort);
+		return new BMAddress(host, named.unreliablePort, named.reliablePort);
 	}
 
 	public void SocketConnected(BMSocket socket, bool connected) { }
@@ -186,7 +189,7 @@ class Phone : ISocketListener
 	{
 		string id = "phone1", name = "Phone";
 		int port = 9056;
-		IPAddress host = IPAddress.Loopback;
+		IPAddress host = IPAddress.Loopback, own = null;
 		ObtaNo.UID = "YOUR_APP_UID";   // the UID the game sets in ObtaNoDetection
 		var commands = new List<string>();
 		for (int i = 0; i < args.Length; i++) {
@@ -196,11 +199,12 @@ class Phone : ISocketListener
 				case "--port": port = int.Parse(args[++i]); break;
 				case "--uid": ObtaNo.UID = args[++i]; break;
 				case "--host": host = IPAddress.Parse(args[++i]); break;
+				case "--address": own = IPAddress.Parse(args[++i]); break;
 				default: commands.Add(args[i]); break;
 			}
 		}
 		ObtaNo.BROADCAST_ADDRESS = host;
-		var phone = new Phone(id, name, host, port);
+		var phone = new Phone(id, name, host, own ?? host, port);
 		Console.WriteLine("phone {0} '{1}' at {2}, waiting for the game's ping (uid {3})", id, name, phone.address, ObtaNo.UID);
 		bool running = true;
 		foreach (string c in commands)

@@ -47,6 +47,7 @@ namespace UnityEngine {
 		static readonly Stack<Clip> clips = new Stack<Clip>();
 		static Rect keyboardFocus;
 		static bool hasKeyboardFocus;
+		static Rect sliderHeld;
 
 		public static Color color = new Color(1, 1, 1, 1);
 		public static int depth;
@@ -191,7 +192,10 @@ namespace UnityEngine {
 
 		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) {
 			Rect s = ToScreen(position);
-			if (Input.GetMouseButton(0) && MouseIn(s) && s.width > 0)
+			// A press on the slider holds it (the engine's hot control): dragged past an end, it stays at that end.
+			if (Input.GetMouseButtonDown(0) && MouseIn(s)) sliderHeld = s;
+			else if (!Input.GetMouseButton(0)) sliderHeld = new Rect();
+			if (Input.GetMouseButton(0) && (MouseIn(s) || sliderHeld.Equals(s)) && s.width > 0)
 				value = leftValue + (rightValue - leftValue) * ((MouseGUI.x - s.x) / s.width);
 			value = Mathf.Clamp(value, Mathf.Min(leftValue, rightValue), Mathf.Max(leftValue, rightValue));
 			Record("slider", s, value.ToString(), null, skin.horizontalSlider);
