@@ -151,6 +151,8 @@ namespace Example {
 			lm.falconBR = GameGun("FalconLaserBR", lasers, new Vector3(1, -1, 2), ship, red).gameObject;
 			lm.falconCargoL = GameGun("FalconCargoLaserL", lasers, new Vector3(-3, 0, 1), ship, red).gameObject;
 			lm.falconCargoR = GameGun("FalconCargoLaserR", lasers, new Vector3(3, 0, 1), ship, red).gameObject;
+			// The cargo guns face back (LaserManager turns the emitter 180 degrees from their facing to fire ahead).
+			lm.falconCargoL.transform.localEulerAngles = lm.falconCargoR.transform.localEulerAngles = new Vector3(0, 180, 0);
 			lm.ywingTL = GameGun("YWingLaserTL", lasers, new Vector3(-1, 1, 6), ship, red).gameObject;
 			lm.ywingTR = GameGun("YWingLaserTR", lasers, new Vector3(1, 1, 6), ship, red).gameObject;
 			lm.emitterLocationTL = GameMark("EmitterLocationTL", lasers, new Vector3(-4, 1, 2));

@@ -28,10 +28,12 @@ sealed class RunningProgram : IDisposable {
 
 	public string[] Lines { get { lock (lines) return lines.ToArray(); } }
 
-	public bool Printed(string text, int ms = 8000) {
+	/// <summary>Waits until a line printed holds text, or fails showing what was printed.</summary>
+	public void Prints(string text, int ms = 8000) {
 		var clock = Stopwatch.StartNew();
-		while (!Lines.Any(l => l.Contains(text)) && clock.ElapsedMilliseconds < ms) Thread.Sleep(50);
-		return Lines.Any(l => l.Contains(text));
+		while (!Lines.Any(l => l.Contains(text)))
+			if (clock.ElapsedMilliseconds > ms) throw new Xunit.Sdk.XunitException("timed out waiting for \"" + text + "\"; printed:\n" + string.Join("\n", Lines));
+			else Thread.Sleep(50);
 	}
 
 	public void Dispose() {
@@ -100,7 +102,7 @@ public class PhoneTests {
 		game.Click(list, PhoneRow);
 		game.Click(list, UseDevice);
 		List<string> screen = game.Until(s => Has(s, Connected) && !Has(s, UseDevice), "the phone connected");
-		Assert.True(phone.Printed("connected, streaming"));
+		phone.Prints("connected, streaming");
 		return screen;
 	}
 
@@ -123,7 +125,7 @@ public class PhoneTests {
 		List<string> list = game.Until(s => Has(s, PlayWithMouse), "the device list");
 		game.Click(list, PlayWithMouse);
 		game.Until(s => Has(s, Listed) && !Has(s, PlayWithMouse), "the phone released, still listed");
-		Assert.True(phone.Printed("game stopped answering"));
+		phone.Prints("game stopped answering");
 	}
 
 	/// <summary>The start program in this process, so that the ship, its guns, brakes and view can be read; it is
@@ -185,7 +187,7 @@ public class PhoneTests {
 
 			// What the game sends the phone reaches it.
 			ObtaNoDetection.iphone.Vibrate();
-			Assert.True(phone.Printed("message: vibrate()"));
+			phone.Prints("message: vibrate()");
 		} finally {
 			// The program ends; its statics go back to a fresh start for the tests after this one.
 			Application.Quit();
@@ -226,7 +228,7 @@ public class PhoneTests {
 		phone.Say("rtt 800");
 		game.Click(game.Until(s => Has(s, Flood), "the flood warning again"), "\"Play Online\"");
 		game.Until(s => !Has(s, Flood) && Has(s, Listed), "the warning gone, the phone let go");
-		Assert.True(phone.Printed("game stopped answering"));
+		phone.Prints("game stopped answering");
 	}
 
 	[Fact]

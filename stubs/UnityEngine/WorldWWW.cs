@@ -82,7 +82,7 @@ namespace UnityEngine {
 		/// <summary>The text (the engine's older name for it).</summary>
 		public string data { get { return text; } }
 
-		string FileName { get { return Path.GetFileNameWithoutExtension(new Uri(new Uri("http://localhost/"), address).AbsolutePath); } }
+		string FileName { get { return Uri.UnescapeDataString(Path.GetFileNameWithoutExtension(new Uri(new Uri("http://localhost/"), address).AbsolutePath)); } }
 		/// <summary>The download as a sound (ready once the download is done).</summary>
 		public AudioClip audioClip { get { return clip ?? (clip = new AudioClip(FileName, this)); } }
 		/// <summary>The download as a movie (ready once the download is done).</summary>
