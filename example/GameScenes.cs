@@ -8,6 +8,7 @@ namespace Example {
 	public static partial class Scenes {
 		static partial void BuildGameScene(int n) {
 			GameObject ship = GameCommon(n);
+			BuildPhoneObject();
 			if (n == 3) BuildTrench();
 			else DogFight(n, ship);
 		}

@@ -135,7 +135,7 @@ public class PhoneTests {
 		using var phone = new RunningProgram("Phone.dll", "");
 		string prefs = PlayerPrefs.FilePath;
 		PlayerPrefs.FilePath = ExampleRun.NewPrefs();
-		Engine.Reset();
+		FreshStart();
 		try {
 			var host = new Example.Host(TextWriter.Null);
 			void Play(Func<bool> until, string what, int ms = 10000) {
@@ -190,15 +190,20 @@ public class PhoneTests {
 			phone.Prints("message: vibrate()");
 		} finally {
 			// The program ends; its statics go back to a fresh start for the tests after this one.
-			Application.Quit();
-			Engine.Reset();
-			ObtaNoDetection.brassInitialized = false;
-			ObtaNoDetection.iphone = null;
-			ObtaNoDetection.keyboardControl = true;
-			IphonesAvailable.selectedDeviceID = string.Empty;
-			XWingFlightControls.setFlightController(new KeyboardAndMouseController());
+			FreshStart();
 			PlayerPrefs.FilePath = prefs;
 		}
+	}
+
+	/// <summary>The program in this process ends (its connection closes) and the phone statics are as at a first start,
+	/// whatever ran in this process before.</summary>
+	static void FreshStart() {
+		Engine.Reset();
+		ObtaNoDetection.brassInitialized = false;
+		ObtaNoDetection.iphone = null;
+		ObtaNoDetection.keyboardControl = true;
+		IphonesAvailable.selectedDeviceID = string.Empty;
+		XWingFlightControls.setFlightController(new KeyboardAndMouseController());
 	}
 
 	[Fact]

@@ -132,8 +132,10 @@ namespace UnityEngine {
 			return root;
 		}
 
-		/// <summary>Forgets every object and all static engine state (tests).</summary>
+		/// <summary>Ends the player that ran (OnApplicationQuit, as when it quits), then forgets every object and all static
+		/// engine state (tests).</summary>
 		public static void Reset() {
+			if (Application.isPlaying && live.Count > 0) Application.Quit();
 			foreach (GameObject go in gameObjects) {
 				go.destroyed = true;
 				foreach (Component c in go.components) c.destroyed = true;
