@@ -3,46 +3,18 @@
 // arcade score; the highest sub-level offered next time. Then the sub-level rules: what rises with each sub-level, the
 // trench course's sections, Darth Vader's levels. Runs are the start program's host in this process, so that the test
 // can look at the game's objects.
-using System.Runtime.CompilerServices;
 using UnityEngine;
+using static ExampleRun;
 
-public class ArcadeTests : IDisposable {
-	readonly string prefsFile = PlayerPrefs.FilePath, resources = Resources.root, web = WWW.webRoot;
-
-	public void Dispose() {
-		Engine.Reset();
-		PlayerPrefs.FilePath = prefsFile;
-		Resources.root = resources;
-		WWW.webRoot = web;
-	}
-
-	static string Root([CallerFilePath] string source = "") { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "..", "001_part")); }
-
+public class ArcadeTests : InProcessTests {
 	// Play Now's arcade column: the modes, the slider dragged to its highest sub-level, the ships.
 	const string Trench = "click 600 164\n", DogFight = "click 600 189\n", HanSolo = "click 600 214\n";
-	const string HighestSubLevel = "down 690 265\nmove 720 265\nup 720 265\n", YWing = "click 600 400\n", Tie = "click 677 400\n";
+	const string HighestSubLevel = "down 690 265\nmove 720 265\nup 720 265\n", YWing = "click 600 400\n", Falcon = "click 745 400\n";
 
 	/// <summary>A fresh install (plus the given progress), Play Now, the arcade clicks, Play; then frames until the
 	/// mode is being played. Returns the host.</summary>
 	static Example.Host Fly(string clicks, params (string key, int value)[] progress) {
-		Engine.Reset();
-		Resources.root = Path.Combine(Root(), "Resources");
-		WWW.webRoot = Path.Combine(Root(), "web");
-		PlayerPrefs.FilePath = ExampleRun.NewPrefs();
-		foreach (var p in progress) PlayerPrefs.SetInt(p.key, p.value);
-		var host = new Example.Host(TextWriter.Null);
-		foreach (string line in ("wait 2\nclick 400 50\nwait 1\n" + clicks + "click 600 333").Split('\n')) host.Do(line);
-		Until(() => Application.loadedLevel != 0 && GameEngine.GAME_STATE == GameEngine.GAME_STATE_IS_PLAYING && GameEngine.canDoUIUpdate
-			&& !ControlsDisplay.doShowControls, 20);
-		return host;
-	}
-
-	static void Until(Func<bool> condition, float seconds) {
-		float end = Time.realtimeSinceStartup + seconds;
-		while (!condition()) {
-			Assert.True(Time.realtimeSinceStartup < end, "timed out");
-			Engine.Frame();
-		}
+		return ExampleRun.Fly("wait 2\nclick 400 50\nwait 1\n" + clicks + "click 600 333", progress);
 	}
 
 	/// <summary>The summary between sub-levels, once it shows.</summary>
@@ -65,10 +37,11 @@ public class ArcadeTests : IDisposable {
 
 	[Fact]
 	public void DogFightArcadeFromTheChosenSubLevelAndShipBringsDarthVaderOnTheFifthWave() {
-		Example.Host host = Fly(DogFight + HighestSubLevel + Tie, ("highestDogFightArcadeSubLevel", 4));
+		Example.Host host = Fly(DogFight + HighestSubLevel + Falcon, ("highestDogFightArcadeSubLevel", 4));
 		DogFightArcadeSettings dfa = DogFightArcadeSettings.getInstance();
 		TieFlightManager tfm = TieFlightManager.getInstance();
-		Assert.Equal((2, 4, ShipModes.SHIP_TIE_FIGHTER), (Application.loadedLevel, dfa.getCurrentDogFightArcadeSubLevel(), ShipModes.shipMode));
+		Assert.Equal((2, 4, ShipModes.SHIP_FALCON), (Application.loadedLevel, dfa.getCurrentDogFightArcadeSubLevel(), ShipModes.shipMode));
+		Assert.Equal(LaserManager.MODE_FALCON_CARGO_LASERS, LaserManager.MODE);
 		Engine.Run(1);
 		Assert.Matches("^0 +3 +4 +2:[34]\\d$", HudText(523)); // score, lives, TIEs left, time (2.7 minutes at sub-level 4)
 
@@ -95,8 +68,7 @@ public class ArcadeTests : IDisposable {
 		EndsOnTheArcadeScore(Leaderboard.MODE_DFA);
 		Assert.Equal(5, GameOverScreens.level);
 		Assert.Equal(5, DataManager.getHighestDogFightSubLevel());
-		string screen = ExampleRun.Run("wait 2\nclick 400 50\nwait 1\n" + DogFight + "screen", PlayerPrefs.FilePath,
-			new Dictionary<string, string> { ["RESOURCES_ROOT"] = Resources.root, ["WEB_ROOT"] = WWW.webRoot });
+		string screen = ExampleRun.Run("wait 2\nclick 400 50\nwait 1\n" + DogFight + "screen", PlayerPrefs.FilePath);
 		Assert.Contains("label [722,248 20x24] \"5\"", screen); // the slider now reaches sub-level 5
 	}
 
@@ -166,6 +138,15 @@ public class ArcadeTests : IDisposable {
 		dfgm.updateMultipliersInArcadeLevel();
 		dfgm.updateMultipliersInArcadeLevel();
 		Assert.Equal(12, tfm.totalTiesToShoot);
+	}
+
+	[Theory]
+	[InlineData("", 5000)] // the slider left at the highest sub-level reached (3): the game goes on from its score
+	[InlineData("click 517 265\n", 0)] // sub-level 1: a new game
+	public void ArcadeStartsFromTheLastScoreUnlessAtSubLevelOne(string slider, int score) {
+		Fly(Trench + slider, ("highestTrenchRunArcadeSubLevel", 3), ("score", 5000));
+		Assert.Equal(score == 0 ? 1 : 3, TrenchRunArcadeSettings.getInstance().getCurrentTrenchRunArcadeSubLevel());
+		Assert.Equal(score, ScoreManager.currentScore);
 	}
 
 	[Fact]

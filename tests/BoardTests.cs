@@ -3,11 +3,13 @@
 using System.Collections;
 using System.Diagnostics;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 
-public class BoardTests {
+public class BoardTests : InProcessTests {
 	const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
+
+	/// <summary>Each test starts with this process as a new start of the program finds it.</summary>
+	public BoardTests() { ExampleRun.Fresh(); }
 
 	// ---- through the example, against the stand-in server ----
 
@@ -33,9 +35,8 @@ public class BoardTests {
 
 	/// <summary>The example run reading the web folder of this tree (leaderboardURLs.xml), absolute URLs through the
 	/// stand-in all the same (nothing leaves this machine); the screens it printed.</summary>
-	static string[] Screens(string commands, [CallerFilePath] string source = "") {
-		var env = new Dictionary<string, string> {
-			["WEB_ROOT"] = Path.Combine(Path.GetDirectoryName(source), "..", "001_part", "web"), ["WWW_PROXY"] = "http://127.0.0.1:8091" };
+	static string[] Screens(string commands) {
+		var env = new Dictionary<string, string> { ["WWW_PROXY"] = "http://127.0.0.1:8091" };
 		return ExampleRun.Run(commands, null, env).Split("-- screen").Skip(1).ToArray();
 	}
 
@@ -74,8 +75,7 @@ public class BoardTests {
 	/// <summary>Runs body on a shown Leaderboard panel in a fresh engine whose relative URLs read from a temp folder
 	/// holding answer.txt; the panel's base URLs point at that file.</summary>
 	static void OnPanel(string answer, Action<Leaderboard> body) {
-		string web = Directory.CreateTempSubdirectory("board-").FullName, oldWeb = WWW.webRoot;
-		string oldAdd = Leaderboard.baseAddScoreURL, oldGet = Leaderboard.baseGetScoreURL;
+		string web = Directory.CreateTempSubdirectory("board-").FullName;
 		File.WriteAllText(Path.Combine(web, "answer.txt"), answer);
 		try {
 			Engine.Reset();
@@ -86,10 +86,6 @@ public class BoardTests {
 			typeof(Leaderboard).GetField("alpha", Private).SetValue(panel, 1f); // what show() ends with
 			body(panel);
 		} finally {
-			WWW.webRoot = oldWeb;
-			Leaderboard.baseAddScoreURL = oldAdd;
-			Leaderboard.baseGetScoreURL = oldGet;
-			Engine.Reset();
 			Directory.Delete(web, true);
 		}
 	}

@@ -149,10 +149,8 @@ public class MenuTests {
 	[InlineData(6, 2)]  // dog fight arcade
 	[InlineData(7, 3)]  // Han Solo arcade
 	public void EachGameLevelPlaysInItsScene(int gameLevel, int scene) {
-		int kept = SettingsDelegate.gameLevel;
-		SettingsDelegate.gameLevel = gameLevel;
-		try { Assert.Equal(scene, LevelManager.getApplicationLevelForGameLevel()); }
-		finally { SettingsDelegate.gameLevel = kept; }
+		SettingsDelegate.gameLevel = gameLevel; // not put back: a test that starts the program in this process begins with fresh statics
+		Assert.Equal(scene, LevelManager.getApplicationLevelForGameLevel());
 	}
 
 	[Fact]

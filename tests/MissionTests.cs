@@ -2,26 +2,11 @@
 // and keys, their HUD and pause screen, survival; then the rules they rest on (shields, lives and respawn, scoring and
 // the kill count, the dog fight's clock, pause). Runs are the start program: as a process, or its Host in this process
 // where the test looks at the game's objects.
-using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using UnityEngine;
+using static ExampleRun;
 
-public class MissionTests : IDisposable {
-	readonly string prefsFile = PlayerPrefs.FilePath, resources = Resources.root, web = WWW.webRoot;
-
-	/// <summary>After a run in this process: the engine emptied, its folders and prefs file as they were.</summary>
-	public void Dispose() {
-		Engine.Reset();
-		PlayerPrefs.FilePath = prefsFile;
-		Resources.root = resources;
-		WWW.webRoot = web;
-	}
-
-	static string Root([CallerFilePath] string source = "") { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "..", "001_part")); }
-	static Dictionary<string, string> Env() {
-		return new Dictionary<string, string> { ["RESOURCES_ROOT"] = Path.Combine(Root(), "Resources"), ["WEB_ROOT"] = Path.Combine(Root(), "web") };
-	}
-
+public class MissionTests : InProcessTests {
 	/// <summary>The clicks on the menu: Play Now, a difficulty, a mission, Play.</summary>
 	static string Menu(string difficulty, string mission) {
 		int dy = Array.IndexOf(new[] { "easy", "medium", "hard", "jedi" }, difficulty) * 23 + 175;
@@ -39,29 +24,10 @@ public class MissionTests : IDisposable {
 	/// <summary>The start program's host in this process, a fresh install (plus the given progress); the menu's clicks
 	/// made, then frames until the mission is being played (the controls tip gone). Returns the host.</summary>
 	static Example.Host Fly(string difficulty, string mission, params (string key, int value)[] progress) {
-		Engine.Reset();
-		Resources.root = Path.Combine(Root(), "Resources");
-		WWW.webRoot = Path.Combine(Root(), "web");
-		PlayerPrefs.FilePath = ExampleRun.NewPrefs();
-		foreach (var p in progress) PlayerPrefs.SetInt(p.key, p.value);
-		var host = new Example.Host(TextWriter.Null);
-		foreach (string line in Menu(difficulty, mission).Split('\n')) host.Do(line);
-		Until(() => GameEngine.GAME_STATE == GameEngine.GAME_STATE_IS_PLAYING && GameEngine.canDoUIUpdate && !ControlsDisplay.doShowControls
-			&& Application.loadedLevel != 0, 20);
-		return host;
-	}
-
-	/// <summary>Frames until the condition holds (fails after that many simulated seconds).</summary>
-	static void Until(Func<bool> condition, float seconds) {
-		float end = Time.realtimeSinceStartup + seconds;
-		while (!condition()) {
-			Assert.True(Time.realtimeSinceStartup < end, "timed out");
-			Engine.Frame();
-		}
+		return ExampleRun.Fly(Menu(difficulty, mission), progress);
 	}
 
 	static string HudText() { return ScreenRecord.Items.Single(i => i.kind == "label" && i.rect.x == 523).text; }
-	static bool Shows(string texture) { return ScreenRecord.Items.Any(i => i.texture == texture); }
 	static List<TieFighter> Ties() { return TieFlightManager.getInstance().tieFighters.Cast<TieFighter>().ToList(); }
 
 	/// <summary>The TIEs stop flying and firing (GameEngine's own switch), so that only what the test does counts.</summary>
@@ -117,7 +83,7 @@ public class MissionTests : IDisposable {
 	public void HudShowsTheMissionAndThePauseScreenResumesSetsSensitivityGoesFullScreenAndExits() {
 		string prefs = ExampleRun.NewPrefs();
 		string[] screens = Screens(ExampleRun.Run(Menu("easy", "escape") + "wait 9\nscreen\nkey p\nwait 1\nscreen\ndown 330 320\nup 330 320\nscreen\n"
-			+ "click 340 393\nwait 1\nscreen\nkey esc\nclick 250 214\nwait 1\nscreen\nclick 704 523\nwait 4\nscreen", prefs, Env()));
+			+ "click 340 393\nwait 1\nscreen\nkey esc\nclick 250 214\nwait 1\nscreen\nclick 704 523\nwait 4\nscreen", prefs));
 		Assert.StartsWith(" (scene 1,", screens[0]);
 		Assert.Matches(new Regex(Regex.Escape(Hud) + "\"0 +3 +10 +4:5\\d\""), screens[0]); // score, lives, TIEs left, time
 		Assert.Contains("<falcon_shield_5>", screens[0]);
@@ -165,7 +131,7 @@ public class MissionTests : IDisposable {
 		Assert.Equal(GameLevels.DOG_FIGHT, PlayerPrefs.GetInt("startingLevel"));
 		Until(() => Application.loadedLevel == 2, 10); // on to the dog fight
 		string prefs = PlayerPrefs.FilePath;
-		string[] screens = Screens(ExampleRun.Run("wait 2\nclick 400 40\nwait 1\nscreen\nclick 271 176\nclick 213 333\nwait 9\nscreen", prefs, Env()));
+		string[] screens = Screens(ExampleRun.Run("wait 2\nclick 400 40\nwait 1\nscreen\nclick 271 176\nclick 213 333\nwait 9\nscreen", prefs));
 		Assert.Contains("texture [208,166 127x20] <dog-fight-btn-deselected>", screens[0]); // no longer locked
 		Assert.StartsWith(" (scene 2,", screens[1]);
 	}

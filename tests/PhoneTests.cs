@@ -87,7 +87,7 @@ sealed class PhoneGame : IDisposable {
 }
 
 [Collection("PhoneConnection")]
-public class PhoneTests {
+public class PhoneTests : InProcessTests {
 	// The logo button ObtaNoDetection draws on the menu and the pause screen; its texture tells the phone's state.
 	const string Listed = "<bmLogoWithDevice>", Connected = "<bmLogoWithConnection>";
 	const string PhoneRow = "  Phone\"", UseDevice = "<useDeviceButton>", PlayWithMouse = "<playWithMouseButton>";
@@ -133,77 +133,57 @@ public class PhoneTests {
 	[Fact]
 	public void TiltSteersAndTouchesFireBrakeSwitchViewAndPause() {
 		using var phone = new RunningProgram("Phone.dll", "");
-		string prefs = PlayerPrefs.FilePath;
-		PlayerPrefs.FilePath = ExampleRun.NewPrefs();
-		FreshStart();
-		try {
-			var host = new Example.Host(TextWriter.Null);
-			void Play(Func<bool> until, string what, int ms = 10000) {
-				var clock = Stopwatch.StartNew();
-				for (; !until(); Thread.Sleep(100)) {
-					if (clock.ElapsedMilliseconds > ms) throw new Xunit.Sdk.XunitException("timed out waiting for " + what);
-					host.Do("wait 0.1");
-				}
+		Example.Host host = ExampleRun.InProcess();
+		void Play(Func<bool> until, string what, int ms = 10000) {
+			var clock = Stopwatch.StartNew();
+			for (; !until(); Thread.Sleep(100)) {
+				if (clock.ElapsedMilliseconds > ms) throw new Xunit.Sdk.XunitException("timed out waiting for " + what);
+				host.Do("wait 0.1");
 			}
-			void Touch(int id, string phase, int x, int y) { phone.Say("touch " + id + " " + phase + " " + x + " " + y); }
-
-			// The logo, the phone's row, Use Device; then Play Now, dog fight arcade, Play.
-			Play(() => UnityServer.Devices.DeviceStore.GetInstance().Size() > 0, "the phone found");
-			foreach (string click in new[] { "click 40 470", "click 350 225", "click 300 368" }) host.Do(click);
-			Play(() => ObtaNoDetection.iphone != null, "the phone connected");
-			foreach (string click in new[] { "click 400 40", "click 600 189", "click 600 333" }) host.Do(click);
-			Play(() => GameEngine.GAME_STATE == GameEngine.GAME_STATE_IS_PLAYING && GameEngine.canTiesFly, "the dog fight", 20000);
-
-			// Held at the angle the calibration takes for rest, the phone keeps the ship on its heading; tilted, it turns it.
-			Transform ship = XWingFlightControls.getInstance().transform;
-			phone.Say("tilt 0.698 0.018 -0.716");
-			var second = Stopwatch.StartNew();
-			Play(() => second.ElapsedMilliseconds > 1000, "a second");
-			Vector3 heading = ship.forward;
-			second.Restart();
-			Play(() => second.ElapsedMilliseconds > 1000, "a second");
-			Assert.InRange(Vector3.Angle(heading, ship.forward), 0, 5);
-			phone.Say("tilt 0.698 0.5 -0.716");
-			Play(() => Vector3.Angle(heading, ship.forward) > 30, "the ship turned");
-
-			// The right of the upper screen fires, its left brakes; a tap at the lower left switches the view, at the
-			// lower right it pauses.
-			LaserManager guns = LaserManager.getInstance();
-			Touch(1, "began", 400, 200);
-			Play(() => guns.canFire, "firing");
-			Touch(1, "ended", 400, 200);
-			Play(() => !guns.canFire, "firing stopped");
-			XwingManager xm = XwingManager.getInstance();
-			Touch(2, "began", 100, 200);
-			Play(() => xm.applyForcePower, "braking");
-			Touch(2, "ended", 100, 200);
-			Play(() => !xm.applyForcePower, "braking stopped");
-			Touch(3, "began", 100, 50);
-			Touch(3, "ended", 100, 50);
-			Play(() => XWingFlightControls.getInstance().cockpitView, "the cockpit view");
-			Touch(4, "began", 400, 50);
-			Touch(4, "ended", 400, 50);
-			Play(() => GameEngine.GAME_STATE == GameEngine.GAME_STATE_PAUSED, "the pause");
-
-			// What the game sends the phone reaches it.
-			ObtaNoDetection.iphone.Vibrate();
-			phone.Prints("message: vibrate()");
-		} finally {
-			// The program ends; its statics go back to a fresh start for the tests after this one.
-			FreshStart();
-			PlayerPrefs.FilePath = prefs;
 		}
-	}
+		void Touch(int id, string phase, int x, int y) { phone.Say("touch " + id + " " + phase + " " + x + " " + y); }
 
-	/// <summary>The program in this process ends (its connection closes) and the phone statics are as at a first start,
-	/// whatever ran in this process before.</summary>
-	static void FreshStart() {
-		Engine.Reset();
-		ObtaNoDetection.brassInitialized = false;
-		ObtaNoDetection.iphone = null;
-		ObtaNoDetection.keyboardControl = true;
-		IphonesAvailable.selectedDeviceID = string.Empty;
-		XWingFlightControls.setFlightController(new KeyboardAndMouseController());
+		// The logo, the phone's row, Use Device; then Play Now, dog fight arcade, Play.
+		Play(() => UnityServer.Devices.DeviceStore.GetInstance().Size() > 0, "the phone found");
+		foreach (string click in new[] { "click 40 470", "click 350 225", "click 300 368" }) host.Do(click);
+		Play(() => ObtaNoDetection.iphone != null, "the phone connected");
+		foreach (string click in new[] { "click 400 40", "click 600 189", "click 600 333" }) host.Do(click);
+		Play(() => GameEngine.GAME_STATE == GameEngine.GAME_STATE_IS_PLAYING && GameEngine.canTiesFly, "the dog fight", 20000);
+
+		// Held at the angle the calibration takes for rest, the phone keeps the ship on its heading; tilted, it turns it.
+		Transform ship = XWingFlightControls.getInstance().transform;
+		phone.Say("tilt 0.698 0.018 -0.716");
+		var second = Stopwatch.StartNew();
+		Play(() => second.ElapsedMilliseconds > 1000, "a second");
+		Vector3 heading = ship.forward;
+		second.Restart();
+		Play(() => second.ElapsedMilliseconds > 1000, "a second");
+		Assert.InRange(Vector3.Angle(heading, ship.forward), 0, 5);
+		phone.Say("tilt 0.698 0.5 -0.716");
+		Play(() => Vector3.Angle(heading, ship.forward) > 30, "the ship turned");
+
+		// The right of the upper screen fires, its left brakes; a tap at the lower left switches the view, at the
+		// lower right it pauses.
+		LaserManager guns = LaserManager.getInstance();
+		Touch(1, "began", 400, 200);
+		Play(() => guns.canFire, "firing");
+		Touch(1, "ended", 400, 200);
+		Play(() => !guns.canFire, "firing stopped");
+		XwingManager xm = XwingManager.getInstance();
+		Touch(2, "began", 100, 200);
+		Play(() => xm.applyForcePower, "braking");
+		Touch(2, "ended", 100, 200);
+		Play(() => !xm.applyForcePower, "braking stopped");
+		Touch(3, "began", 100, 50);
+		Touch(3, "ended", 100, 50);
+		Play(() => XWingFlightControls.getInstance().cockpitView, "the cockpit view");
+		Touch(4, "began", 400, 50);
+		Touch(4, "ended", 400, 50);
+		Play(() => GameEngine.GAME_STATE == GameEngine.GAME_STATE_PAUSED, "the pause");
+
+		// What the game sends the phone reaches it.
+		ObtaNoDetection.iphone.Vibrate();
+		phone.Prints("message: vibrate()");
 	}
 
 	[Fact]

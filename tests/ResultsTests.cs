@@ -1,8 +1,9 @@
 // Results (job 11): after a game the video scene plays the success or failure video, then the game-over scene shows
 // its view with the score and level; its buttons lead to the main menu, the leaderboard, the name entry or the game.
 using UnityEngine;
+using static ExampleRun;
 
-public class ResultsTests {
+public class ResultsTests : InProcessTests {
 	// Main menu: Play Now on the button bar, then in its panel the mission Play (escape is picked), the dog fight
 	// arcade tab and the arcade Play. In a game: P pauses, E on the pause screen quits.
 	const string PlayNow = "wait 2\nclick 400 40\nwait 1\n";
@@ -43,27 +44,11 @@ public class ResultsTests {
 		Assert.DoesNotContain("texture [0,0 810x540] <leaderboard", s[2]);
 	}
 
-	/// <summary>Frames until the condition holds (fails after that many simulated seconds).</summary>
-	static void Until(Func<bool> condition, float seconds) {
-		float end = Time.realtimeSinceStartup + seconds;
-		while (!condition()) {
-			Assert.True(Time.realtimeSinceStartup < end, "timed out in scene " + Application.loadedLevel);
-			Engine.Frame();
-		}
-	}
-
-	static bool Shows(string texture) { return ScreenRecord.Items.Any(i => i.texture == texture); }
-
 	[Fact]
 	public void WonMissionShowsSuccessVideoThenScoreWhoseSubmitOpensTheNameEntry() {
 		// The start program in this process, for a player who has reached the exhaust port (easy): torpedoes fired
 		// with the port dead ahead, then the ship pulls up out of the trench.
-		Engine.Reset();
-		Resources.root = Path.Combine(ExampleRun.GamePart(), "Resources");
-		WWW.webRoot = Path.Combine(ExampleRun.GamePart(), "web");
-		PlayerPrefs.FilePath = ExampleRun.NewPrefs();
-		PlayerPrefs.SetInt("highestMissionLevelComplete", 5);
-		var host = new Example.Host(TextWriter.Null);
+		Example.Host host = InProcess(("highestMissionLevelComplete", 5));
 		foreach (string line in (PlayNow + "click 127 175\nclick 271 299\nclick 213 333").Split('\n')) host.Do(line);
 		Until(() => Application.loadedLevel == 3 && LaserManager.MODE == LaserManager.MODE_TORPEDOES && ExhaustPortManager.isPortInPlay, 40);
 		host.Do("down");

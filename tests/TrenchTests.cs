@@ -3,12 +3,10 @@
 // (a cannon's hits and score, a cannon firing back, a crash and the roll-in, the exhaust port missed, a finished
 // course unlocking the next mission). Runs are the start program's host in this process, so that the test can look
 // at the game's objects; the missions are played on easy.
-using System.Runtime.CompilerServices;
 using UnityEngine;
+using static ExampleRun;
 
-public class TrenchTests {
-	static string Root([CallerFilePath] string source = "") { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "..", "001_part")); }
-
+public class TrenchTests : InProcessTests {
 	static readonly string[] Missions = { "cannons", "obstacles", "han solo", "darth vader", "exhaust port" };
 
 	/// <summary>The clicks on the menu: Play Now, easy, the trench mission, Play.</summary>
@@ -20,29 +18,12 @@ public class TrenchTests {
 	/// the one asked for (or as given); the menu's clicks made, then frames until the mission is being played (the
 	/// controls tip gone).</summary>
 	static Example.Host Fly(string mission, int highestComplete = 6) {
-		Engine.Reset();
-		Resources.root = Path.Combine(Root(), "Resources");
-		WWW.webRoot = Path.Combine(Root(), "web");
-		PlayerPrefs.FilePath = ExampleRun.NewPrefs();
-		PlayerPrefs.SetInt("highestMissionLevelComplete", highestComplete);
-		var host = new Example.Host(TextWriter.Null);
-		foreach (string line in Menu(mission).Split('\n')) host.Do(line);
-		Until(() => Application.loadedLevel == 3 && GameEngine.GAME_STATE == GameEngine.GAME_STATE_IS_PLAYING && GameEngine.canDoUIUpdate
-			&& !ControlsDisplay.doShowControls, 20);
+		Example.Host host = ExampleRun.Fly(Menu(mission), ("highestMissionLevelComplete", highestComplete));
+		Assert.Equal(3, Application.loadedLevel);
 		return host;
 	}
 
-	/// <summary>Frames until the condition holds (fails after that many simulated seconds).</summary>
-	static void Until(Func<bool> condition, float seconds) {
-		float end = Time.realtimeSinceStartup + seconds;
-		while (!condition()) {
-			Assert.True(Time.realtimeSinceStartup < end, "timed out");
-			Engine.Frame();
-		}
-	}
-
 	static Transform Ship() { return XWingFlightControls.getInstance().transform; }
-	static bool Shows(string texture) { return ScreenRecord.Items.Any(i => i.texture == texture); }
 	/// <summary>The trench HUD's line: score, distance left, lives.</summary>
 	static string HudText() { return ScreenRecord.Items.Single(i => i.kind == "label" && i.rect.x == 574).text; }
 
@@ -77,18 +58,10 @@ public class TrenchTests {
 	}
 
 	[Fact]
-	public void ObstaclesMissionScoresTheObstaclesFlownOver() {
+	public void ObstaclesMissionScoresTheObstaclesFlownOverAndTakesTheKeys() {
 		Example.Host host = Fly("obstacles");
 		Assert.Equal(GameLevels.OBSTACLES, GameLevels.currentLevel);
-		host.Do("move 213 321"); // the mouse a little up: the ship climbs to the top of the trench, above the bars
-		Until(() => Ship().position.y > 15, 5);
-		Until(() => ScoreManager.currentScore >= 500, 20);
-		// Over a bar: in full (250) where under was the easy way, half (125) where under was the harder way.
-		Assert.Equal(0, ScoreManager.currentScore % 125);
-		Engine.Frame();
-		Assert.StartsWith(ScoreManager.currentScore.ToString("n0") + " ", HudText());
-
-		// The keys: Space brakes (the force slows time), C the cockpit view, P pauses.
+		// Still in the roll-in: Space brakes (the force slows time), C switches to the cockpit and back.
 		host.Do("keydown space");
 		Engine.Run(1);
 		Assert.Equal(0.7f, Time.timeScale, 3);
@@ -99,7 +72,15 @@ public class TrenchTests {
 		Assert.True(GameObject.Find("Cockpit_XWing").renderer.enabled);
 		host.Do("key c");
 		Assert.False(XWingFlightControls.getInstance().cockpitView);
-		host.Do("key p");
+
+		host.Do("move 213 321"); // the mouse a little up: the ship climbs to the top of the trench, above the bars
+		Until(() => Ship().position.y > 15, 5);
+		Until(() => ScoreManager.currentScore >= 500, 20);
+		// Over a bar: in full (250) where under was the easy way, half (125) where under was the harder way.
+		Assert.Equal(0, ScoreManager.currentScore % 125);
+		Engine.Frame();
+		Assert.StartsWith(ScoreManager.currentScore.ToString("n0") + " ", HudText());
+		host.Do("key p"); // P pauses
 		Assert.Equal(GameEngine.GAME_STATE_PAUSED, GameEngine.GAME_STATE);
 		Assert.True(Shows("pauseScreen"));
 	}
@@ -216,7 +197,6 @@ public class TrenchTests {
 		Transform ship = Ship();
 		obstacle.transform.position = ship.position + new Vector3(0, -obstacle.median, 5); // its bar across the ship's way
 		obstacle.enableColliders();
-		Engine.Frame();
 		Until(() => xm.isDead, 1);
 		Assert.Equal(2, xm.xwingLives);
 		Assert.Equal("obstacle_colliders", xm.lastCollider.name);
@@ -251,8 +231,7 @@ public class TrenchTests {
 		Assert.True(PlayerPrefs.HasKey("missionScore0"));
 		Engine.Frame();
 		Assert.True(Shows("missionLevelComplete"));
-		string screen = ExampleRun.Run("wait 2\nclick 400 40\nwait 1\nscreen", PlayerPrefs.FilePath,
-			new Dictionary<string, string> { ["RESOURCES_ROOT"] = Resources.root, ["WEB_ROOT"] = WWW.webRoot });
+		string screen = ExampleRun.Run("wait 2\nclick 400 40\nwait 1\nscreen", PlayerPrefs.FilePath); // the next start
 		Assert.Contains("texture [208,214 127x20] <obstacles-btn-deselected>", screen); // no longer locked
 		Assert.Contains("<han-solo-btn-locked>", screen);
 	}
