@@ -39,6 +39,8 @@ namespace UnityEngine {
 	public class AudioSource : Behaviour {
 		/// <summary>Raised when a source starts sounding (Play, PlayOneShot), so the host can show what plays.</summary>
 		public static event Action<AudioSource, AudioClip> OnPlay;
+		/// <summary>Engine.Reset: the host that listened has ended.</summary>
+		internal static void Reset() { OnPlay = null; }
 
 		AudioClip clipValue;
 		float pitchValue = 1f;

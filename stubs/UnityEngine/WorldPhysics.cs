@@ -183,6 +183,7 @@ namespace UnityEngine {
 		internal static void Reset() {
 			Physics.Reset();
 			AudioListener.volume = 1f;
+			AudioSource.Reset();
 		}
 	}
 
