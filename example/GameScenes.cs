@@ -296,11 +296,21 @@ namespace Example {
 			return tie;
 		}
 
+		/// <summary>The helmet a downed TIE may drop: it spins, and the ship flying through it thumps and scores (TiePilot).</summary>
+		static GameObject GameHelmet() {
+			GameObject helmet = Engine.MakePrefab(GameModel("TiePilotHelmet", null, Vector3.zero, new Vector3(2, 2, 2)));
+			BoxCollider box = Add<BoxCollider>(helmet);
+			box.size = new Vector3(2, 2, 2);
+			box.isTrigger = true;
+			Add<TiePilot>(helmet).thump = GameSound("thump", helmet, "thump");
+			return helmet;
+		}
+
 		/// <summary>Scenes 1 and 2: the TIE fighters, their flight manager and the dog fight's manager; scene 2 adds the
 		/// surface plane under the ship.</summary>
 		static void DogFight(int n, GameObject ship) {
 			Add<DogFightGameManager>(Obj("DogFightGameManager"));
-			GameObject helmet = Engine.MakePrefab(GameModel("TiePilotHelmet", null, Vector3.zero, new Vector3(2, 2, 2)));
+			GameObject helmet = GameHelmet();
 			Obj("DarthTieFighter_parent");
 			TieFlightManager tfm = Add<TieFlightManager>(Obj("TieFlightManager"));
 			tfm.tieFighter = GameTie("tieFighter", helmet);

@@ -69,7 +69,8 @@ namespace Example {
 					Engine.Frame();
 					break;
 				case "axis":
-					Input.SetAxis(w[1], F(w[2]));
+					// The axis names hold spaces (Mouse X): the name is every word up to the value, the last one.
+					Input.SetAxis(string.Join(" ", w, 1, w.Length - 2), F(w[w.Length - 1]));
 					break;
 				case "type":
 					Input.TypeText(line.Trim().Substring(4).TrimStart());

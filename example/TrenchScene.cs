@@ -142,7 +142,7 @@ namespace Example {
 			Add<BackWall>(wall);
 
 			// The TIE fighters of the Han Solo level.
-			GameObject helmet = Engine.MakePrefab(GameModel("TiePilotHelmet", null, Vector3.zero, new Vector3(2, 2, 2)));
+			GameObject helmet = GameHelmet();
 			TieFlightManager tfm = Add<TieFlightManager>(Obj("TieFlightManager"));
 			tfm.tieFighter = GameTie("tieFighter", helmet);
 			tfm.darthTieFighter = GameTie("DarthTieFighter", helmet);

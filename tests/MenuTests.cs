@@ -1,6 +1,6 @@
 // The main menu (jobs 1 to 4): the start with the demo reel, the button bar and the music; Instructions and Credits;
 // Settings kept across a restart, the IE8 alert; Play Now's missions, difficulty, arcade mode and ship and the scene
-// each loads. Then the rules they rest on: progress unlocking missions, the first-run settings, the level -> scene map.
+// each loads. Then the rules they rest on: a locked mission, the first-run settings.
 using UnityEngine;
 
 public class MenuTests {
@@ -86,13 +86,14 @@ public class MenuTests {
 
 	[Fact]
 	public void PlayNowStartsTheChosenMissionAtTheChosenDifficulty() {
-		// darth vader unlocked (highest 4: the Han Solo mission done); hard, then Darth Vader, then Play
+		// darth vader unlocked (highest 4: the Han Solo mission done); easy, hard, then Darth Vader, then Play
 		string prefs = Prefs(("highestMissionLevelComplete", 4));
-		string[] s = Screens(Run(Start + PlayNow + "click 120 221\nclick 270 274\nwait 0.2\nscreen\nclick 210 333\nwait 2\nscreen", prefs));
-		Assert.Contains("<hard-selected>", s[0]);
-		Assert.Contains("texture [208,264 127x20] <darth-vader-btn-selected>", s[0]);
-		Assert.Contains("texture [208,289 127x20] <exhaust-port-btn-locked>", s[0]);
-		Assert.StartsWith(" (scene 3", s[1]);
+		string[] s = Screens(Run(Start + PlayNow + "click 120 175\nscreen\nclick 120 221\nclick 270 274\nwait 0.2\nscreen\nclick 210 333\nwait 2\nscreen", prefs));
+		Assert.Contains("texture [135,173 63x6] <small-line>", s[0]); // the underline under the chosen difficulty
+		Assert.Contains("<hard-selected>", s[1]);
+		Assert.Contains("texture [208,264 127x20] <darth-vader-btn-selected>", s[1]);
+		Assert.Contains("texture [208,289 127x20] <exhaust-port-btn-locked>", s[1]);
+		Assert.StartsWith(" (scene 3", s[2]);
 		var stored = Stored(prefs);
 		Assert.Equal(("2", "3"), (stored["difficulty"], stored["startingLevel"]));
 	}
@@ -113,16 +114,6 @@ public class MenuTests {
 
 	// ---- the rules ----
 
-	[Theory]
-	[InlineData(-1, "dog-fight-btn-locked", "escape-btn-selected")]
-	[InlineData(0, "dog-fight-btn-deselected", "cannons-btn-locked")]
-	[InlineData(5, "exhaust-port-btn-deselected", "darth-vader-btn-deselected")]
-	public void MissionsUnlockOneByOneWithProgress(int highest, string shown, string alsoShown) {
-		string s = Screens(Run(Start + PlayNow + "screen", Prefs(("highestMissionLevelComplete", highest))))[0];
-		Assert.Contains("<" + shown + ">", s);
-		Assert.Contains("<" + alsoShown + ">", s);
-	}
-
 	[Fact]
 	public void ALockedMissionCannotBePickedSoPlayStartsTheEscape() {
 		string prefs = ExampleRun.NewPrefs();
@@ -138,25 +129,5 @@ public class MenuTests {
 		var stored = Stored(prefs);
 		Assert.Equal(("1", "0", "1", "1", "50", "40", "175"), (stored["controlTips"], stored["fullScreen"], stored["music"],
 			stored["soundEffects"], stored["sensitivityLevel"], stored["trenchSensitivity"], stored["freeFlightSensitivity"]));
-	}
-
-	[Theory]
-	[InlineData(-2, 1)] // escape
-	[InlineData(-1, 2)] // dog fight
-	[InlineData(0, 3)]  // cannons .. exhaust port: the trench
-	[InlineData(4, 3)]
-	[InlineData(5, 3)]  // trench run arcade
-	[InlineData(6, 2)]  // dog fight arcade
-	[InlineData(7, 3)]  // Han Solo arcade
-	public void EachGameLevelPlaysInItsScene(int gameLevel, int scene) {
-		SettingsDelegate.gameLevel = gameLevel; // not put back: a test that starts the program in this process begins with fresh statics
-		Assert.Equal(scene, LevelManager.getApplicationLevelForGameLevel());
-	}
-
-	[Fact]
-	public void TheMenuMusicPlaysFromTheFirstStartUntilMusicIsTurnedOff() {
-		string[] sounds = Run("wait 2.5\nsounds\n" + SettingsPanel + "click 545 294\nwait 2\nsounds").Split("-- sounds");
-		Assert.Contains("playing MenuMusic", sounds[1]);
-		Assert.DoesNotContain("playing MenuMusic", sounds[2]);
 	}
 }

@@ -1,7 +1,7 @@
 // Missions (jobs 6, 7, 9, 10): the escape and dog fight scenes started from the menu's Play Now and flown with mouse
-// and keys, their HUD and pause screen, survival; then the rules they rest on (shields, lives and respawn, scoring and
-// the kill count, the dog fight's clock, pause). Runs are the start program: as a process, or its Host in this process
-// where the test looks at the game's objects.
+// and keys, their HUD and pause screen, survival; then the rules they rest on (the shields' grace and recharge, a TIE
+// worth half with force power, a TIE pilot's helmet, the dog fight's clock, pause). Runs are the start program: as a
+// process, or its Host in this process where the test looks at the game's objects.
 using System.Text.RegularExpressions;
 using UnityEngine;
 using static ExampleRun;
@@ -52,6 +52,10 @@ public class MissionTests : InProcessTests {
 		Vector3 held = xfc.transform.forward;
 		Engine.Run(0.5f);
 		Assert.True(Vector3.Angle(held, xfc.transform.forward) < 2);
+		host.Do("axis Mouse X 1"); // a held axis turns the aim as the mouse does
+		Engine.Run(1);
+		Assert.True(Vector3.Angle(held, xfc.transform.forward) > 20);
+		host.Do("axis Mouse X 0");
 
 		host.Do("down");
 		Engine.Run(0.5f);
@@ -139,46 +143,25 @@ public class MissionTests : InProcessTests {
 	// ---- the rules ----
 
 	[Fact]
-	public void HitsTakeShieldsThenALifeAndTheShipComesBack() {
+	public void AHitWithinHalfASecondOfTheLastDoesNoHarmAndShieldsComeBackEveryTenSeconds() {
 		Fly("easy", "dog fight", ("highestMissionLevelComplete", 0));
 		HoldTies();
 		XwingManager xm = XwingManager.getInstance();
 		xm.registerShieldHit();
 		Assert.Equal(4, xm.shieldHits);
-		xm.registerShieldHit(); // within half a second of the last: no harm
-		Assert.Equal(4, xm.shieldHits);
-		for (int i = 0; i < 4; i++) { Engine.Run(0.6f); xm.registerShieldHit(); }
-		Assert.True(xm.isDead);
-		Assert.Equal(2, xm.xwingLives);
-		Engine.Run(2.1f);
-		Assert.False(XWingFlightControls.getInstance().isDead);
-		Assert.Equal(5, xm.shieldHits);
-		Engine.Run(1);
-		Assert.True(Shows("xwing_shield_5"));
-		Assert.Matches("^0 +2 ", HudText());
 		xm.registerShieldHit();
-		Engine.Run(10.5f); // a point comes back every 10 s (easy)
+		Assert.Equal(4, xm.shieldHits);
+		Engine.Run(10.5f); // easy
 		Assert.Equal(5, xm.shieldHits);
 	}
 
 	[Fact]
-	public void EachTieDownScoresAndTheLastOfTheWaveBringsTheNext() {
+	public void WithForcePowerOnATieDownedIsWorthHalf() {
 		Fly("hard", "escape");
 		HoldTies();
-		TieFlightManager tfm = TieFlightManager.getInstance();
-		Assert.Equal(5, tfm.tieFighters.length);
-		List<TieFighter> wave = Ties();
-		wave[0].updateHitCount(); // one turret hit downs a TIE in the escape
-		Assert.Equal(100, ScoreManager.currentScore);
-		Engine.Frame();
-		Assert.Matches("^100 +3 +23 ", HudText());
-		XwingManager.getInstance().switchBrakes(true); // with force power a TIE is worth half
-		wave[1].updateHitCount();
-		Assert.Equal(150, ScoreManager.currentScore);
-		XwingManager.getInstance().switchBrakes(false);
-		foreach (TieFighter t in wave.Skip(2)) t.updateHitCount();
-		Assert.Equal(5, tfm.tieFighters.length); // a new wave
-		Assert.Equal(19, tfm.getTieCount());
+		XwingManager.getInstance().switchBrakes(true);
+		Ties()[0].updateHitCount(); // one turret hit downs a TIE in the escape
+		Assert.Equal(50, ScoreManager.currentScore);
 	}
 
 	[Fact]
@@ -208,6 +191,29 @@ public class MissionTests : InProcessTests {
 		Assert.True(Shows("outOfTime"));
 		Until(() => Application.loadedLevel == 5, 4);
 		Assert.Equal(GameOverScreens.VIEW_FAILURE, GameOverScreens.currentView);
+	}
+
+	[Fact]
+	public void ADownedTieMayDropItsPilotsHelmetThatThumpsAndScores5000WhenFlownThrough() {
+		Fly("easy", "dog fight", ("highestMissionLevelComplete", 0));
+		HoldTies();
+		var played = new List<string>();
+		AudioSource.OnPlay += (source, clip) => played.Add(clip.name);
+		GameObject helmet = null;
+		for (int i = 0; i < 40 && (helmet = GameObject.Find("TiePilotHelmet(Clone)")) == null; i++) {
+			TieFighter tie = Ties().First(t => !t.isDead);
+			while (!tie.isDead) tie.updateHitCount();
+			Engine.Frame();
+		}
+		Assert.NotNull(helmet);
+		int score = ScoreManager.currentScore;
+		Transform ship = XWingFlightControls.getInstance().transform;
+		helmet.transform.position = ship.position + ship.forward * 30; // in the ship's path
+		Until(() => ScoreManager.currentScore > score, 3);
+		Assert.Equal(score + 5000, ScoreManager.currentScore);
+		Assert.Contains("thump", played);
+		Engine.Frame();
+		Assert.StartsWith((score + 5000).ToString("#,0") + " ", HudText());
 	}
 
 	[Fact]

@@ -126,6 +126,8 @@ public class PhoneTests : InProcessTests {
 		game.Click(list, PlayWithMouse);
 		game.Until(s => Has(s, Listed) && !Has(s, PlayWithMouse), "the phone released, still listed");
 		phone.Prints("game stopped answering");
+		game.Program.Say("wait 1"); // the game takes the phone back a second after letting it go
+		Connect(game, phone); // chosen again while it still runs, it connects again
 	}
 
 	/// <summary>The start program in this process, so that the ship, its guns, brakes and view can be read; it is

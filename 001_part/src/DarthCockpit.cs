@@ -208,7 +208,7 @@ public class DarthCockpit : MonoBehaviour {
 	
 	
 	/// <summary>
-	/// alpha is never changed here, so the tip is drawn with whatever value the field holds.
+	/// Draws the tip with the alpha that show() sets.
 	/// </summary>
 	public void OnGUI () {
 	    Color tempColor = GUI.color;

@@ -27,8 +27,9 @@ using UnityServer.Util;
 class Phone : ISocketListener
 {
 	const int GAME_PING_PORT = 9050, GAME_BROADCAST_PORT = 9051, SEND_PERIOD = 50;
-	// Without an echo for as long as the game keeps a silent phone, the game has dropped it; it then waits for a new ACK.
-	static readonly int ECHO_TIMEOUT = ObtaNo.MAX_KEEPALIVE_TIMER;
+	// Without an echo for most of the second in which the game drops a phone it lets go (ObtaNoDetection.
+	// ReleaseControllingDevice), the game has let it go; it then waits for a new ACK before that second ends.
+	static readonly int ECHO_TIMEOUT = 700;
 
 	readonly string id, name;
 	readonly BMAddress address;
