@@ -133,7 +133,7 @@ public class ArcadeTests : InProcessTests {
 			Assert.Equal(3 - 0.075f * sub, dfa.getLevelDuration(), 4); // minutes
 			Assert.Equal(Math.Min(sub + 2, 5), XwingManager.getInstance().xwingLives); // a life more a wave, five at most
 		}
-		while (dfa.getNextLevel() < 27) { }
+		for (int i = 0; i < 30 && dfa.getNextLevel() < 27; i++) { }
 		Assert.Equal(1f, dfa.getLevelDuration()); // the shortest wave: from now on the waves grow by one
 		dfgm.updateMultipliersInArcadeLevel();
 		dfgm.updateMultipliersInArcadeLevel();

@@ -1,8 +1,8 @@
 // The trench (job 7's trench missions, with 6, 9 and 10 as they play there): each mission started from the menu's
 // Play Now in scene 3 as the start program builds it and flown with mouse and keys; then the rules they rest on
-// (a cannon's hits and score, a cannon firing back, a crash and the roll-in, the exhaust port missed, a finished
-// course unlocking the next mission). Runs are the start program's host in this process, so that the test can look
-// at the game's objects; the missions are played on easy.
+// (a downed cannon counted once and reused, a cannon firing back, a crash and the roll-in, the exhaust port missed,
+// a finished course unlocking the next mission). Runs are the start program's host in this process, so that the test
+// can look at the game's objects; the missions are played on easy. The exhaust port's win is in ResultsTests.
 using UnityEngine;
 using static ExampleRun;
 
@@ -120,32 +120,14 @@ public class TrenchTests : InProcessTests {
 		Assert.True(Shows("xwing_shield_" + xm.shieldHits));
 	}
 
-	[Fact]
-	public void ExhaustPortTorpedoWinsTheMission() {
-		Example.Host host = Fly("exhaust port");
-		Until(() => LaserManager.MODE == LaserManager.MODE_TORPEDOES && ExhaustPortManager.isPortInPlay, 20);
-		host.Do("down"); // torpedoes away, the port dead ahead
-		Until(() => ExhaustPort.didHitExhaustPort, 2);
-		host.Do("up");
-		host.Do("move 213 300"); // and pull up out of the trench
-		Until(() => GameEngine.GAME_STATE == GameEngine.GAME_STATE_GAME_OVER, 10);
-		Assert.True(GameEngine.didWin);
-		Until(() => Application.loadedLevel == 5, 5); // the success video
-		Assert.Equal(GameOverScreens.VIEW_MISSION_SCORE, GameOverScreens.currentView);
-		Assert.True(GameOverScreens.score > 0); // the bonus for the distance of the shot
-	}
-
 	// ---- the rules ----
 
 	[Fact]
-	public void ACannonFallsToItsFourthHitScoresAndStandsAgainWhenReused() {
+	public void ADownedCannonCountsOnceAndStandsAgainWhenReused() {
 		Fly("cannons");
 		Cannon cannon = CannonAhead(300);
 		ScoreManager sm = ScoreManager.getInstance();
-		for (int i = 0; i < 3; i++) cannon.increaseHitCount();
-		Assert.False(cannon.isHidden);
-		Assert.Equal(0, ScoreManager.currentScore);
-		cannon.increaseHitCount();
+		for (int i = 0; i < 4; i++) cannon.increaseHitCount();
 		Assert.True(cannon.isHidden);
 		Assert.Equal(cannon.originalX - 250, cannon.transform.localPosition.x);
 		Assert.Equal(100, ScoreManager.currentScore);

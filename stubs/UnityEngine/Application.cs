@@ -4,7 +4,6 @@ namespace UnityEngine {
 		public static bool isPlaying = true;
 		public static bool isEditor { get { return false; } }
 		public static int loadedLevel;
-		public static string loadedLevelName { get { return Engine.LevelName(loadedLevel); } }
 
 		/// <summary>Loads the level at the end of the frame (Engine.LoadScene asks the host to build it).</summary>
 		public static void LoadLevel(int index) { Engine.pendingLevel = index; }
@@ -13,12 +12,6 @@ namespace UnityEngine {
 			if (index < 0) Debug.LogError("Level '" + name + "' couldn't be loaded because it has not been added to the build settings.");
 			else LoadLevel(index);
 		}
-		public static AsyncOperation LoadLevelAsync(int index) {
-			var op = new AsyncOperation();
-			Engine.loadOperations.Add(op);
-			LoadLevel(index);
-			return op;
-		}
 		public static AsyncOperation LoadLevelAsync(string name) {
 			var op = new AsyncOperation();
 			Engine.loadOperations.Add(op);
@@ -26,7 +19,6 @@ namespace UnityEngine {
 			return op;
 		}
 		public static bool CanStreamedLevelBeLoaded(int levelIndex) { return true; }
-		public static bool CanStreamedLevelBeLoaded(string levelName) { return true; }
 		public static float GetStreamProgressForLevel(int levelIndex) { return 1f; }
 		public static float GetStreamProgressForLevel(string levelName) { return 1f; }
 
@@ -34,7 +26,6 @@ namespace UnityEngine {
 		public static void ExternalCall(string functionName, params object[] args) {
 			Debug.Log("ExternalCall " + functionName + "(" + string.Join(", ", args) + ")");
 		}
-		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
 		/// <summary>Sends OnApplicationQuit to every script, then isPlaying turns false.</summary>
 		public static void Quit() {
 			Engine.SendToAll("OnApplicationQuit");

@@ -8,8 +8,6 @@ namespace UnityEngine {
 
 	public sealed class Coroutine : YieldInstruction {
 		internal MonoBehaviour owner;
-		internal IEnumerator routine;
-		internal string methodName;
 		/// <summary>Nested IEnumerators yielded by the routine: the top one runs.</summary>
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object waitingFor;
@@ -30,7 +28,5 @@ namespace UnityEngine {
 	/// <summary>A level loading in the background (Application.LoadLevelAsync): done once the level is loaded at the end of the frame.</summary>
 	public class AsyncOperation : YieldInstruction {
 		public bool isDone { get; internal set; }
-		public float progress { get { return isDone ? 1f : 0.9f; } }
-		public int priority { get; set; }
 	}
 }

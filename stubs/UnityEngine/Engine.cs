@@ -13,7 +13,7 @@ namespace UnityEngine {
 		/// <summary>The host builds scene n with new GameObjects and AddComponent. Awake and OnEnable of what it adds run
 		/// once it returns, so the fields it sets count as inspector values.</summary>
 		public static Action<int> sceneBuilder;
-		/// <summary>Scene names by index, for Application.LoadLevel(string) and loadedLevelName.</summary>
+		/// <summary>Scene names by index, for Application.LoadLevel(string).</summary>
 		public static string[] levelNames = new string[0];
 		/// <summary>Exceptions thrown by scripts during messages, coroutines and Invoke (logged, and the loop goes on, as in the engine).</summary>
 		public static readonly List<Exception> errors = new List<Exception>();
@@ -41,11 +41,11 @@ namespace UnityEngine {
 			public Invocation(MonoBehaviour target, string method, float time, float rate) { this.target = target; this.method = method; this.time = time; this.rate = rate; }
 		}
 
-		/// <summary>Destroys every object not kept by DontDestroyOnLoad, sets Application.loadedLevel = n, calls sceneBuilder(n),
+		/// <summary>Destroys every scene object, sets Application.loadedLevel = n, calls sceneBuilder(n),
 		/// then Awake/OnEnable for what it built, then OnLevelWasLoaded(n) to every script.</summary>
 		public static void LoadScene(int n) {
 			foreach (GameObject go in SceneObjects())
-				if (go.transform.parentTransform == null && !go.dontDestroyOnLoad) DestroyNow(go);
+				if (go.transform.parentTransform == null) DestroyNow(go);
 			Application.loadedLevel = n;
 			awaitingAwake = new List<Component>();
 			try {
@@ -165,7 +165,6 @@ namespace UnityEngine {
 			World.Reset();
 		}
 
-		internal static string LevelName(int index) { return index >= 0 && index < levelNames.Length ? levelNames[index] : null; }
 		internal static int LevelIndex(string name) { return Array.IndexOf(levelNames, name); }
 
 		/// <summary>Scene objects: every GameObject not destroyed and not in a prefab tree.</summary>
@@ -317,7 +316,7 @@ namespace UnityEngine {
 				Fail(e);
 				return null;
 			}
-			if (startCoroutine && result is IEnumerator && c is MonoBehaviour) StartCoroutine((MonoBehaviour)c, (IEnumerator)result, name);
+			if (startCoroutine && result is IEnumerator && c is MonoBehaviour) StartCoroutine((MonoBehaviour)c, (IEnumerator)result);
 			return result;
 		}
 
@@ -328,8 +327,8 @@ namespace UnityEngine {
 
 		// ---- coroutines ----
 
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName) {
-			var co = new Coroutine { owner = owner, routine = routine, methodName = methodName };
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine) {
+			var co = new Coroutine { owner = owner };
 			co.stack.Push(routine);
 			coroutines.Add(co);
 			Step(co);

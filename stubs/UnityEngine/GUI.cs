@@ -63,7 +63,7 @@ namespace UnityEngine {
 		}
 
 		/// <summary>Called by the player loop before the OnGUI pass: resets the GUI state, starts the screen
-		/// record and puts on it every enabled GUITexture and GUIText of an active object, back to front.</summary>
+		/// record and puts on it every enabled GUITexture of an active object, back to front.</summary>
 		public static void BeginFrame() {
 			color = new Color(1, 1, 1, 1);
 			depth = 0;

@@ -11,7 +11,6 @@ namespace UnityEngine {
 	public partial class GameObject : Object {
 		internal readonly List<Component> components = new List<Component>();
 		internal bool activeFlag = true;
-		internal bool dontDestroyOnLoad;
 		/// <summary>Set on the root of a prefab (Engine.MakePrefab): its tree is not part of the scene.</summary>
 		internal bool isPrefab;
 		Transform transformComponent;
@@ -98,7 +97,6 @@ namespace UnityEngine {
 			foreach (Component c in components) if (type.IsInstanceOfType(c) && IsAlive(c)) list.Add(c);
 			return list.ToArray();
 		}
-		public T[] GetComponents<T>() where T : class { return Array.ConvertAll(GetComponents(typeof(T)), c => c as T); }
 
 		public Component GetComponentInChildren(Type type) {
 			if (!activeFlag) return null;
@@ -110,16 +108,11 @@ namespace UnityEngine {
 			}
 			return null;
 		}
-		public T GetComponentInChildren<T>() where T : class { return GetComponentInChildren(typeof(T)) as T; }
 		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive) {
 			var list = new List<Component>();
 			CollectInChildren(type, includeInactive, list);
 			return list.ToArray();
-		}
-		public T[] GetComponentsInChildren<T>() where T : class { return GetComponentsInChildren<T>(false); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : class {
-			return Array.ConvertAll(GetComponentsInChildren(typeof(T), includeInactive), c => c as T);
 		}
 		void CollectInChildren(Type type, bool includeInactive, List<Component> list) {
 			if (!activeFlag && !includeInactive) return;
@@ -127,10 +120,8 @@ namespace UnityEngine {
 			foreach (Transform child in transform.children) child.gameObject.CollectInChildren(type, includeInactive, list);
 		}
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null, false, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, true, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { SendMessage(methodName, value, true, options); }
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, false, options); }
 		internal bool SendMessage(string methodName, object value, bool hasValue, SendMessageOptions options) {
 			bool received = false;
 			if (activeFlag && IsAlive(this))
@@ -139,33 +130,6 @@ namespace UnityEngine {
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver! (" + name + ")");
 			return received;
-		}
-
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, false, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, true, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { BroadcastMessage(methodName, parameter, true, options); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, false, options); }
-		void BroadcastMessage(string methodName, object value, bool hasValue, SendMessageOptions options) {
-			if (!Broadcast(methodName, value, hasValue) && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver! (" + name + ")");
-		}
-		bool Broadcast(string methodName, object value, bool hasValue) {
-			bool received = SendMessage(methodName, value, hasValue, SendMessageOptions.DontRequireReceiver);
-			foreach (Transform child in transform.children.ToArray())
-				if (child.gameObject.Broadcast(methodName, value, hasValue)) received = true;
-			return received;
-		}
-
-		public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, false, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, true, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { SendMessageUpwards(methodName, value, true, options); }
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, false, options); }
-		void SendMessageUpwards(string methodName, object value, bool hasValue, SendMessageOptions options) {
-			bool received = false;
-			for (Transform t = transform; t != null; t = t.parent)
-				if (t.gameObject.SendMessage(methodName, value, hasValue, SendMessageOptions.DontRequireReceiver)) received = true;
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessageUpwards " + methodName + " has no receiver! (" + name + ")");
 		}
 
 		/// <summary>The active object of that name; a name with '/' is a path of names down the hierarchy ('/' first: from a root).</summary>
@@ -185,11 +149,6 @@ namespace UnityEngine {
 				return go;
 			}
 			return null;
-		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-		public static GameObject FindGameObjectWithTag(string tag) {
-			GameObject[] all = FindGameObjectsWithTag(tag);
-			return all.Length > 0 ? all[0] : null;
 		}
 		public static GameObject[] FindGameObjectsWithTag(string tag) {
 			var list = new List<GameObject>();

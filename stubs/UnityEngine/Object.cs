@@ -35,11 +35,6 @@ namespace UnityEngine {
 		public static void Destroy(Object obj, float t) {
 			if (IsAlive(obj)) Engine.pendingDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
 		}
-		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
-		public static void DontDestroyOnLoad(Object target) {
-			GameObject go = target as GameObject ?? (target is Component ? ((Component)target).gameObject : null);
-			if (go != null) go.transform.root.gameObject.dontDestroyOnLoad = true;
-		}
 
 		public static Object FindObjectOfType(Type type) {
 			Object[] all = FindObjectsOfType(type);

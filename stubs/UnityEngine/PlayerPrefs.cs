@@ -56,8 +56,6 @@ namespace UnityEngine {
 		}
 
 		public static bool HasKey(string key) { return Get(key) != null; }
-		public static void DeleteKey(string key) { lock (sync) { Values.Remove(key); Save(); } }
-		public static void DeleteAll() { lock (sync) { Values.Clear(); Save(); } }
 
 		public static void SetString(string key, string value) { Set(key, value ?? ""); }
 		public static void SetInt(string key, int value) { Set(key, value.ToString(CultureInfo.InvariantCulture)); }

@@ -11,10 +11,7 @@ namespace UnityEngine {
 		public static float fixedDeltaTime = 0.02f;
 
 		public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : frameDelta; } }
-		public static float smoothDeltaTime { get { return frameDelta; } }
 		public static float time { get { return inFixedStep ? fixedClock : scaledTime; } }
-		public static float unscaledDeltaTime { get { return Engine.frameStep; } }
-		public static float unscaledTime { get { return unscaled; } }
 		public static float realtimeSinceStartup { get { return unscaled; } }
 		public static int frameCount { get { return frames; } }
 

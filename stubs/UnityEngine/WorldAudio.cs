@@ -44,8 +44,8 @@ namespace UnityEngine {
 
 		AudioClip clipValue;
 		float pitchValue = 1f;
-		public float volume = 1f, minDistance = 1f, maxDistance = 500f, rolloffFactor = 1f, minVolume, maxVolume = 1f;
-		public bool loop, mute, playOnAwake = true;
+		public float volume = 1f, rolloffFactor = 1f, maxVolume = 1f;
+		public bool loop, playOnAwake = true;
 		[NonSerialized] bool playing;
 		[NonSerialized] float startClock, position;
 		/// <summary>When each one-shot still sounding ends (unscaled time).</summary>
@@ -96,11 +96,6 @@ namespace UnityEngine {
 			playing = true;
 			startClock = Clock;
 			if (OnPlay != null) OnPlay(this, clipValue);
-		}
-		/// <summary>Plays after a delay given in samples at 44.1 kHz.</summary>
-		public void Play(ulong delay) {
-			Play();
-			if (playing) startClock = Clock + delay / 44100f;
 		}
 		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
 		/// <summary>Plays the clip over whatever the source plays; it counts in isPlaying until it ends.</summary>

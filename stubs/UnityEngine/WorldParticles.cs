@@ -7,7 +7,7 @@ using System.Collections.Generic;
 namespace UnityEngine {
 	public struct Particle {
 		public Vector3 position, velocity;
-		public float energy, startEnergy, size, rotation, angularVelocity;
+		public float energy, startEnergy, size;
 		public Color color;
 	}
 
@@ -22,15 +22,7 @@ namespace UnityEngine {
 
 		public bool enabled { get { return enabledFlag; } set { enabledFlag = value; } }
 		public int particleCount { get { return live.Count; } }
-		/// <summary>A copy of the live particles; setting it replaces them (those without energy are dropped).</summary>
-		public Particle[] particles {
-			get { return live.ToArray(); }
-			set { live.Clear(); foreach (Particle p in value) if (p.energy > 0f) live.Add(p); }
-		}
-		public void ClearParticles() { live.Clear(); }
 
-		/// <summary>Emits between minEmission and maxEmission particles at once.</summary>
-		public void Emit() { Emit((int)Random.Range(minEmission, maxEmission)); }
 		/// <summary>Emits particles at the emitter with its velocities, energies and sizes.</summary>
 		public void Emit(int count) {
 			for (int i = 0; i < count; i++) {
@@ -114,13 +106,5 @@ namespace UnityEngine {
 	public class ParticleAnimator : Component {
 		/// <summary>Destroys the object once it has had particles and they are all gone.</summary>
 		public bool autodestruct;
-	}
-
-	public partial class Component {
-		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
-	}
-
-	public partial class GameObject {
-		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
 	}
 }

@@ -9,7 +9,6 @@ namespace UnityEngine {
 
 	public struct LayerMask {
 		int mask;
-		public int value { get { return mask; } set { mask = value; } }
 		public static implicit operator int(LayerMask m) { return m.mask; }
 		public static implicit operator LayerMask(int i) { LayerMask m; m.mask = i; return m; }
 	}
@@ -97,17 +96,6 @@ namespace UnityEngine {
 			if (body != null && body.gameObject != go) body.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
 		}
 
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) {
-			RaycastHit hit;
-			return Raycast(origin, direction, out hit, distance, layerMask);
-		}
-		public static bool Raycast(Ray ray, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) {
-			RaycastHit hit;
-			return Raycast(ray.origin, ray.direction, out hit, distance, layerMask);
-		}
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) {
-			return Raycast(ray.origin, ray.direction, out hitInfo, distance, layerMask);
-		}
 		/// <summary>The nearest collider box the ray enters within distance (a box the ray starts inside is not hit, as in the engine).</summary>
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) {
 			hitInfo = new RaycastHit();
@@ -124,10 +112,6 @@ namespace UnityEngine {
 			return found;
 		}
 
-		public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers) {
-			RaycastHit hit;
-			return Linecast(start, end, out hit, layerMask);
-		}
 		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers) {
 			return Raycast(start, end - start, out hitInfo, (end - start).magnitude, layerMask);
 		}
@@ -191,8 +175,6 @@ namespace UnityEngine {
 		public Vector3 point, normal;
 		public float distance;
 		public Collider collider;
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 	}
 
 	public struct ContactPoint {
@@ -211,23 +193,17 @@ namespace UnityEngine {
 			contacts = new ContactPoint[] { new ContactPoint { point = point, normal = normal, thisCollider = self, otherCollider = other } };
 		}
 		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
-		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
 	}
 
 	public class Rigidbody : Component {
 		public Vector3 velocity, angularVelocity;
 		public float mass = 1f, drag, angularDrag = 0.05f, maxAngularVelocity = 7f;
 		public bool useGravity = true, isKinematic, freezeRotation;
-		[NonSerialized] Vector3 force, acceleration, impulse, velocityChange, torque, angularImpulse, angularVelocityChange, angularAcceleration;
-		[NonSerialized] bool sleeping;
+		[NonSerialized] Vector3 force, acceleration, impulse, velocityChange;
 
 		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
-		public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z), ForceMode.Force); }
-		public void AddForce(float x, float y, float z, ForceMode mode) { AddForce(new Vector3(x, y, z), mode); }
 		/// <summary>Gathered and applied at the next physics step, as in the engine.</summary>
 		public void AddForce(Vector3 force, ForceMode mode) {
-			sleeping = false;
 			if (mode == ForceMode.Force) this.force += force;
 			else if (mode == ForceMode.Acceleration) acceleration += force;
 			else if (mode == ForceMode.Impulse) impulse += force;
@@ -235,33 +211,10 @@ namespace UnityEngine {
 		}
 		public void AddRelativeForce(Vector3 force) { AddForce(transform.TransformDirection(force), ForceMode.Force); }
 		public void AddRelativeForce(Vector3 force, ForceMode mode) { AddForce(transform.TransformDirection(force), mode); }
-		public void AddRelativeForce(float x, float y, float z) { AddRelativeForce(new Vector3(x, y, z)); }
-		public void AddRelativeForce(float x, float y, float z, ForceMode mode) { AddRelativeForce(new Vector3(x, y, z), mode); }
-
-		/// <summary>Torque turns the body as if its inertia were its mass about every axis (plain stand-in).</summary>
-		public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
-		public void AddTorque(float x, float y, float z) { AddTorque(new Vector3(x, y, z), ForceMode.Force); }
-		public void AddTorque(Vector3 torque, ForceMode mode) {
-			sleeping = false;
-			if (mode == ForceMode.Force) this.torque += torque;
-			else if (mode == ForceMode.Acceleration) angularAcceleration += torque;
-			else if (mode == ForceMode.Impulse) angularImpulse += torque;
-			else angularVelocityChange += torque;
-		}
-		public void AddRelativeTorque(Vector3 torque) { AddTorque(transform.TransformDirection(torque), ForceMode.Force); }
-		public void AddRelativeTorque(Vector3 torque, ForceMode mode) { AddTorque(transform.TransformDirection(torque), mode); }
-		public void AddRelativeTorque(float x, float y, float z) { AddRelativeTorque(new Vector3(x, y, z)); }
-
-		public void MovePosition(Vector3 position) { transform.position = position; }
-		public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
-
-		public void Sleep() { sleeping = true; velocity = angularVelocity = Vector3.zero; }
-		public void WakeUp() { sleeping = false; }
-		public bool IsSleeping() { return sleeping; }
 
 		internal void Integrate(float dt) {
-			if (isKinematic || sleeping) {
-				force = acceleration = impulse = velocityChange = torque = angularImpulse = angularVelocityChange = angularAcceleration = Vector3.zero;
+			if (isKinematic) {
+				force = acceleration = impulse = velocityChange = Vector3.zero;
 				return;
 			}
 			float m = mass > 0f ? mass : 1f;
@@ -269,11 +222,10 @@ namespace UnityEngine {
 			velocity += a * dt + impulse / m + velocityChange;
 			velocity *= Mathf.Clamp01(1f - drag * dt);
 			if (!freezeRotation) {
-				angularVelocity += (torque / m + angularAcceleration) * dt + angularImpulse / m + angularVelocityChange;
 				angularVelocity *= Mathf.Clamp01(1f - angularDrag * dt);
 				angularVelocity = Vector3.ClampMagnitude(angularVelocity, maxAngularVelocity);
 			} else angularVelocity = Vector3.zero;
-			force = acceleration = impulse = velocityChange = torque = angularImpulse = angularVelocityChange = angularAcceleration = Vector3.zero;
+			force = acceleration = impulse = velocityChange = Vector3.zero;
 
 			transform.position += velocity * dt;
 			float w = angularVelocity.magnitude;
@@ -281,11 +233,10 @@ namespace UnityEngine {
 		}
 	}
 
-	/// <summary>The physical surface of a collider (friction and bounce), kept as set.</summary>
+	/// <summary>The physical surface of a collider (its friction), kept as set.</summary>
 	public class PhysicMaterial : Object {
-		public float dynamicFriction = 0.6f, staticFriction = 0.6f, bounciness;
+		public float dynamicFriction = 0.6f, staticFriction = 0.6f;
 		public PhysicMaterial() { name = "Default"; }
-		public PhysicMaterial(string name) { this.name = name; }
 	}
 
 	public class Collider : Component {
@@ -354,7 +305,6 @@ namespace UnityEngine {
 
 	public class MeshCollider : Collider {
 		public Mesh sharedMesh;
-		public bool convex, smoothSphereCollisions;
 		/// <summary>The box around its mesh (or, without one, the mesh of the object's MeshFilter).</summary>
 		public override Bounds bounds {
 			get {

@@ -5,7 +5,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Text;
 
 namespace UnityEngine {
 	/// <summary>Finds the project folders the engine reads from.</summary>
@@ -55,22 +54,16 @@ namespace UnityEngine {
 		static Object Make(string name, string ext, byte[] data) {
 			if (ext == ".png" || ext == ".jpg") return new Texture2D(name, data);
 			if (ext == ".ogg" || ext == ".wav") return new AudioClip(name, data);
-			return new TextAsset(name, data);
+			return new TextAsset(name);
 		}
 	}
 
 	public class TextAsset : Object {
-		readonly byte[] data;
-		internal TextAsset(string name, byte[] data) { this.name = name; this.data = data; }
-		public string text { get { return Encoding.UTF8.GetString(data); } }
-		public byte[] bytes { get { return data; } }
+		internal TextAsset(string name) { this.name = name; }
 	}
-
-	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
 
 	public class Texture : Object {
 		internal int w, h;
-		public TextureWrapMode wrapMode;
 		public virtual int width { get { return w; } }
 		public virtual int height { get { return h; } }
 	}
@@ -117,11 +110,6 @@ namespace UnityEngine {
 			if (!isReadyToPlay) return;
 			if (playing && !isPlaying) { playing = false; position = 0f; }
 			if (!playing) { playing = true; startClock = Clock; }
-		}
-		public void Pause() {
-			if (!playing) return;
-			position = Position;
-			playing = false;
 		}
 		public void Stop() { playing = false; position = 0f; }
 	}

@@ -68,13 +68,11 @@ namespace UnityEngine {
 			}
 		}
 
-		public string url { get { return address; } }
 		/// <summary>Frames here run faster than real time: a download in flight is given once up to 10 s of real time to
 		/// end (on loopback it takes milliseconds, within one of the engine's frames). A file read is done from the next frame
 		/// on: in the engine a download never ends within the frame it starts.</summary>
 		public bool isDone { get { return download == null ? Time.frameCount > startFrame : download.Wait(waits++ == 0 ? 10000 : 0); } }
 		int waits;
-		public float progress { get { return isDone ? 1f : 0f; } }
 		/// <summary>Null while loading and after a success; the reason once it failed.</summary>
 		public string error { get { return isDone ? failure : null; } }
 		public byte[] bytes { get { return isDone ? received : new byte[0]; } }

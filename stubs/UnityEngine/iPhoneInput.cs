@@ -4,9 +4,7 @@ namespace UnityEngine {
 	public enum iPhoneTouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
 	public struct iPhoneTouch {
-		public int fingerId;
 		public Vector2 position;
-		public Vector2 deltaPosition;
 		public iPhoneTouchPhase phase;
 	}
 
