@@ -37,8 +37,8 @@ namespace UnityEngine {
 		internal class Invocation {
 			public MonoBehaviour target;
 			public string method;
-			public float time, rate;
-			public Invocation(MonoBehaviour target, string method, float time, float rate) { this.target = target; this.method = method; this.time = time; this.rate = rate; }
+			public float time;
+			public Invocation(MonoBehaviour target, string method, float time) { this.target = target; this.method = method; this.time = time; }
 		}
 
 		/// <summary>Destroys every scene object, sets Application.loadedLevel = n, calls sceneBuilder(n),
@@ -262,7 +262,7 @@ namespace UnityEngine {
 		static void RunInvokes() {
 			foreach (Invocation i in invokes.ToArray()) {
 				if (i.time > Time.scaledTime + 1e-5f || !invokes.Contains(i)) continue;
-				if (i.rate > 0f) i.time += i.rate; else invokes.Remove(i);
+				invokes.Remove(i);
 				if (!i.target.destroyed) Call(i.target, i.method, null, false);
 			}
 		}
@@ -291,11 +291,11 @@ namespace UnityEngine {
 		internal static bool Call(Component c, string name, object arg, bool hasArg) {
 			MethodInfo[] found = Methods(c.GetType(), name);
 			if (found.Length == 0) return false;
-			Invoke(c, name, arg, hasArg, true);
+			Invoke(c, name, arg, hasArg);
 			return true;
 		}
 
-		internal static object Invoke(Component c, string name, object arg, bool hasArg, bool startCoroutine) {
+		internal static object Invoke(Component c, string name, object arg, bool hasArg) {
 			MethodInfo[] found = Methods(c.GetType(), name);
 			if (found.Length == 0) return null;
 			MethodInfo m = found[0];
@@ -316,7 +316,7 @@ namespace UnityEngine {
 				Fail(e);
 				return null;
 			}
-			if (startCoroutine && result is IEnumerator && c is MonoBehaviour) StartCoroutine((MonoBehaviour)c, (IEnumerator)result);
+			if (result is IEnumerator && c is MonoBehaviour) StartCoroutine((MonoBehaviour)c, (IEnumerator)result);
 			return result;
 		}
 
