@@ -291,13 +291,6 @@ namespace UnityEngine {
 		internal static bool Call(Component c, string name, object arg, bool hasArg) {
 			MethodInfo[] found = Methods(c.GetType(), name);
 			if (found.Length == 0) return false;
-			Invoke(c, name, arg, hasArg);
-			return true;
-		}
-
-		internal static object Invoke(Component c, string name, object arg, bool hasArg) {
-			MethodInfo[] found = Methods(c.GetType(), name);
-			if (found.Length == 0) return null;
 			MethodInfo m = found[0];
 			foreach (MethodInfo o in found) if ((o.GetParameters().Length == 1) == hasArg) { m = o; break; }
 			object[] args = null;
@@ -314,10 +307,10 @@ namespace UnityEngine {
 				result = m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, args, null);
 			} catch (Exception e) {
 				Fail(e);
-				return null;
+				return true;
 			}
 			if (result is IEnumerator && c is MonoBehaviour) StartCoroutine((MonoBehaviour)c, (IEnumerator)result);
-			return result;
+			return true;
 		}
 
 		static void Fail(Exception e) {
