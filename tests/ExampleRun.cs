@@ -71,6 +71,9 @@ static class ExampleRun {
 	/// holding the given progress.</summary>
 	public static Example.Host InProcess(params (string key, int value)[] progress) {
 		Fresh();
+		// The phone library reads and sends its packets on pool timers every 2 ms; the test runner holds pool threads
+		// that the program's own process leaves free, and on a machine of few cores that starved them for a second.
+		ThreadPool.SetMinThreads(16, 16);
 		foreach (var p in progress) PlayerPrefs.SetInt(p.key, p.value);
 		return new Example.Host(TextWriter.Null);
 	}
