@@ -121,9 +121,10 @@ public class Radar : MonoBehaviour {
 			
 			localOffset = mainCamera.WorldToScreenPoint(tro.tieTransform.position);
 			
-			// Off-screen fighters are pinned to the screen edge: the offset from center is scaled
-			// by p so its larger axis, relative to the aspect ratio, lands on the border.
-			if (!screenRect.Contains(new Vector2(localOffset.x,localOffset.y))) {
+			// Off-screen fighters, and those behind the camera wherever they project, are pinned to
+			// the screen edge: the offset from center is scaled by p so its larger axis, relative to
+			// the aspect ratio, lands on the border.
+			if (localOffset.z <= 0 || !screenRect.Contains(new Vector2(localOffset.x,localOffset.y))) {
 				
 				offscreenOffset = localOffset-center;
 				absX = Mathf.Abs(offscreenOffset.x);
@@ -169,8 +170,7 @@ public class Radar : MonoBehaviour {
 				
 			}else {
 				
-				// Points behind the camera can still project inside the screen rect; only z > 0
-				// counts as in view, otherwise the marker keeps its last state.
+				// Points behind the camera took the branch above, so only z > 0 gets here.
 				if(localOffset.z > 0){
 					tro.visible = true;
 					
