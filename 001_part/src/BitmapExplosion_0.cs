@@ -11,9 +11,8 @@ public class BitmapExplosion_0 : MonoBehaviour {
 	public bool isPaused;
 
 	public BitmapExplosion_0() {
-		// 0.05 is one twentieth of the texture width, but there are 24 tiles set, so the last
-		// frames go past the right edge of the sheet.
-		size = new Vector2(0.05f, 1.0f);
+		// One tile of the row's width.
+		size = new Vector2(1.0f / uvAnimationTileX, 1.0f);
 		offset = Vector2.zero;
 		isPaused = true;
 	}
