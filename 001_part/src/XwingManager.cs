@@ -100,8 +100,9 @@ public class XwingManager : MonoBehaviour
 	public void switchBrakes (bool value)
 	{
 
-		// Turning off always goes through, even when already off, so the FOV and regen coroutines
-		// restart. Turning on only happens when the state actually changes.
+		// Turning off always goes through, even when already off, so the FOV returns; the regen
+		// coroutine starts only when the power was on. Turning on only happens when the state
+		// actually changes.
 		if (applyForcePower != value || value == false) {
 			setFOVs ();
 
@@ -116,8 +117,10 @@ public class XwingManager : MonoBehaviour
 				SoundEngine.getInstance ().playHeartBeat ();
 			} else {
 				setForcePowerOff ();
-				applyForcePower = false;
-				StartCoroutine (updateForcePower ());
+				if (applyForcePower) {
+					applyForcePower = false;
+					StartCoroutine (updateForcePower ());
+				}
 				SoundEngine.getInstance ().stopHeartBeat ();
 			}
 		}
@@ -217,11 +220,11 @@ public class XwingManager : MonoBehaviour
 
 	private IEnumerator depleteForcePower ()
 	{
-		// This overwrites the value chosen by setDepleteAmt. For example, at 0.0025 per 0.015 s a
-		// full bar lasts about 6 s of real time.
+		// Darth's waves drain fastest; otherwise the value chosen by setDepleteAmt. For example, at
+		// 0.0025 per 0.015 s a full bar lasts about 6 s of real time.
 		if(GameLevels.currentLevel == GameLevels.DOG_FIGHT_ARCADE && DogFightGameManager.getInstance().isDarthInScene)
 		depleteAmt = 0.0075f;
-		else depleteAmt = 0.0025f;
+		else setDepleteAmt();
 		while (applyForcePower) {
 			forcePower = forcePower - depleteAmt;
 			forcePower = Mathf.Clamp (forcePower, 0, 1);
@@ -356,7 +359,7 @@ public class XwingManager : MonoBehaviour
 			return;
 		// The same object cannot kill the ship twice in a row. lastCollider is cleared only one
 		// second after respawn.
-		if (xfc.isDead || other == lastCollider || debugMode || !canTakeHits || GameEngine.GAME_STATE != GameEngine.GAME_STATE_IS_PLAYING)
+		if (xfc.isDead || other.gameObject == lastCollider || debugMode || !canTakeHits || GameEngine.GAME_STATE != GameEngine.GAME_STATE_IS_PLAYING)
 			return;
 		// Only names containing these substrings count as a fatal crash. The names are lowercased
 		// first, so the match ignores case.
