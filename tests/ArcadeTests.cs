@@ -140,6 +140,25 @@ public class ArcadeTests : InProcessTests {
 		Assert.Equal(12, tfm.totalTiesToShoot);
 	}
 
+	[Fact]
+	public void DarthRammedTakesOneLifeNotASecondAsTheShipComesBackBesideHim() {
+		Fly(DogFight + HighestSubLevel, ("highestDogFightArcadeSubLevel", 5));
+		GameEngine.canTiesFly = false;
+		XwingManager xm = XwingManager.getInstance();
+		XWingFlightControls xfc = XWingFlightControls.getInstance();
+		TieFighter darth = GameObject.Find("tieFighter_darth").GetComponent<TieFighter>();
+		darth.rigidbody.velocity = Vector3.zero;
+		int lives = xm.xwingLives;
+		darth.transform.position = xfc.transform.position;
+		Until(() => xm.xwingLives == lives - 1, 1);
+		Until(() => !xfc.isDead, 5); // back in the fight
+		darth.transform.position = xfc.transform.position + Vector3.up * 500;
+		Engine.Frame();
+		darth.transform.position = xfc.transform.position; // touched again within the second after coming back
+		Engine.Run(0.5f);
+		Assert.Equal(lives - 1, xm.xwingLives);
+	}
+
 	[Theory]
 	[InlineData("", 5000)] // the slider left at the highest sub-level reached (3): the game goes on from its score
 	[InlineData("click 517 265\n", 0)] // sub-level 1: a new game

@@ -217,6 +217,42 @@ public class MissionTests : InProcessTests {
 	}
 
 	[Fact]
+	public void ARadarMarkerPinsATieBehindTheCameraToTheScreenEdge() {
+		Fly("easy", "dog fight", ("highestMissionLevelComplete", 0));
+		Transform cam = Camera.main.transform;
+		TieFighter tie = Ties().First();
+		TieRadarObject marker = TieFlightManager.getInstance().ties.Cast<TieRadarObject>().Single(t => t.tieFighter == tie);
+		tie.transform.position = cam.TransformPoint(new Vector3(20, 0, 400)); // ahead: in view
+		Engine.Frame();
+		Assert.True(tie.isInView);
+		tie.transform.position = cam.TransformPoint(new Vector3(20, 0, -400)); // behind, where it projects inside the screen
+		Engine.Frame();
+		Assert.False(tie.isInView);
+		Assert.True(marker.visible);
+		Assert.True(marker.position.y < 1 || marker.position.y > ScreenInfo.height - 1 || marker.position.x < 1 || marker.position.x > ScreenInfo.width - 1);
+	}
+
+	[Fact]
+	public void AHitsSmallExplosionPlaysItsTwentyFourTilesAcrossTheSheet() {
+		Fly("easy", "dog fight", ("highestMissionLevelComplete", 0));
+		HoldTies();
+		Ties()[0].updateHitCount(); // the first of two hits: a small explosion
+		BitmapExplosion_0 explosion = UnityEngine.Object.FindObjectsOfType(typeof(BitmapExplosion_0)).Cast<BitmapExplosion_0>().Single(e => !e.isPaused);
+		Material sheet = explosion.renderer.material;
+		float last = 0;
+		while (!explosion.isPaused) {
+			Engine.Frame();
+			if (!explosion.isPaused) last = Uv(sheet, "offsets").x;
+		}
+		Assert.Equal(1f, last + Uv(sheet, "scales").x, 4); // the last tile ends at the sheet's right edge
+	}
+
+	/// <summary>The texture scale or offset that the game set on the material (the stand-in keeps them).</summary>
+	static Vector2 Uv(Material m, string which) {
+		return ((Dictionary<string, Vector2>)typeof(Material).GetField(which, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(m))["_MainTex"];
+	}
+
+	[Fact]
 	public void PauseStopsTheClockAndEscapePausesOnlyInAWindow() {
 		Example.Host host = Fly("easy", "escape");
 		host.Do("key p");
