@@ -35,10 +35,10 @@ public class ExplosionManager : MonoBehaviour {
 	
 	public void deleteAllObjects () {
 		foreach(BitmapExplosion_0 thisEx in bitmapExplosions) {
-			// Only the BitmapExplosion_0 components are destroyed; their GameObjects stay in the
-			// scene and in the explosions array.
-			Destroy(thisEx);
+			Destroy(thisEx.gameObject);
 		}
+		bitmapExplosions = new Array();
+		explosions = new Array();
 	}
 	
 	public void Update () {

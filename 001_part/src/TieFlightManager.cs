@@ -208,7 +208,7 @@ public class TieFlightManager : MonoBehaviour
     public void deleteAllObjects()
     {
         foreach (TieFighter tieFighter in tieFighters) {
-			Destroy(tieFighter);
+			Destroy(tieFighter.gameObject);
 		}
         ties = new Array();
         tieFighters = new Array();
@@ -424,8 +424,8 @@ public class TieFlightManager : MonoBehaviour
             i++;
         }
         
-        // Only tieFighters is reset here. ties still holds the old entries until they are removed
-        // through removeTie.
+        // Both lists are reset together, so ties and tieFighters stay index-aligned for removeTie.
+        ties = new Array();
         tieFighters = new Array();
        
     }
