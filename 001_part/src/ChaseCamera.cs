@@ -39,10 +39,6 @@ public class ChaseCamera : MonoBehaviour
 		this.dummyTransform.Translate(0, this.chaseHeight, this.chaseDistance * -1);
 		Vector3 targetPos;
 		targetPos = this.dummyTransform.position;
-		// X and Y are scaled by lookEase in world space. With 10, a ship at x=5 aims the camera at
-		// x=50.
-		targetPos.x *= this.lookEase;
-		targetPos.y *= this.lookEase;
 		targetPos.z = this.dummyTransform.position.z;
 		this.transform.position = Vector3.Lerp(this.transform.position, targetPos, this.chaseEase * Time.deltaTime);
 	}

@@ -12,15 +12,15 @@ public class ConstrainMotion : MonoBehaviour
 	public virtual void FixedUpdate()
 	{
 		var localVelocity = this.transform.InverseTransformDirection(this.rigidbody.velocity);
-		if (!this.xMotion)
+		if (this.xMotion)
 		{
 			localVelocity.x = 0;
 		}
-		if (!this.yMotion)
+		if (this.yMotion)
 		{
 			localVelocity.y = 0;
 		}
-		if (!this.zMotion)
+		if (this.zMotion)
 		{
 			localVelocity.z = 0;
 		}

@@ -127,6 +127,11 @@ public class LaserControl : MonoBehaviour
 	
 	private IEnumerator flyLight ()
 	{
+		// A flight still going is told to stop by showLaser; this one waits until it has.
+		while (this.isFlyingLight)
+		{
+			yield return null;
+		}
 		this.isFlyingLight = true;
 		// The light travels 200000 units at 2000 per step, which is 100 steps of at least 0.01
 		// seconds each.

@@ -514,7 +514,7 @@ public class LaserManager : MonoBehaviour
 				 		sm.updateShotsHit();
 				 		increaseTiFighterHitCount(rch.collider.gameObject.GetComponent("TieFighter") as TieFighter);
 				 	}
-				 	else if (layer.ToLower().IndexOf("y-wing") != 0) {
+				 	else if (layer.ToLower().IndexOf("y-wing") > -1) {
 				 		YWing ywing = rch.collider.gameObject.GetComponent("YWing") as YWing;
 				 		if (!!ywing) {
 				 			increaseYWingHitCount(ywing);	

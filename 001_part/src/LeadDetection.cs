@@ -200,6 +200,8 @@ public class LeadDetection : MonoBehaviour {
 			return;
 		int index= 0;
 		foreach (HitData data in hitDatas) {
+			if(data == null)
+				break;
 			if(tie == data.tie) {
 				hitDatas.RemoveAt(index);
 				break;

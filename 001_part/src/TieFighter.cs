@@ -400,9 +400,9 @@ public class TieFighter : MonoBehaviour {
 			actualSpeed = tieFighterMaxSpeed * 2;
 		}else{
 			if(!chaseYWing && (GameLevels.currentLevel == GameLevels.HAN_SOLO || GameLevels.currentLevel == GameLevels.HAN_SOLO_ARCADE)){
-				// The && binds tighter than ||, so the dead and brake checks apply only to the 0
-				// to 30 degree branch, not to headings above 330.
-				if(thisTransform.eulerAngles.y > 330 || (thisTransform.eulerAngles.y > 0 && thisTransform.eulerAngles.y < 30) && !xfc.isDead && !xfc.applyBrakes){
+				// Headings within 30 degrees of straight ahead, while the player is alive and not
+				// braking.
+				if((thisTransform.eulerAngles.y > 330 || (thisTransform.eulerAngles.y > 0 && thisTransform.eulerAngles.y < 30)) && !xfc.isDead && !xfc.applyBrakes){
 					
 					// While the fighter is within targetChaseDif units of the Falcon in z, speed
 					// eases back towards normal; when it falls further behind it ramps up towards
@@ -504,9 +504,9 @@ public class TieFighter : MonoBehaviour {
 			hitCount += 1;
 		
 		
-		// Death is detected by equality, so hitCount must land exactly on hitsToDestroy;
-		// collisions preset it to hitsToDestroy - 1 so the following increment lands on it.
-		if(hitCount == hitsToDestroy){
+		// Collisions preset the count to hitsToDestroy - 1 so the following increment reaches it;
+		// Darth's two points a hit may step past it, which kills all the same.
+		if(hitCount >= hitsToDestroy){
 			isDead = true;
 			ScoreManager.getInstance().updateTiesDestroyed();
 			
