@@ -39,6 +39,10 @@ public class ChaseCamera : MonoBehaviour
 		this.dummyTransform.Translate(0, this.chaseHeight, this.chaseDistance * -1);
 		Vector3 targetPos;
 		targetPos = this.dummyTransform.position;
+		// The sideways and vertical offsets from the ship are divided by lookEase, so the camera
+		// stays close behind the ship's line rather than swinging wide with its rotation.
+		targetPos.x = this.xwingTransform.position.x + (targetPos.x - this.xwingTransform.position.x) / this.lookEase;
+		targetPos.y = this.xwingTransform.position.y + (targetPos.y - this.xwingTransform.position.y) / this.lookEase;
 		targetPos.z = this.dummyTransform.position.z;
 		this.transform.position = Vector3.Lerp(this.transform.position, targetPos, this.chaseEase * Time.deltaTime);
 	}
