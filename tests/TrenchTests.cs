@@ -140,6 +140,12 @@ public class TrenchTests : InProcessTests {
 		for (int i = 0; i < 4; i++) cannon.increaseHitCount();
 		Assert.Equal(200, ScoreManager.currentScore);
 		Assert.Equal(2f, sm.cannonTotal);
+		Engine.Run(0.1f); // down long enough for its aiming to stop
+		cannon.resetCannon();
+		float yaw = cannon.topTransform.eulerAngles.y;
+		cannon.transform.parent.position += new Vector3(30, 0, 0);
+		Engine.Run(0.1f);
+		Assert.NotEqual(yaw, cannon.topTransform.eulerAngles.y); // standing again, it aims at the ship again
 	}
 
 	[Fact]

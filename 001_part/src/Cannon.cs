@@ -112,7 +112,12 @@ public class Cannon : MonoBehaviour
 		{
 			return;
 		}
-		this.isHidden = false;
+		// The tracking loop ended when the cannon was hidden, so a revived cannon starts it again.
+		if (this.isHidden)
+		{
+			this.isHidden = false;
+			this.StartCoroutine_Auto(this.lookAtTarget());
+		}
 		var shownX = originalX;
 		var localPosition = this.transform.localPosition;
 		localPosition.x = shownX;
