@@ -149,6 +149,24 @@ public class TrenchTests : InProcessTests {
 	}
 
 	[Fact]
+	public void ASectionMoveWithNoObstacleGroupFreeBehindTheShipLeavesTheSectionAsItWas() {
+		Fly("obstacles");
+		TrenchManager tm = TrenchManager.getInstance();
+		ObstacleContainer before = tm.currentTrenchContainer.currentObstacleContainer;
+		TrenchSectionMoveEvent e = new TrenchSectionMoveEvent();
+		e.trench = tm.currentTrenchContainer.gameObject;
+		e.trenchContainer = tm.currentTrenchContainer;
+		Ship().position = new Vector3(0, 0, -3000); // behind every group of obstacles, the parked ones too
+		// Both managers of obstacle groups (the obstacles' and Darth Vader's) handle the move and come back.
+		Task move = Task.Run(() => {
+			ObstaclesManager.getInstance().handleTrenchSectionMove(e);
+			DarthObstaclesManager.getInstance().handleTrenchSectionMove(e);
+		});
+		Assert.True(move.Wait(5000));
+		Assert.Same(before, tm.currentTrenchContainer.currentObstacleContainer);
+	}
+
+	[Fact]
 	public void TheShootableObstacleFallsToFourHits() {
 		Example.Host host = Fly("obstacles");
 		// The shootable kind (a block from the floor up) placed ahead, beyond where the guns' line starts.

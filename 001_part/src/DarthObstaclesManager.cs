@@ -161,11 +161,17 @@ public class DarthObstaclesManager : MonoBehaviour {
 		// so a visible one is never pulled forward.
 		bool behindPlayer = oContainer.parent.transform.position.z < xwing.transform.position.z - trenchContainerLength;
 		
-		// If no container other than lastR is behind the fighter, this loop never ends.
-		while (r == lastR || !behindPlayer) {
-			r = Mathf.RoundToInt(UnityEngine.Random.Range(0, oContainerList.length));
+		// Each container is looked at once from the random start; when none other than lastR is
+		// behind the fighter, the section is left without obstacles.
+		int tries = 0;
+		while ((r == lastR || !behindPlayer) && tries++ < oContainerList.length) {
+			r = (r + 1) % oContainerList.length;
 			oContainer = (ObstacleContainer)oContainerList[r];
 			behindPlayer = oContainer.parent.transform.position.z < xwing.transform.position.z - trenchContainerLength;
+		}
+		if (!behindPlayer) {
+			doUpdate();
+			return;
 		}
 		lastR = r;
 		e.trenchContainer.currentObstacleContainer = oContainer;

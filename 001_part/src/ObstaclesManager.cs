@@ -202,15 +202,22 @@ public class ObstaclesManager : MonoBehaviour
 			return;
 		
 		// Chooses a container other than the last one that lies more than one trench length behind
-		// the player; if none qualifies this loop never ends.
+		// the player, looking at each container once from a random start; when no other one lies
+		// behind, the section is left without obstacles.
 		var n = Mathf.RoundToInt((float)UnityEngine.Random.Range(0, oContainerList.length));
 		var container = (ObstacleContainer) oContainerList[n];
 		var isBehind = container.parent.transform.position.z < xwing.transform.position.z - trenchContainerLength;
-		while( n == lastR || isBehind == false )
+		var tries = 0;
+		while( (n == lastR || isBehind == false) && tries++ < oContainerList.length )
 		{
-			n = Mathf.RoundToInt(UnityEngine.Random.Range(0, oContainerList.length));
+			n = (n + 1) % oContainerList.length;
 			container = (ObstacleContainer) oContainerList[n];
 			isBehind = container.parent.transform.position.z < xwing.transform.position.z - trenchContainerLength;
+		}
+		if (isBehind == false)
+		{
+			doUpdate();
+			return;
 		}
 		lastR = n;
 
