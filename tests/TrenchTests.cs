@@ -1,8 +1,9 @@
 // The trench (job 7's trench missions, with 6, 9 and 10 as they play there): each mission started from the menu's
 // Play Now in scene 3 as the start program builds it and flown with mouse and keys; then the rules they rest on
-// (a downed cannon counted once and reused, a cannon firing back, a crash and the roll-in, the exhaust port missed,
-// a finished course unlocking the next mission). Runs are the start program's host in this process, so that the test
-// can look at the game's objects; the missions are played on easy. The exhaust port's win is in ResultsTests.
+// (a downed cannon counted once and reused, a cannon firing back, a section move with no obstacle group free, a crash
+// and the roll-in, the exhaust port missed, a finished course unlocking the next mission), and the cockpits a TIE
+// fighter keeps. Runs are the start program's host in this process, so that the test can look at the game's objects;
+// the missions are played on easy. The exhaust port's win is in ResultsTests.
 using UnityEngine;
 using static ExampleRun;
 
@@ -111,6 +112,8 @@ public class TrenchTests : InProcessTests {
 		XwingManager xm = XwingManager.getInstance();
 		Until(() => xfc.darthVaderView, 20);
 		Until(() => Shows("darthTip"), 5);
+		DarthCockpit.getInstance().OnGUI();
+		Assert.Equal(1f, GUI.color.a); // the tip drawn opaque
 		Assert.True(GameObject.Find("Cockpit_Darth_Chase").renderer.enabled);
 		Assert.Equal(5, xm.shieldHits);
 		Until(() => !SettingsManager.getInstance().showDarthTip, 5); // gone after four seconds
@@ -226,6 +229,15 @@ public class TrenchTests : InProcessTests {
 		Assert.Equal(2, xm.xwingLives);
 		Until(() => Application.loadedLevel == 5, 5); // the failure video
 		Assert.Equal(GameOverScreens.VIEW_FAILURE, GameOverScreens.currentView);
+	}
+
+	[Fact]
+	public void ATieFightersCockpitLeavesNoFalconTurretCockpitInTheScene() {
+		// Play Now's arcade dog fight with the TIE fighter: the cockpit keeps the TIE's dashboard alone.
+		ExampleRun.Fly("wait 2\nclick 400 50\nwait 1\nclick 600 189\nclick 672 400\nclick 600 333");
+		Assert.Equal(ShipModes.SHIP_TIE_FIGHTER, ShipModes.shipMode);
+		Assert.True(GameObject.Find("Cockpit_Tie_Prefab"));
+		Assert.False(GameObject.Find("Cockpit_FalconTurret_Prefab"));
 	}
 
 	[Fact]

@@ -57,6 +57,8 @@ public class XwingCockpit : MonoBehaviour
                 Object.Destroy(GameObject.Find("Cockpit_Falcon_Prefab"));
             if (GameObject.Find("Cockpit_YWing_Prefab"))
                 Object.Destroy(GameObject.Find("Cockpit_YWing_Prefab"));
+            if (GameObject.Find("Cockpit_FalconTurret_Prefab"))
+                Object.Destroy(GameObject.Find("Cockpit_FalconTurret_Prefab"));
         }
         else if (ShipModes.shipMode == ShipModes.SHIP_TIE_FIGHTER)
         {
@@ -69,6 +71,8 @@ public class XwingCockpit : MonoBehaviour
                 Object.Destroy(GameObject.Find("Cockpit_Falcon_Prefab"));
             if (GameObject.Find("Cockpit_YWing_Prefab"))
                 Object.Destroy(GameObject.Find("Cockpit_YWing_Prefab"));
+            if (GameObject.Find("Cockpit_FalconTurret_Prefab"))
+                Object.Destroy(GameObject.Find("Cockpit_FalconTurret_Prefab"));
         }
         else if (ShipModes.shipMode == ShipModes.SHIP_FALCON)
         {
