@@ -44,12 +44,12 @@ public class ExhaustPortManager : MonoBehaviour {
 		transform.position = pos;
 		canMonitor = false;
 		isPortInPlay = false;
+		trenchSection = null;
 	}
 	
 	public void handleTrenchSectionMove ( TrenchSectionMoveEvent  e  ){
 		var final = true;
-		// Only the first matching section is taken; resetForRollIn does not clear trenchSection,
-		// so later levels keep the old one.
+		// Only the first matching section is taken until resetForRollIn clears trenchSection.
 		if(trenchSection != null) return;
 		// The port is placed only on an exhaust-port section that is also the last one in the
 		// level.
