@@ -37,11 +37,11 @@ public class GreeblePlane : MonoBehaviour {
 			posX.y = xWhack*sizeY;
 			posX.z = 0;
 			
-			// Copies are parented to this plane, so they carry this script and become children of
-			// it.
+			// Copies carry this script and become siblings of this plane, so a copy never copies
+			// the tiles made before it.
 			GameObject c = (GameObject)GameObject.Instantiate(this.gameObject, posX, this.gameObject.transform.rotation);
 
-			c.transform.parent = this.gameObject.transform;
+			c.transform.parent = this.gameObject.transform.parent;
 		}
 	}
 }
