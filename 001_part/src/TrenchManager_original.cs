@@ -123,21 +123,21 @@ public class TrenchManager_original : MonoBehaviour
 		this.rightSideContainer.name = "rightCombinedChildren";
 		this.leftSideContainer.AddComponent("CombineChildren");
 		this.rightSideContainer.AddComponent("CombineChildren");
-		// The colliders run 220 units along local z starting at 0. The walls sit at x = -10 and x
-		// = +10, and the floor sits at y = -11.
+		// The colliders run 110 units along local z starting at 0, 220 once the depth is doubled
+		// below. The walls sit at x = -10 and x = +10, and the floor sits at y = -11.
 		BoxCollider bc = (BoxCollider)this.leftCollision.AddComponent("BoxCollider");
-		bc.center = new Vector3(-10, 3, 110);
-		bc.size = new Vector3(1, 30, 220);
+		bc.center = new Vector3(-10, 3, 55);
+		bc.size = new Vector3(1, 30, 110);
 		bc.material.dynamicFriction = 0.2f;
 		bc.material.staticFriction = 0.3f;
 		bc = (BoxCollider)this.rightCollision.AddComponent("BoxCollider");
-		bc.center = new Vector3(10, 3, 110);
-		bc.size = new Vector3(1, 30, 220);
+		bc.center = new Vector3(10, 3, 55);
+		bc.size = new Vector3(1, 30, 110);
 		bc.material.dynamicFriction = 0.2f;
 		bc.material.staticFriction = 0.3f;
 		bc = (BoxCollider)this.bottomCollision.AddComponent("BoxCollider");
-		bc.center = new Vector3(0, -11, 110);
-		bc.size = new Vector3(20, 1, 220);
+		bc.center = new Vector3(0, -11, 55);
+		bc.size = new Vector3(20, 1, 110);
 		bc.material.dynamicFriction = 0.2f;
 		bc.material.staticFriction = 0.3f;
 		TrenchCreationCompleteEvent dispatcher;
