@@ -68,8 +68,8 @@ public class CannonContainer{
 		obstaclesList.Push(obscript);
         o.transform.parent = parent.transform;
 		
-		// With the default count of 2 and a length of 100, distance is 50, so obstacles land at z
-		// 25 and 75, centered in each half.
+		// With the default count of 2 and a length of 100, distance is 40, so obstacles land at z
+		// 20 and 60, each before one of the cannons that setCannonPositions puts at 40 and 75.
 		float distanceFactor = Convert.ToSingle(distanceFactors[totalObstacleCount]);
 		float distance = trenchContainerLength * distanceFactor;
 		// Uses the list length after the push, so the first obstacle gets slot 1.

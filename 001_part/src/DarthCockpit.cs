@@ -169,7 +169,7 @@ public class DarthCockpit : MonoBehaviour {
 		yield return new WaitForSeconds(1.75f);
 		gOLarge = ExplosionManager.getInstance().getExplosion();
 		gOLarge.transform.position=mainCamera.transform.position;
-		gOLarge.transform.Translate(0,0,-25);
+		gOLarge.transform.Translate(mainCamera.transform.forward * -25, Space.World);
 		gOLarge.transform.LookAt(mainCamera.gameObject.transform);
 		gOLarge.transform.localScale = gOLarge.transform.localScale*3;
 		

@@ -113,6 +113,7 @@ public class DarthVaderManager : MonoBehaviour {
 	private Vector2 xwingV2;
 	
 	private bool isCheckingLock = false;
+	private int lockEntries = 0;
 	
 	public void checkDarthTarget() {
 		camWorld = mainCamera.WorldToScreenPoint(xwingTransform.position);
@@ -124,6 +125,7 @@ public class DarthVaderManager : MonoBehaviour {
 		// check's shot.
 		if (sqrLen < targetArea && !inLock) {
 			inLock = true;
+			lockEntries++;
 			StartCoroutine(stillInLockCheck());
 		} else if (sqrLen >= targetArea && inLock) {
 			inLock = false;
@@ -144,10 +146,11 @@ public class DarthVaderManager : MonoBehaviour {
 	private IEnumerator stillInLockCheck() {
 		if (isCheckingLock) yield break;
 		isCheckingLock = true;
+		int entry = lockEntries;
 		yield return new WaitForSeconds(lockTime);
-		// Fires only if the fighter stayed centred for lockTime, play is still on and no volley is
-		// cooling down.
-		if (inLock && GameEngine.GAME_STATE == GameEngine.GAME_STATE_IS_PLAYING && canFire) StartCoroutine(fireLasers());
+		// Fires only if the fighter stayed centred for lockTime (no new entry since), play is still
+		// on and no volley is cooling down.
+		if (inLock && entry == lockEntries && GameEngine.GAME_STATE == GameEngine.GAME_STATE_IS_PLAYING && canFire) StartCoroutine(fireLasers());
 		// inLock is cleared either way so the next poll must re-detect the fighter before another
 		// lock.
 		inLock = false;

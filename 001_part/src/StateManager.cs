@@ -210,7 +210,7 @@ public class StateManager : MonoBehaviour
 			{
 				this.rollInCount = (SettingsManager.getInstance().controlTips == false) ? (4) : (6);
 			}
-			else if (subLevel >= 15)
+			else if (subLevel >= 15 && subLevel < 20)
 			{
 				this.rollInCount = (SettingsManager.getInstance().controlTips == false) ? (5) : (8);
 			}
