@@ -76,11 +76,13 @@ public class MenuTests {
 	[Fact]
 	public void OnIE8TheFullScreenToggleShowsTheAlertAndAClickClosesIt() {
 		string prefs = ExampleRun.NewPrefs();
+		// shown, then closed; shown again and clicked while it still fades in
 		string[] s = Screens(Run(Start + "page ScreenInfo.setISIE8Win7 1\n" + SettingsPanel
-			+ "click 250 377\nwait 0.5\nscreen\nclick 400 300\nwait 0.5\nscreen", prefs));
+			+ "click 250 377\nwait 0.5\nscreen\nclick 400 300\nwait 0.5\nscreen\nclick 250 377\nclick 400 300\nwait 1\nscreen", prefs));
 		Assert.Contains("<IE8Alert>", s[0]);
 		Assert.DoesNotContain("<IE8Alert>", s[1]);
 		Assert.Contains("texture [220,364 63x29] <on-btn-deselected>", s[1]);
+		Assert.DoesNotContain("<IE8Alert>", s[2]);
 		Assert.Equal("0", Stored(prefs)["fullScreen"]);
 	}
 

@@ -112,6 +112,7 @@ public class IE8Alert : MonoBehaviour
 				{
 					alpha = 0;
 					finalizeHide();
+					break;
 				}
 				//special case - this fades to black, but we need a faster fade when fading back to normal
 				else
@@ -143,10 +144,11 @@ public class IE8Alert : MonoBehaviour
 				//special case, fade to black is slower, need to fade out quickly for responsiveness
 				else
 				{
-					// When hidden mid-fade, this loop runs without yielding and finishes at once,
-					// so hide takes over quickly.
+					// When hidden mid-fade, this loop stops, so hide takes over quickly.
 					if(doShow)
 						yield return new WaitForSeconds(0.01f);
+					else
+						break;
 				}
 			}
 		}
