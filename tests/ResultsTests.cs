@@ -18,7 +18,9 @@ public class ResultsTests : InProcessTests {
 
 	[Fact]
 	public void QuitMissionShowsFailureVideoThenFailureViewWhoseLeaderboardButtonOpensTheMissionBoard() {
-		string[] s = Screens(PlayNow + "click 213 333\n" + QuitFromPause + "wait 3.5\nscreen\nwait 3\nscreen\n" + Replay + "wait 2\nscreen");
+		// the window loses focus once the mission is over: the results come all the same
+		string[] s = Screens(PlayNow + "click 213 333\n" + QuitFromPause + "page ScreenInfo.setWindowBlur 0\n"
+			+ "wait 3.5\nscreen\nwait 3\nscreen\n" + Replay + "wait 2\nscreen");
 		Assert.StartsWith(" (scene 5", s[0]);
 		Assert.Contains("<failure_withSound>", s[0]);
 		Assert.StartsWith(" (scene 4", s[1]);

@@ -409,8 +409,8 @@ public class GameEngine : MonoBehaviour
             return ;
 
         // Losing window focus forces a pause once; the state check stops setPause from being
-        // called again every frame while paused.
-        if (ScreenInfo.windowInFocus == false && GAME_STATE != GAME_STATE_PAUSED){
+        // called again every frame while paused, and keeps a game that is over from pausing.
+        if (ScreenInfo.windowInFocus == false && GAME_STATE != GAME_STATE_PAUSED && GAME_STATE != GAME_STATE_GAME_OVER){
             setPause (true);
         }
         
