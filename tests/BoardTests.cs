@@ -1,8 +1,12 @@
 // The leaderboard (job 12): viewing (each tab, the best ten) and submitting (the name filter, the rank) against the
-// stand-in server.
+// stand-in server; a failed or empty answer leaves the next fetch free to go.
 using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using UnityEngine;
 
-public class BoardTests {
+public class BoardTests : InProcessTests {
 	// ---- through the example, against the stand-in server ----
 
 	/// <summary>The stand-in leaderboard server on 127.0.0.1:8091 with the given boards (its --file format); stopped on Dispose.</summary>
@@ -63,5 +67,33 @@ public class BoardTests {
 		Assert.Contains("label [520,215 159x24] \"R2D2\"", screens[1]);
 		Assert.Contains("label [196,327 100x24] \"2\"", screens[1]); // its rank
 		Assert.Contains("\"Name\":\"R2D2\",\"Score\":0", server.Boards);
+	}
+
+	// ---- in this process: the server missing or answering oddly, then the stand-in started ----
+
+	static void Do(Example.Host host, string commands) { foreach (string line in commands.Split('\n')) host.Do(line); }
+
+	[Theory]
+	[InlineData(null)] // no server: the fetch fails
+	[InlineData("\r\n[]{}\r\n")] // a board with no entries, between the line breaks of its page
+	public void AFailedOrEmptyFetchLeavesTheOtherTabsLoading(string reply) {
+		Example.Host host = ExampleRun.InProcess();
+		var page = new TcpListener(IPAddress.Loopback, 8091);
+		if (reply != null) {
+			page.Start();
+			Task.Run(() => {
+				using TcpClient client = page.AcceptTcpClient();
+				using NetworkStream stream = client.GetStream();
+				stream.Read(new byte[8192]);
+				byte[] body = Encoding.UTF8.GetBytes(reply);
+				stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n"));
+				stream.Write(body);
+			});
+		}
+		Do(host, "wait 2\nclick 660 30\nwait 1"); // the board opens on the mission tab
+		page.Stop();
+		using var server = new Server("{\"1/6\":[{\"Id\":1,\"Name\":\"Red Two\",\"Score\":4500,\"Level\":2}]}");
+		Do(host, "click 515 130\nwait 1"); // the dog fight arcade tab
+		Assert.Contains(ScreenRecord.Items, i => i.text == "Red Two");
 	}
 }

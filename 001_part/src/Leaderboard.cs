@@ -486,9 +486,10 @@ public class Leaderboard : MonoBehaviour
 		isLoading = false;
 		if (www.error != null) {  
 			Debug.Log("Error in getting data: "+www.error);			 
+			requestedScore = false;
 		} else  {
 			Debug.Log("DATA RETURNED: "+www.data);
-			if(www.data.Length > 7)
+			if(www.data.IndexOf("}]") > -1)
 				parseLeaderboardData(www.data);
 			else
 				requestedScore = false;
