@@ -427,7 +427,7 @@ public class UIManager : MonoBehaviour
 	
 		if(GameEngine.GAME_STATE == GameEngine.GAME_STATE_PAUSED){
 			
-			GUI.DrawTexture(new Rect(0, 0, ScreenInfo.width, ScreenInfo.width), background);	
+			GUI.DrawTexture(new Rect(0, 0, ScreenInfo.width, ScreenInfo.height), background);	
 			
 			GUI.BeginGroup(new Rect((Screen.width*.5f) -(810*.5f), (Screen.height*.5f) -(540*.5f) - 0, 810, 540));
 				
@@ -824,7 +824,7 @@ public class UIManager : MonoBehaviour
 					}
 					
 					
-					if(GameEngine.GAME_STATE == GameEngine.GAME_STATE_PAUSED || GameEngine.GAME_STATE != GameEngine.GAME_STATE_IS_PLAYING || !GameEngine.canTiesFly) return;
+					if(GameEngine.GAME_STATE == GameEngine.GAME_STATE_PAUSED || GameEngine.GAME_STATE != GameEngine.GAME_STATE_IS_PLAYING || !GameEngine.canTiesFly) continue;
 	
 					
 					
@@ -847,7 +847,7 @@ public class UIManager : MonoBehaviour
 						}
 						
 						if(GameLevels.currentLevel == GameLevels.EXHAUST_PORT)
-							return;
+							continue;
 						
 						if(xpos < 180 && ypos < 225){
 							if(phase != 4 && !xm.isDead){
