@@ -188,6 +188,31 @@ public class PhoneTests : InProcessTests {
 		phone.Prints("message: vibrate()");
 	}
 
+	/// <summary>In the exhaust port mission a touch outside the fire zone neither brakes nor stops the touches after it.</summary>
+	[Fact]
+	public void InTheExhaustPortATouchAtTheLeftLeavesTheFireTouchFiring() {
+		using var phone = new RunningProgram("Phone.dll", "");
+		Example.Host host = ExampleRun.InProcess(("highestMissionLevelComplete", 5));
+		void Play(Func<bool> until, string what) {
+			var clock = Stopwatch.StartNew();
+			for (; !until(); Thread.Sleep(100)) {
+				if (clock.ElapsedMilliseconds > 20000) throw new Xunit.Sdk.XunitException("timed out waiting for " + what);
+				host.Do("wait 0.1");
+			}
+		}
+		// The logo, the phone's row, Use Device; then Play Now, easy, the exhaust port, Play.
+		Play(() => UnityServer.Devices.DeviceStore.GetInstance().Size() > 0, "the phone found");
+		foreach (string click in new[] { "click 40 470", "click 350 225", "click 300 368" }) host.Do(click);
+		Play(() => ObtaNoDetection.iphone != null, "the phone connected");
+		foreach (string click in new[] { "click 400 40", "wait 1", "click 127 175", "click 271 299", "click 213 333" }) host.Do(click);
+		Play(() => Application.loadedLevel == 3 && GameEngine.GAME_STATE == GameEngine.GAME_STATE_IS_PLAYING && GameEngine.canTiesFly, "the exhaust port");
+
+		phone.Say("touch 1 began 100 200");
+		phone.Say("touch 2 began 400 200");
+		Play(() => LaserManager.getInstance().canFire, "firing");
+		Assert.False(XwingManager.getInstance().applyForcePower);
+	}
+
 	[Fact]
 	public void EndingThePhonePausesTheGameAndSaysSo() {
 		using var phone = new RunningProgram("Phone.dll", "");
