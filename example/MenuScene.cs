@@ -77,13 +77,6 @@ namespace Example {
 			playNow.ywingShipRect = new Rect(575, 372, 69, 62);
 			playNow.tieShipRect = new Rect(648, 372, 58, 62);
 			playNow.falconShipRect = new Rect(710, 372, 71, 62);
-			// The Easy underline under its button, as the other three sit under theirs; the default is above the panel.
-			playNow.small_line_easyRect = new Rect(135, 173, 63, 6);
-			// The script's default paths swap the selected and deselected images of obstacles and Han Solo.
-			playNow.obstacles_selected_path = "obstacles-btn-selected";
-			playNow.obstacles_not_selected_path = "obstacles-btn-deselected";
-			playNow.han_selected_path = "han-solo-btn-selected";
-			playNow.han_not_selected_path = "han-solo-btn-deselected";
 
 			// Settings: the full-screen toggle's defaults lie on the tips toggle (tips can never be clicked); each
 			// toggle's on/off images are drawn in its own set rect over its on/off rects (all at 0,0 by default).

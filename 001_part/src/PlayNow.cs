@@ -105,11 +105,11 @@ public class PlayNow : MonoBehaviour
 	public string cannons_selected_path = "cannons-btn-selected";
 	public string cannons_not_selected_path = "cannons-btn-deselected";
 	public string cannons_locked_path = "cannons-btn-locked";
-	public string obstacles_selected_path = "obstacles-btn-deselected";
-	public string obstacles_not_selected_path = "obstacles-btn-selected";
+	public string obstacles_selected_path = "obstacles-btn-selected";
+	public string obstacles_not_selected_path = "obstacles-btn-deselected";
 	public string obstacles_locked_path = "obstacles-btn-locked";
-	public string han_selected_path = "han-solo-btn-deselected";
-	public string han_not_selected_path = "han-solo-btn-selected";
+	public string han_selected_path = "han-solo-btn-selected";
+	public string han_not_selected_path = "han-solo-btn-deselected";
 	public string han_locked_path = "han-solo-btn-locked";
 	public string darth_selected_path = "darth-vader-btn-selected";
 	public string darth_not_selected_path = "darth-vader-btn-deselected";
@@ -160,7 +160,7 @@ public class PlayNow : MonoBehaviour
 	public Rect exhaust_portRect = new Rect(208,264,127,20);
 	public Rect small_boxRect = new Rect(193,150,159,149);
 	private Rect currentSmallLineRect;
-	public Rect small_line_easyRect = new Rect(135,73,63,6);
+	public Rect small_line_easyRect = new Rect(135,173,63,6);
 	public Rect small_line_mediumRect = new Rect(150,196,48,6);
 	public Rect small_line_hardRect = new Rect(135,220,63,6);
 	public Rect small_line_jediRect = new Rect(129,243,69,6);
@@ -206,6 +206,7 @@ public class PlayNow : MonoBehaviour
 	private int currentGameMode;
 	
 	private bool isMouseDown = false;
+	private int clickFrame = -1;
 	private float mx = 0;
 	private float my = 0;
 	
@@ -396,12 +397,13 @@ public class PlayNow : MonoBehaviour
 		my = sh-(Input.mousePosition.y-((Screen.height*.5f)-270));	
 		
 		isMouseDown = false;
-		// A click counts only on the frame the left button is released, and only inside the panel.
-		// Every hit test below reads isMouseDown, so one release produces at most one action per
-		// OnGUI call.
-		if(screenRect.Contains(new Vector2(mx,my)) && Input.GetMouseButtonUp(0))
+		// A click counts only on the frame the left button is released, only inside the panel, and
+		// only in the first OnGUI call of that frame (there is one call per GUI event). Every hit
+		// test below reads isMouseDown, so one release produces at most one action.
+		if(screenRect.Contains(new Vector2(mx,my)) && Input.GetMouseButtonUp(0) && clickFrame != Time.frameCount)
 		{
 			isMouseDown = true;				
+			clickFrame = Time.frameCount;
 		}
 		
 		if(transparencyMissionRect.Contains(new Vector2(mx,my)) && isMouseDown)
