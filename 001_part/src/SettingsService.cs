@@ -215,7 +215,7 @@ public class SettingsService{
 		dogFightArcadeSettings.minTieFighterTargetingAngle = PlayerPrefs.GetFloat("minTieFighterTargetAngle");
 		dogFightArcadeSettings.dogFightTimeMultiplier = PlayerPrefs.GetFloat ("dogFightTimeMultiplier");
 		dogFightArcadeSettings.tieFighterCountMultiplier = (int) PlayerPrefs.GetInt ("tieFighterCountMultiplier");
-		dogFightArcadeSettings.tieFighterSpeedMultiplier = (float) PlayerPrefs.GetFloat ("xWingSpeedMultiplier");
+		dogFightArcadeSettings.tieFighterSpeedMultiplier = (float) PlayerPrefs.GetInt ("xWingSpeedMultiplier");
 		dogFightArcadeSettings.nextTieFighterTargetRangeMultiplier = PlayerPrefs.GetFloat ("nextTieFighterTargetRangeMultiplier");
 		dogFightArcadeSettings.tieFighterTargetingAngleMultiplier = (float)PlayerPrefs.GetFloat ("tieFighterTargetingAngleMultiplier");
 		
@@ -248,8 +248,7 @@ public class SettingsService{
 		}
 		
 		// Starting dog fight arcade at sub-level 1 resets the score to 0. Any other start resumes
-		// the stored score. The same assignment happens again for trench run arcade below, so the
-		// later block decides the final value.
+		// the stored score. The trench run arcade block below decides it for every other level.
 		if(GameLevels.currentLevel == GameLevels.DOG_FIGHT_ARCADE && dogFightArcadeSettings.startingDogFightArcadeSubLevel == 1)		
 			ScoreManager.currentScore = 0;
 		else
@@ -285,11 +284,11 @@ public class SettingsService{
 		// The section count starts from the stored starting count on every apply.
 		trenchRunArcadeSettings.currentTrenchSectionCount = trenchRunArcadeSettings.startingTrenchSectionCount;
 		
-		// Runs after the dog fight arcade score assignment and overwrites it. When the current
-		// level is not trench run arcade, currentScore ends up as the stored "score".
+		// Runs after the dog fight arcade score assignment and leaves it for dog fight arcade.
+		// When the level is neither arcade, currentScore ends up as the stored "score".
 		if(GameLevels.currentLevel == GameLevels.TRENCH_RUN_ARCADE && trenchRunArcadeSettings.startingTrenchRunArcadeSubLevel == 1)		
 			ScoreManager.currentScore = 0;
-		else
+		else if(GameLevels.currentLevel != GameLevels.DOG_FIGHT_ARCADE)
 			ScoreManager.currentScore = trenchRunArcadeSettings.score;
 
 		// Called last so the chase camera is rebuilt from the final speed, after the override for
