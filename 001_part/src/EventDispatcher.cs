@@ -24,6 +24,8 @@ public class EventDispatcher : MonoBehaviour {
 		UnityScript.Lang.Array listenerList = (UnityScript.Lang.Array)registeredListeners[eventName];
 		
 		if(listenerList == null) return;
+		// Walks a copy, so that a handler removing its own listener does not shift the entries still to be called.
+		listenerList = new UnityScript.Lang.Array(new ArrayList(listenerList).ToArray());
 		
 		for(double i=0; i < listenerList.length;i += 1){
 			
