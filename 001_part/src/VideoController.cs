@@ -23,12 +23,12 @@ public class VideoController : MonoBehaviour
     }
 
     /// <summary>
-    /// A left click anywhere sets didCancel, which waitOnMovieEnd reads to leave the video early
-    /// for Game Over.
+    /// A left click anywhere, once the movie is there, sets didCancel, which waitOnMovieEnd reads
+    /// to leave the video early for Game Over.
     /// </summary>
     public void OnGUI()
     {
-        if(Input.GetMouseButtonDown(0))
+        if(Input.GetMouseButtonDown(0) && movieTexture != null)
         {
             didCancel = true;
             movieTexture.Stop();
