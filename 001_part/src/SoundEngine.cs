@@ -191,7 +191,7 @@ public class SoundEngine : MonoBehaviour
                     this.exhaustPortMusic.gameObject.audio.Pause();
                     this.exhaustPortMusic.isPaused = true;
                 }
-                else if(this.currentMusic.gameObject.audio.isPlaying)
+                else if(this.currentMusic != null && this.currentMusic.gameObject.audio.isPlaying)
                 {
                     this.currentMusic.gameObject.audio.Pause();
                     this.currentMusic.isPaused = true;
@@ -228,7 +228,7 @@ public class SoundEngine : MonoBehaviour
                     this.exhaustPortMusic.gameObject.audio.Play();
                     this.exhaustPortMusic.isPaused = false;
                 }
-                else
+                else if(this.currentMusic != null)
                 {
                     this.currentMusic.gameObject.audio.Play();
                     this.currentMusic.isPaused = false;
@@ -678,7 +678,7 @@ public class SoundEngine : MonoBehaviour
             yield break;
         }
         this.voSound = new SourceAudio(soundName, false, false, false, false);
-        if(this.voSound == null)
+        if(this.voSound != null)
         {
             this.voSound.gameObject.audio.loop = false;
         }
