@@ -17,10 +17,11 @@ public class FramesPerSecond : MonoBehaviour {
 		accum += Time.timeScale/Time.deltaTime;
 		++frames;
 		GUI.Box(new Rect((240-50), 5, 100, 20), (accum/frames).ToString("f2"));
-		// The totals reset on every OnGUI call, so the box shows one sample and updateInterval is
-		// never reached.
-		timeleft = updateInterval;
-		accum = 0f;
-		frames = 0;
+		// The totals reset once updateInterval has passed, so the box shows the average over it.
+		if(timeleft <= 0f){
+			timeleft = updateInterval;
+			accum = 0f;
+			frames = 0;
+		}
 	}
 }

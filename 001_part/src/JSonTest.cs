@@ -48,12 +48,16 @@ public class JSonTest : MonoBehaviour, IEvaluationDomainProvider
 	/// <summary>
 	/// Expects a list of flat objects like [{...},{...}]. Every "[" is removed, then the text is
 	/// trimmed from the first character up to just before "}]", and the objects are split on "},{".
-	/// The text must contain "}]", or IndexOf returns -1 and Substring throws.
+	/// Text without "}]", such as an empty list, gives no rows.
 	/// </summary>
 	private void parseJSonData(string data)
 	{
 		string tempStr;
 		tempStr = data.Replace("[", string.Empty);
+		if (tempStr.IndexOf("}]") < 0)
+		{
+			return;
+		}
 		tempStr = tempStr.Substring(1, tempStr.IndexOf("}]") - 1);
 		Debug.Log("WITHOUT BRACKETS: " + tempStr);
 		tempStr = tempStr.Replace("},{", "~");

@@ -63,6 +63,7 @@ public class LeaderboardTests : MonoBehaviour
 			else
 			{
 				Debug.Log("Error in getting data: " + scoreSubmissionTarget.error);
+				scoreSubmitted = false;
 			}
 		}
 		yield return null;
