@@ -57,9 +57,11 @@ public class GameOverDisplay : MonoBehaviour
 		if(doShowCockpit)
 		{
 			// When the time-up image loads, show() leaves the dashboard tint at alpha 0 and OnGUI
-			// draws the image instead.
+			// draws the image instead; any other game over clears it.
 			if(DogFightGameManager.getInstance() && DogFightGameManager.getInstance().isTimeUp)
 				timesUp_img = (Texture2D)Resources.Load ("bitmaps/alerts/outOfTime");
+			else
+				timesUp_img = null;
 		
 			StartCoroutine (show());
 		}

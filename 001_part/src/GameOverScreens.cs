@@ -112,8 +112,8 @@ public class GameOverScreens : MonoBehaviour
 		
 		
 		// The doReplay guard stops the main menu button from starting another fade once a replay
-		// is chosen. It does not stop repeat hides while the button is held, since each frame with
-		// the mouse down starts a new hide coroutine.
+		// is chosen. A press is used up at the end of this method, so holding the button does not
+		// start a new hide coroutine every frame.
 		if (isMouseDown && mainMenuRect.Contains(new Vector2(mx,my)) && !doReplay)
 		{
 			StartCoroutine(hide());
@@ -169,6 +169,7 @@ public class GameOverScreens : MonoBehaviour
 		{
 			
 		}
+		isMouseDown = false;
 		
 		GUI.EndGroup();
 	}

@@ -52,8 +52,8 @@ public class Instructions : MonoBehaviour
 		mx = Input.mousePosition.x - (Screen.width * .5f - 405);
 		my = sh - (Input.mousePosition.y - (Screen.height * .5f - 270));
 			
-		// The section switches on any frame with the button held, so the click sound can play on
-		// every such frame.
+		// A press switches the section and plays the click sound once; it is then used up, so
+		// holding the button does not repeat them.
 		if (scoringRect.Contains(new Vector2(mx,my)) && isMouseDown) 
 		{ 
 			MainMenu.getInstance().StartCoroutine(MainMenu.getInstance().playUIButton());
@@ -64,6 +64,7 @@ public class Instructions : MonoBehaviour
 			MainMenu.getInstance().StartCoroutine(MainMenu.getInstance().playUIButton());
 			Instructions.CURRENT_SECTION = SECTION_CONTROLS; 
 		}
+		isMouseDown = false;
 			
 		// The section art and both tab images are full panel textures stacked in this order. The
 		// selected tab image is drawn over the other.

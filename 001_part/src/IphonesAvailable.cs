@@ -133,9 +133,10 @@ public class IphonesAvailable : MonoBehaviour
                             
          deviceScrollPos = GUI.BeginScrollView(new Rect(LEFT, TOP - 15, (float)260, (float)110), deviceScrollPos, new Rect((float)0, (float)0, (float)240, Mathf.Max((float)110, devices.length * (BUTTON_HEIGHT + GAP))));
          	
-         // Any index set above is discarded here; selectedDevice is rebuilt each frame only from a
-         // match against selectedDeviceID or a click in the loop below.
-         selectedDevice = -1;  
+         // With more than one device, selectedDevice is rebuilt each frame only from a match
+         // against selectedDeviceID or a click in the loop below.
+         if (devices.length != 1)
+           selectedDevice = -1;  
          for(int i = 0; i < devices.length; i++)
             {
                float x = (float)0;
