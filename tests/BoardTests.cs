@@ -73,27 +73,41 @@ public class BoardTests : InProcessTests {
 
 	static void Do(Example.Host host, string commands) { foreach (string line in commands.Split('\n')) host.Do(line); }
 
+	/// <summary>A server on the stand-in's port answering its first request with that text (none when null).</summary>
+	static TcpListener Answer(string reply) {
+		var page = new TcpListener(IPAddress.Loopback, 8091);
+		if (reply == null) return page;
+		page.Start();
+		Task.Run(() => {
+			using TcpClient client = page.AcceptTcpClient();
+			using NetworkStream stream = client.GetStream();
+			stream.Read(new byte[8192]);
+			byte[] body = Encoding.UTF8.GetBytes(reply);
+			stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n"));
+			stream.Write(body);
+		});
+		return page;
+	}
+
 	[Theory]
 	[InlineData(null)] // no server: the fetch fails
 	[InlineData("\r\n[]{}\r\n")] // a board with no entries, between the line breaks of its page
 	public void AFailedOrEmptyFetchLeavesTheOtherTabsLoading(string reply) {
 		Example.Host host = ExampleRun.InProcess();
-		var page = new TcpListener(IPAddress.Loopback, 8091);
-		if (reply != null) {
-			page.Start();
-			Task.Run(() => {
-				using TcpClient client = page.AcceptTcpClient();
-				using NetworkStream stream = client.GetStream();
-				stream.Read(new byte[8192]);
-				byte[] body = Encoding.UTF8.GetBytes(reply);
-				stream.Write(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n"));
-				stream.Write(body);
-			});
-		}
+		TcpListener page = Answer(reply);
 		Do(host, "wait 2\nclick 660 30\nwait 1"); // the board opens on the mission tab
 		page.Stop();
 		using var server = new Server("{\"1/6\":[{\"Id\":1,\"Name\":\"Red Two\",\"Score\":4500,\"Level\":2}]}");
 		Do(host, "click 515 130\nwait 1"); // the dog fight arcade tab
 		Assert.Contains(ScreenRecord.Items, i => i.text == "Red Two");
+	}
+
+	[Fact]
+	public void TheSampleDataScriptTakesAnEmptyList() {
+		Example.Host host = ExampleRun.InProcess();
+		TcpListener page = Answer("[]");
+		Do(host, "wait 1\nadd JSonTest\nclick 50 15\nwait 1"); // its "get data" button
+		page.Stop();
+		Assert.DoesNotContain(Engine.errors, e => e.ToString().Contains("JSonTest"));
 	}
 }
