@@ -106,7 +106,7 @@ namespace UnityServer.IO
 
             // do not linger connections
             LingerOption Linger = new LingerOption(false, 0);
-            SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.DontLinger, Linger);
+            SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.Linger, Linger);
 
             StartQueueReaders();
         }
@@ -188,8 +188,8 @@ namespace UnityServer.IO
 
         /// <summary>
         /// The closing flag is set first so receive loops stop before the timers and queues go
-        /// away. The listener list is set to null here, so any later call that locks
-        /// listeners.SyncRoot throws.
+        /// away. The listener list and the queues are emptied under their locks, so a timer
+        /// callback still running delivers to no one.
         /// </summary>
         public virtual void Dispose()
         {
@@ -197,20 +197,28 @@ namespace UnityServer.IO
 
             if (listeners != null)
             {
-                listeners.Clear();
-                listeners = null;
+                lock (listeners.SyncRoot)
+                {
+                    listeners.Clear();
+                }
             }
             if (receiveQueueReader != null)
             {
                 receiveQueueReader.Dispose();
             }
-            receiveQueue.Clear();
+            lock (receiveQueue)
+            {
+                receiveQueue.Clear();
+            }
 
             if (sendQueueReader != null)
             {
                 sendQueueReader.Dispose();
             }
-            sendQueue.Clear();
+            lock (sendQueue)
+            {
+                sendQueue.Clear();
+            }
 
 
 

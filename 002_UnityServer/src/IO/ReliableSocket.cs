@@ -86,13 +86,19 @@ namespace UnityServer.IO
             {
                 receiveQueueReader.Dispose();
             }
-            receiveQueue.Clear();
+            lock (receiveQueue)
+            {
+                receiveQueue.Clear();
+            }
 
             if (sendQueueReader != null)
             {
                 sendQueueReader.Dispose();
             }
-            sendQueue.Clear();
+            lock (sendQueue)
+            {
+                sendQueue.Clear();
+            }
 
             if (Connected == true)
             {
@@ -151,8 +157,9 @@ namespace UnityServer.IO
         private static ILogger log = LoggerFactory.GetLogger("ReliableSocket");
 
         /// <summary>
-        /// A read error is logged and the loop goes on, so a dropped connection keeps retrying
-        /// until closing is set.
+        /// Every packet is one whole BMStream buffer (receiveBuffer's 1024 bytes), so each is read
+        /// in full before it is parsed. A read error or the peer closing ends the loop and reports
+        /// the socket disconnected.
         /// </summary>
         public override void WaitForData()
         {
@@ -169,10 +176,10 @@ namespace UnityServer.IO
                         {
                             try
                             {
-                                // TCP keeps no message boundaries: one read can hold part of a
-                                // packet or several packets, and the buffer is parsed as a single
-                                // packet either way.
-                                iRx = stream.Read(receiveBuffer, 0, receiveBuffer.Length);
+                                // TCP keeps no message boundaries, so reads go on until the
+                                // packet's whole buffer has arrived.
+                                stream.ReadExactly(receiveBuffer, 0, receiveBuffer.Length);
+                                iRx = receiveBuffer.Length;
                             }
                             catch(Exception e)
                             {
@@ -183,6 +190,11 @@ namespace UnityServer.IO
                             if (iRx > 0)
                             {
                                 OnPacketReceived(GetPacketFromBuffer());
+                            }
+                            else
+                            {
+                                SetConnected(false);
+                                break;
                             }
                             Thread.Sleep(1);
                         }
@@ -208,8 +220,8 @@ namespace UnityServer.IO
 
         public override void SendOnSocket(Packet packet, BMAddress address)
         {
-            // Sends stop once disposal begins. If the socket never connected, stream is null and
-            // Write throws an exception that is not caught here.
+            // Sends stop once disposal begins. A socket that never connected (stream is null) or
+            // whose connection dropped only logs the failure.
             if (!closing)
             {
                 try
@@ -220,6 +232,10 @@ namespace UnityServer.IO
                 catch (SocketException e)
                 {
                     log.Error("Problem Sending Data (" + e.ErrorCode + ") - " + e.Message);
+                }
+                catch (Exception e)
+                {
+                    log.Error("Problem Sending Data " + e.Message);
                 }
             }
         }

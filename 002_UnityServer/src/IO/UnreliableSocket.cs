@@ -146,12 +146,13 @@ namespace UnityServer.IO
                     catch (SocketException x)
                     {
                         log.Error("Error receiving from Unreliable Socket ({0}) - {1}", x.ErrorCode, x.Message);
+                        // Nothing new is in the buffer, so the previous datagram is not parsed
+                        // again.
+                        continue;
                     }
 
                     try
                     {
-                        // Runs even when Receive threw, so the buffer left from the previous
-                        // datagram can be parsed and queued again.
                         OnPacketReceived(GetPacketFromBuffer());
                     }
                     catch (Exception)
