@@ -79,13 +79,20 @@ namespace UnityServer.IO
             {
                 byte[] bytes = null;
                 
-                // Each number is written as a length, then its BitConverter bytes in machine byte
-                // order. For example, an Int32 gives length 4 and four bytes, and a Double gives
-                // length 8.
+                // Each number is written as its BitConverter bytes in machine byte order, as
+                // BMStream reads them back, and a string as WriteUTF.
                 switch (type.Name)
                 {
+                    case "String":
+                        stream.WriteUTF((string)val);
+                        break;
+
                     case "Int16":
                         bytes = BitConverter.GetBytes((short)val);
+                        break;
+
+                    case "UInt16":
+                        bytes = BitConverter.GetBytes((ushort)val);
                         break;
 
                     case "Int32":
@@ -108,7 +115,6 @@ namespace UnityServer.IO
                 // Types not listed above are written as the tag alone.
                 if (bytes != null)
                 {
-                    stream.WriteInt(bytes.Length);
                     stream.WriteBytes(bytes);
                 }
             }

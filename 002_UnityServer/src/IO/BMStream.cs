@@ -92,7 +92,9 @@ namespace UnityServer.IO
 		}
 		
 		public int ReadUnsignedShort () {
-			return 0;
+			int ret = (ushort) bitConverter.ToInt16(buffer, pointer);
+			pointer += 2;
+			return ret;
 		}
 		
 		public string ReadUTF () {
@@ -130,6 +132,7 @@ namespace UnityServer.IO
 					throw bmse;
 				} catch (Exception e) {
 					log.Error("Problem reading instance of object from stream: {0},{1}", e.Message, instance);
+					throw;
 				}
 				return instance;
 			} else {
