@@ -29,6 +29,11 @@ namespace UnityServer.IO{
         private Timer ackListTimer;
         
         private List<BMDevice> ackList;
+        /// <summary>
+        /// The device whose connect is under way on the shared reliable socket, which
+        /// SocketConnected marks connected.
+        /// </summary>
+        private BMDevice connectingDevice;
         
         private static int COUNT = 0;
         private static INetConnection instance;
@@ -278,6 +283,7 @@ namespace UnityServer.IO{
                 {
                     logger.Debug("Attempting to connect to an available device {0}", device.GetAddress().ReliableEndPoint);
                     device.SetSocket(deviceSocket);
+                    connectingDevice = device;
                     // The listener is added before ConnectSocket so the SocketConnected callback
                     // has a receiver.
                     deviceSocket.AddListener(this);
@@ -290,7 +296,8 @@ namespace UnityServer.IO{
         public void SocketConnected(BMSocket socket, bool connected) {
             logger.Debug("Socket Connection: {0} == {1}", socket, connected);
             if(connected) {
-                BMDevice device = deviceStore.GetDeviceBySocket(socket);
+                // Every device shares the socket, so it is the device being connected.
+                BMDevice device = connectingDevice;
                 logger.Debug("Device for socket {0}", device);
                 if(device != null) {
    
@@ -324,7 +331,7 @@ namespace UnityServer.IO{
 
         /// <summary>
         /// The base class runs first to stop the alive timer. The instance is then cleared so
-        /// GetInstance builds a fresh connection.
+        /// GetInstance builds a fresh connection, and the reliable socket releases its port.
         /// </summary>
         public override void Dispose() {
             base.Dispose();
@@ -340,14 +347,21 @@ namespace UnityServer.IO{
             if(ackListTimer != null){
                 ackListTimer.Dispose();
             }
+            if(deviceSocket != null){
+                deviceSocket.Dispose();
+            }
 
+            // Emptied under their locks, not dropped, so a timer tick or ConnectDevice still
+            // under way finds nothing to do.
             if(pingList != null){
-                pingList.Clear();
-                pingList = null;
+                lock (pingList) {
+                    pingList.Clear();
+                }
             }
             if(ackList != null){
-                ackList.Clear();
-                ackList = null;
+                lock (ackList) {
+                    ackList.Clear();
+                }
             }
         }
     }

@@ -169,6 +169,11 @@ namespace UnityServer.IO {
 			// With a device, only local addresses that share the device's address up to its last
 			// dot are tried.
 			IPAddress[] addressList = deviceToConnect == null? DNSUtility.AddressList : DNSUtility.GetSubDomainAddressList(deviceToConnect.GetAddress ().address.ToString());
+			// No local address on the device's subnet: the current socket stays, as when switching fails.
+			if (addressList.Length == 0) {
+				HandleServerError("Unable to process");
+				return;
+			}
 			string currentAddress = deviceAddress.address.ToString();
 			int count = 0;
 			foreach (IPAddress t in addressList) {
@@ -233,6 +238,8 @@ namespace UnityServer.IO {
 		
 		private void SendAcks(object stateInfo) {
 			lock(deviceLock) {
+				// Dispose drops the lists under this lock; a tick already under way then has nothing to do.
+				if (ackList == null) return;
 				// An empty ack list resets the timeout count, so only a run of ticks with pending
 				// acks can reach the limit.
 				if (ackList.Count > 0) ACKCOUNT++;
