@@ -40,7 +40,8 @@ namespace UnityServer {
 				EndPoint EP = new IPEndPoint(localaddrs[i], NetInterface.CURRENT_RECEIVE_PORT);
 				log.Debug("Attempting bind to " + EP.ToString());
 				try {
-					Socket socks = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+					// Disposed when this block is left, also when the bind fails.
+					using Socket socks = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
 					string error = "0";
 					try {
 						socks.Bind(EP);
@@ -85,7 +86,7 @@ namespace UnityServer {
 			log.Debug("SUBDOMAIN HAS BEEN FOUND!!! " + substring);
 			
 			foreach (IPAddress a in AddressList) {
-				if (a.ToString().Contains(substring)) {
+				if (a.ToString().StartsWith(substring + ".")) {
 					log.Debug("Adding this to the list: " + a.ToString());
 					subDomains.Add (a);
 				}

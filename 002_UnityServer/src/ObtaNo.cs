@@ -45,7 +45,9 @@ namespace UnityServer {
 		/// Listener.
 		/// </param>
 		public void AddListener(Object listener) {
-			listeners.Add(listener);
+			lock(listeners.SyncRoot) {
+				listeners.Add(listener);
+			}
 		}
 
 		/// <summary>
@@ -55,8 +57,10 @@ namespace UnityServer {
 		/// Listener.
 		/// </param>
 		public void RemoveListener(Object listener) {
-			if(listeners.Contains(listener)) {
-				listeners.Remove(listener);
+			lock(listeners.SyncRoot) {
+				if(listeners.Contains(listener)) {
+					listeners.Remove(listener);
+				}
 			}
 		}
 
@@ -106,8 +110,8 @@ namespace UnityServer {
 			}
 			
 			if (methodName != "") {
-				// Holding SyncRoot keeps AddListener and RemoveListener from changing the list
-				// during the loop only if they also lock it.
+				// Holding SyncRoot keeps AddListener and RemoveListener, which lock it too, from
+				// changing the list during the loop.
 				lock(listeners.SyncRoot) {
 					foreach (Object cListener in listeners) {
 						Object[] oArgs = new object[] { device };
@@ -125,8 +129,8 @@ namespace UnityServer {
 			if (deviceStore != null) {
 				deviceStore.Clear();
 			}
-			// Clears Instance even when a newer ObtaNo has replaced this one.
-			instance = null;
+			// Clears Instance only while it is this one, not a newer ObtaNo that replaced it.
+			if (instance == this) instance = null;
 		}
 		
 		public IDeviceStore GetDeviceStore() {

@@ -265,32 +265,38 @@ namespace UnityServer.Devices
         /// </summary>
         public void Clear()
         {
-            foreach (Hashtable map in devices.Values)
+            lock (devices.SyncRoot)
             {
-                IDictionaryEnumerator it = map.GetEnumerator();
-                while (it.MoveNext())
+                foreach (Hashtable map in devices.Values)
                 {
-                    var device = (BMDevice) it.Value;
-                    device.Dispose();
+                    IDictionaryEnumerator it = map.GetEnumerator();
+                    while (it.MoveNext())
+                    {
+                        var device = (BMDevice) it.Value;
+                        device.Dispose();
+                    }
+
+                    map.Clear();
                 }
 
-                map.Clear();
+                devices.Clear();
+
+                devices = null;
+                instance = null;
             }
-
-            devices.Clear();
-
-            devices = null;
-            instance = null;
         }
 
         public int Size()
         {
-            var size = 0;
-            foreach (Hashtable map in devices.Values)
+            lock (devices.SyncRoot)
             {
-                size += map.Count;
+                var size = 0;
+                foreach (Hashtable map in devices.Values)
+                {
+                    size += map.Count;
+                }
+                return size;
             }
-            return size;
         }
     }
 }

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 namespace UnityServer.Util
 {
     /// <summary>
-    /// Wraps a Dictionary and takes syncRoot for every write. The indexer throws
+    /// Wraps a Dictionary and takes syncRoot for every lookup and write. The indexer throws
     /// KeyNotFoundException for a missing key, and Add throws ArgumentException on a duplicate key.
     /// </summary>
     public class SafeDictionary<TKey, TValue> :
@@ -24,7 +24,10 @@ namespace UnityServer.Util
 
         public bool ContainsKey(TKey key)
         {
-            return d.ContainsKey(key);
+            lock (syncRoot)
+            {
+                return d.ContainsKey(key);
+            }
         }
 
         public ICollection<TKey> Keys
@@ -71,7 +74,13 @@ namespace UnityServer.Util
 
         public TValue this[TKey key]
         {
-            get { return d[key]; }
+            get
+            {
+                lock (syncRoot)
+                {
+                    return d[key];
+                }
+            }
             set
             {
                 lock (syncRoot)
@@ -100,7 +109,10 @@ namespace UnityServer.Util
 
         public bool Contains(KeyValuePair<TKey, TValue> item)
         {
-            return ((IDictionary<TKey, TValue>)d).Contains(item);
+            lock (syncRoot)
+            {
+                return ((IDictionary<TKey, TValue>)d).Contains(item);
+            }
         }
 
         public void CopyTo(KeyValuePair<TKey, TValue>[] array, int arrayIndex)
@@ -113,7 +125,13 @@ namespace UnityServer.Util
 
         public int Count
         {
-            get { return d.Count; }
+            get
+            {
+                lock (syncRoot)
+                {
+                    return d.Count;
+                }
+            }
         }
 
         public bool IsReadOnly
