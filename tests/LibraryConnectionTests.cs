@@ -1,6 +1,7 @@
 using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.Net;
+using System.Net.Sockets;
 using UnityServer;
 using UnityServer.Devices;
 using UnityServer.IO;
@@ -20,6 +21,7 @@ class TestPhone : ISocketListener, IDisposable
 	readonly BMAddress game = new BMAddress(IPAddress.Loopback, 9054, 9055);
 	readonly List<UnreliableSocket> sockets = new List<UnreliableSocket>();
 	readonly ConcurrentQueue<Packet> received = new ConcurrentQueue<Packet>();
+	public readonly ConcurrentQueue<bool> Connections = new ConcurrentQueue<bool>();
 
 	public TestPhone(int port, bool hearPings = false)
 	{
@@ -37,7 +39,7 @@ class TestPhone : ISocketListener, IDisposable
 		sockets.Add(socket);
 	}
 
-	public void Send(PacketType type, int channel, object message, double rtt = 0, int port = 9054)
+	public Packet Make(PacketType type, int channel, object message, double rtt = 0)
 	{
 		Packet p = Packet.CreatePacket(type, message);
 		p.DeviceType = DeviceType.iPhone;
@@ -45,11 +47,26 @@ class TestPhone : ISocketListener, IDisposable
 		p.DeviceName = "Test phone";
 		p.Channel = channel;
 		p.RTT = rtt;
-		sockets[0].Send(p, new BMAddress(IPAddress.Loopback, port, port + 1));
+		return p;
+	}
+
+	public void Send(PacketType type, int channel, object message, double rtt = 0, int port = 9054)
+	{
+		sockets[0].Send(Make(type, channel, message, rtt), new BMAddress(IPAddress.Loopback, port, port + 1));
+	}
+
+	// A packet's frame with everything after its first bytes blank, straight to the game.
+	public void SendCut(Packet p, int bytes)
+	{
+		byte[] frame = p.ToStream().Buffer;
+		Array.Clear(frame, bytes, frame.Length - bytes);
+		sockets[0].SendTo(frame, new IPEndPoint(IPAddress.Loopback, 9054));
 	}
 
 	// Its own PING, to the game's broadcast port.
 	public void Ping() { Send(PacketType.PING, 0, new PingMessage(ObtaNo.UID, Address), port: 9051); }
+
+	public Packet[] Received => received.ToArray();
 
 	public Packet Next(Func<Packet, bool> match, string what)
 	{
@@ -65,7 +82,7 @@ class TestPhone : ISocketListener, IDisposable
 		received.Enqueue(packet);
 	}
 
-	public void SocketConnected(BMSocket socket, bool connected) { }
+	public void SocketConnected(BMSocket socket, bool connected) { Connections.Enqueue(connected); }
 	public void SocketFailed(BMSocketException e) { }
 
 	public void Dispose() { foreach (var s in sockets) s.Dispose(); }
@@ -138,9 +155,20 @@ public class LibraryConnectionTests : IDisposable
 		TouchState touch = WaitFor(() => device.TouchManager.touches?.FirstOrDefault(), "the touch");
 		Assert.Equal((3, TouchPhase.Ended, 250f, 10f), (touch.touchID, touch.phase, touch.position.x, touch.position.y));
 
+		// Two touches cut short after the first: the packet is dropped, not passed on half read.
+		int firstTouchEnds = phone.Make(PacketType.DATA, 2, new TouchSet(new[] { touch })).ToStream().Size;
+		phone.SendCut(phone.Make(PacketType.DATA, 2, new TouchSet(new[] { touch, touch })), firstTouchEnds);
+		phone.Send(PacketType.DATA, 1, new AccelerationState { y = 0.75 });
+		WaitFor(() => device.acceleration.y == 0.75f ? "" : null, "the acceleration after it");
+		Assert.Single(device.TouchManager.touches);
+
 		device.Vibrate();
 		var call = (BMInvoke)phone.Next(p => p.Channel == 3, "the vibrate call").Message;
 		Assert.Equal("vibrate", call.Method);
+
+		device.SendMessage("score", null, 42, 1.5f, "ace", (ushort)7);
+		call = (BMInvoke)phone.Next(p => (p.Message as BMInvoke)?.Method == "score", "the score call").Message;
+		Assert.Equal(new object[] { 42, 1.5f, "ace", 7 }, call.Params);
 	}
 
 	[Fact]
@@ -173,5 +201,45 @@ public class LibraryConnectionTests : IDisposable
 		phone.Send(PacketType.KEEP_ALIVE, 0, phone.Address, ObtaNo.MAX_RTT - 0.1);
 		WaitFor(() => floods.Contains(false) ? "" : null, "the flood warning cleared");
 		Assert.Equal(new[] { true, false }, floods.ToArray());
+	}
+
+	[Fact]
+	public void ADeviceOnNoLocalSubnetGetsAnErrorNotACrash()
+	{
+		var errors = new ConcurrentQueue<ObtaNoException>();
+		game.ServerError += e => errors.Enqueue(e);
+		var far = new iPhone("Far phone", "far");
+		far.CreateChannels(new BMAddress(IPAddress.Parse("198.51.100.7"), 9080, 9081));
+
+		game.SelectNextSocket(far);
+		Assert.Equal(ObtaNoException.FATAL_ERROR, Assert.Single(errors).type);
+	}
+
+	// The reliable socket that BroadcastNetConnection connects a device with.
+	[Fact]
+	public void ReliableSocketReadsWholePacketsAndReportsTheClose()
+	{
+		var device = new TcpListener(IPAddress.Loopback, 0);
+		device.Start();
+		using var phone = new TestPhone(9077);
+		var socket = new ReliableSocket();
+		socket.AddListener(phone);
+		// Sent before it connects: only logged.
+		socket.Send(phone.Make(PacketType.DATA, 3, null), phone.Address);
+		Thread.Sleep(100);
+
+		socket.ConnectSocket(new BMAddress(IPAddress.Loopback, 0, ((IPEndPoint)device.LocalEndpoint).Port));
+		using (TcpClient peer = device.AcceptTcpClient()) {
+			// Two packets, the first split across two writes.
+			byte[] two = phone.Make(PacketType.DATA, 4, null).ToStream().Buffer.Concat(phone.Make(PacketType.DATA, 5, null).ToStream().Buffer).ToArray();
+			peer.GetStream().Write(two, 0, 10);
+			Thread.Sleep(100);
+			peer.GetStream().Write(two, 10, two.Length - 10);
+			phone.Next(p => p.Channel == 5, "the second packet");
+		}
+		WaitFor(() => phone.Connections.Contains(false) ? "" : null, "the close");
+		Assert.Equal(new[] { 4, 5 }, phone.Received.Select(p => p.Channel));
+		socket.Dispose();
+		device.Stop();
 	}
 }
