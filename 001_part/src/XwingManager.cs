@@ -220,11 +220,10 @@ public class XwingManager : MonoBehaviour
 
 	private IEnumerator depleteForcePower ()
 	{
-		// Darth's waves drain fastest; otherwise the value chosen by setDepleteAmt. For example, at
-		// 0.0025 per 0.015 s a full bar lasts about 6 s of real time.
+		// Darth's waves drain fastest; otherwise the value setForcePowerOn chose with setDepleteAmt
+		// stands. For example, at 0.0025 per 0.015 s a full bar lasts about 6 s of real time.
 		if(GameLevels.currentLevel == GameLevels.DOG_FIGHT_ARCADE && DogFightGameManager.getInstance().isDarthInScene)
 		depleteAmt = 0.0075f;
-		else setDepleteAmt();
 		while (applyForcePower) {
 			forcePower = forcePower - depleteAmt;
 			forcePower = Mathf.Clamp (forcePower, 0, 1);
