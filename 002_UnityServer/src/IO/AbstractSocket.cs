@@ -105,8 +105,7 @@ namespace UnityServer.IO
             SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.SendTimeout, 5);
 
             // do not linger connections
-            LingerOption Linger = new LingerOption(false, 0);
-            SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.Linger, Linger);
+            SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.Linger, new LingerOption(false, 0));
 
             StartQueueReaders();
         }
@@ -174,8 +173,6 @@ namespace UnityServer.IO
         /// </summary>
         protected virtual void PacketReceived(Packet packet)
         {
-            Boolean isDataPacket = packet.PacketType == PacketType.DATA;
-
             // Distribute the packet to all that want it
             lock (listeners.SyncRoot)
             {

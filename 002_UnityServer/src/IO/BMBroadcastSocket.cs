@@ -35,7 +35,7 @@ namespace UnityServer.IO
             try
             {
                 EndPoint remote = new IPEndPoint(ObtaNo.BROADCAST_ADDRESS, address.unreliablePort);
-                int sent = SendTo(packet.ToStream().Buffer, remote);
+                SendTo(packet.ToStream().Buffer, remote);
             }
             catch (SocketException e)
             {

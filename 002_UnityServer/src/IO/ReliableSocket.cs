@@ -36,11 +36,9 @@ namespace UnityServer.IO
 
         public override void BindSocket(BMAddress address)
         {
-            Object[] debugE = { address.ReliableEndPoint };
-
             try
             {
-                log.Debug("Binding Reliable Socket to {0}", debugE);
+                log.Debug("Binding Reliable Socket to {0}", address.ReliableEndPoint);
                 Bind(address.ReliableEndPoint);
             }
             catch (SocketException e)
@@ -52,11 +50,9 @@ namespace UnityServer.IO
 
         public override void ConnectSocket(BMAddress address)
         {
-            Object[] debugE = { address.ReliableEndPoint };
-
             try
             {
-                log.Debug("Connection Reliable socket to {0}", debugE);
+                log.Debug("Connection Reliable socket to {0}", address.ReliableEndPoint);
                 // Connect blocks because the constructor set Blocking to true.
                 Connect(address.ReliableEndPoint);
                 stream = new NetworkStream(this);

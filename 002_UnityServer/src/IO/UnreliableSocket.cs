@@ -91,8 +91,7 @@ namespace UnityServer.IO
             {
                 log.Info("Binding Unreliable Socket to " + address.UnreliableEndPoint);
                 // Binds on all local interfaces and takes only the port from the address.
-                IPEndPoint IP_UNRELIABLE = new IPEndPoint(IPAddress.Any, address.UnreliableEndPoint.Port);
-                Bind(IP_UNRELIABLE);
+                Bind(new IPEndPoint(IPAddress.Any, address.UnreliableEndPoint.Port));
             }
             catch (SocketException e)
             {
@@ -105,7 +104,7 @@ namespace UnityServer.IO
         {
             try
             {
-                int sent = SendTo(packet.ToStream().Buffer, address.UnreliableEndPoint);
+                SendTo(packet.ToStream().Buffer, address.UnreliableEndPoint);
             }
             catch (SocketException e)
             {
@@ -141,7 +140,7 @@ namespace UnityServer.IO
 
                     try
                     {
-                        int iRx = this.Receive(receiveBuffer);
+                        Receive(receiveBuffer);
                     }
                     catch (SocketException x)
                     {
