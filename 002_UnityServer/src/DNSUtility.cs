@@ -42,7 +42,6 @@ namespace UnityServer {
 				try {
 					// Disposed when this block is left, also when the bind fails.
 					using Socket socks = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
-					string error = "0";
 					try {
 						socks.Bind(EP);
 					}

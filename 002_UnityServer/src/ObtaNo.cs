@@ -114,8 +114,7 @@ namespace UnityServer {
 				// changing the list during the loop.
 				lock(listeners.SyncRoot) {
 					foreach (Object cListener in listeners) {
-						Object[] oArgs = new object[] { device };
-						UpdateListeners(cListener, methodName, oArgs);
+						UpdateListeners(cListener, methodName, new object[] { device });
 					}
 				}
 			}

@@ -30,7 +30,7 @@ namespace UnityServer {
 			
 			foreach (string t in addresses) {
 				// Duplicates are skipped by comparing text, so each address is stored once.
-				if (t.ToString().Equals (address.ToString ())) return;
+				if (t.Equals (address.ToString ())) return;
 			}
 			
 			addresses.Add (address.ToString ());

@@ -118,7 +118,6 @@ namespace UnityServer.Devices
 
         public virtual void OnSocketConnected(BMSocket socket, Boolean connected)
         {
-            ConnectionState oldCon = connectionState;
             ConnectionState newCon;
 
             // Before channels exist, any socket event, including a disconnect, moves the device to

@@ -99,8 +99,7 @@ namespace UnityServer.IO
 		
 		public string ReadUTF () {
 			int size = ReadShort();
-			string ret = ""; 
-			ret = stringEncoder.GetString(buffer, pointer, size);
+			string ret = stringEncoder.GetString(buffer, pointer, size);
 			pointer += size;
 			return ret;
 		}

@@ -73,7 +73,7 @@ namespace UnityServer.IO{
         
         public void clearEvents(){
             // Subtracting the delegate from itself leaves null, which removes every handler.
-            DeviceStateChange = DeviceStateChange - DeviceStateChange as DeviceConnectionStateEvent;
+            DeviceStateChange = DeviceStateChange - DeviceStateChange;
         }
         
         protected override void CreateInterface ()

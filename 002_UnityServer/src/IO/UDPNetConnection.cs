@@ -177,7 +177,7 @@ namespace UnityServer.IO {
 			string currentAddress = deviceAddress.address.ToString();
 			int count = 0;
 			foreach (IPAddress t in addressList) {
-				if (t.ToString() == currentAddress.ToString()) {
+				if (t.ToString() == currentAddress) {
 					break;
 				}
 				count++;
