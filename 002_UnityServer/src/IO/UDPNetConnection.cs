@@ -250,25 +250,25 @@ namespace UnityServer.IO {
 					HandleServerError(ObtaNoException.ACK_TIMEOUT, "Acks have timed out");
 				}
 				foreach (BMDevice device in pingList) {
-					Packet ping = new Packet();
+					Packet ack = new Packet();
 
-					ping.PacketType=PacketType.ACK;
-					ping.DeviceType = device.GetDeviceType();
-					ping.Channel = 0;
-					ping.DeviceId = device.GetDeviceId();
-					ping.DeviceName = device.GetDeviceName();
+					ack.PacketType=PacketType.ACK;
+					ack.DeviceType = device.GetDeviceType();
+					ack.Channel = 0;
+					ack.DeviceId = device.GetDeviceId();
+					ack.DeviceName = device.GetDeviceName();
 					
-					foreach (BMDevice t in ackList) {
+					foreach (BMDevice deviceAck in ackList) {
 						// The same packet object is reused; only Message changes for each ack-list
 						// device.
-						ping.Message = new AckPacket(t, deviceAddress);
+						ack.Message = new AckPacket(deviceAck, deviceAddress);
 						logger.Debug("Sending Ack to {0}:{1} from {2}:{3}", 
-						             t.GetAddress().address,
-						             t.GetAddress().unreliablePort,
+						             deviceAck.GetAddress().address,
+						             deviceAck.GetAddress().unreliablePort,
 						             deviceAddress.address,
 						             deviceAddress.unreliablePort
 						             );
-						deviceSocket.Send(ping, t.GetAddress());
+						deviceSocket.Send(ack, deviceAck.GetAddress());
 					 }
 				
 				}
@@ -399,11 +399,11 @@ namespace UnityServer.IO {
 			// The keep-alive packet is reused as the ECHO reply and sent back to the address it
 			// carried.
 			packet.PacketType = PacketType.ECHO;
-			BMAddress a = (BMAddress)packet.Message;
+			BMAddress returnAddress = (BMAddress)packet.Message;
 			lock(deviceLock) {
 				if (pingList.Count > 0) {
 					packet.Message = pingList[0];
-					deviceSocket.Send(packet, a);
+					deviceSocket.Send(packet, returnAddress);
 				}
 			}
 		}
@@ -459,15 +459,14 @@ namespace UnityServer.IO {
 					foreach (BMDevice d in pingList) {
 						if (d.GetDeviceId() == proxyDevice.GetDeviceId()) {
 
-							BMDevice bmDevice = d;
 							if (device.GetConnectionState() == ConnectionState.CONNECTED) {	
 								Packet dataResponse = new Packet();
 								dataResponse.PacketType=PacketType.DATA;
-								dataResponse.DeviceId = bmDevice.GetDeviceId();
-								dataResponse.DeviceName = bmDevice.GetDeviceName();
+								dataResponse.DeviceId = d.GetDeviceId();
+								dataResponse.DeviceName = d.GetDeviceName();
 								dataResponse.Channel = 0;
 								logger.Debug("SENDING RESPONSE TO ACK: " + device.GetAddress());
-								dataResponse.DeviceType=bmDevice.GetDeviceType();
+								dataResponse.DeviceType=d.GetDeviceType();
 								deviceSocket.Send(dataResponse,device.GetAddress ());
 							}
 							break;
