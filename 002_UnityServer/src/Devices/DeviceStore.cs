@@ -192,16 +192,16 @@ namespace UnityServer.Devices
             }
         }
 
-        public BMDevice[] GetDevicesOfType(DeviceType device)
+        public BMDevice[] GetDevicesOfType(DeviceType type)
         {
             lock (devices.SyncRoot)
             {
-                if (devices.ContainsKey(device))
+                if (devices.ContainsKey(type))
                 {
                     // The array is sized under the lock so its length matches the entries copied
                     // below.
-                    var toReturn = new BMDevice[((Hashtable) devices[device]).Count];
-                    var map = (Hashtable) devices[device];
+                    var toReturn = new BMDevice[((Hashtable) devices[type]).Count];
+                    var map = (Hashtable) devices[type];
                     IDictionaryEnumerator it = map.GetEnumerator();
                     var i = 0;
                     while (it.MoveNext())

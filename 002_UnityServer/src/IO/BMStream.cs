@@ -209,8 +209,8 @@ namespace UnityServer.IO
 		public void WriteObject (object Value) {
 			
 			
-			string encoding = Value.GetType().Name;
-			string typeEncoding = BMRegistry.GetEncodingForType(encoding);
+			string typeName = Value.GetType().Name;
+			string typeEncoding = BMRegistry.GetEncodingForType(typeName);
 			
 			WriteUTF (typeEncoding);
 			

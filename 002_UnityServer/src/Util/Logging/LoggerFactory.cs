@@ -15,7 +15,7 @@ namespace UnityServer.Util.Logging {
 		/// </summary>
 		static LoggerFactory (){
             try{
-                CreateLogger();
+                DetectUnity();
                 logger = new UnityLogger();    
             }catch(Exception){
                 logger = new SystemLogger();
@@ -23,7 +23,7 @@ namespace UnityServer.Util.Logging {
             instance = new LoggerFactory();
 		}
 
-        private static void CreateLogger(){
+        private static void DetectUnity(){
             if(UnityEngine.Application.isPlaying){
                 System.Console.WriteLine("Unity detected");
             }
