@@ -57,9 +57,9 @@ namespace UnityServer.IO {
                             device.GetConnectionState() == ConnectionState.CONNECTED
                                 ? ObtaNo.MAX_KEEPALIVE_TIMER
                                 : ObtaNo.MAX_ALIVE_TIMER;
-                        // A tick is 100 ns, so Ticks/10000 is milliseconds. For example,
+                        // A tick is 100 ns, so TicksPerMillisecond is 10000. For example,
                         // 25,000,000 ticks is 2500 ms.
-                        if (diff.Ticks/10000 > timerDiff)
+                        if (diff.Ticks/System.TimeSpan.TicksPerMillisecond > timerDiff)
                         {
                             if (device.GetConnectionState() == ConnectionState.CONNECTED)
                             {
@@ -67,12 +67,12 @@ namespace UnityServer.IO {
                                 System.TimeSpan connectionDiff = new System.TimeSpan(connectionDiffTicks);
                                 // A connected device whose connection time is under 2 ms old is
                                 // skipped for this round.
-                                if (connectionDiff.Ticks/10000 < 2)
+                                if (connectionDiff.Ticks/System.TimeSpan.TicksPerMillisecond < 2)
                                 {
                                     continue;
                                 }
                             }
-                            logger.Debug("No ping received for {0}ms", diff.Ticks/10000);
+                            logger.Debug("No ping received for {0}ms", diff.Ticks/System.TimeSpan.TicksPerMillisecond);
                             KillDevice(device);
                             // At most one device is killed per tick, and the rest are checked on
                             // later ticks.
