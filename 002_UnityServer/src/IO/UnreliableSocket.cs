@@ -64,7 +64,7 @@ namespace UnityServer.IO
         /// Only the first UDPNetConnection listener is told, because of the return inside the loop;
         /// other listeners never get the failure.
         /// </summary>
-        protected void ThrowSocketError(string msg, SocketException se)
+        protected void ReportSocketError(string msg, SocketException se)
         {
             lock (listeners.SyncRoot)
             {
@@ -96,7 +96,7 @@ namespace UnityServer.IO
             catch (SocketException e)
             {
                 log.Error("Problem Binding Socket (" + e.ErrorCode + ") - " + e.Message);
-                ThrowSocketError("Problem Binding Socket", e);
+                ReportSocketError("Problem Binding Socket", e);
             }
         }
 
@@ -109,7 +109,7 @@ namespace UnityServer.IO
             catch (SocketException e)
             {
                 log.Error("Problem Sending Data " + e.ErrorCode + " -- " + e.Message);
-                ThrowSocketError("Problem Sending Data", e);
+                ReportSocketError("Problem Sending Data", e);
             }
             catch (Exception e)
             {
