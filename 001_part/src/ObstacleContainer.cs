@@ -86,11 +86,11 @@ public class ObstacleContainer
 		trenchSegment = trenchContainerLength * factor;
 		float position;
 		position = obstacles.length * trenchSegment;
-		float a;
+		float zOffset;
 		// A single obstacle skips the half-segment offset, so at factor 0.5 it sits at the trench
 		// midpoint.
-		a = ((totalObstacleCount != 1) ? (position - trenchSegment * 0.5f) : position);
-		o.transform.Translate(0, 0, a);
+		zOffset = ((totalObstacleCount != 1) ? (position - trenchSegment * 0.5f) : position);
+		o.transform.Translate(0, 0, zOffset);
 	}
 
 	public void startCannons()

@@ -69,15 +69,15 @@ public class ObstaclesManager : MonoBehaviour
 		oContainerList = new UnityScript.Lang.Array();
 		// With a setting of N (not 1), the 20 containers alternate between N and N-1 obstacles,
 		// starting at N; a setting of 1 gives 1 each time.
-		int c = SettingsManager.getInstance().obstacleLevelSettings.obstacleCount != 1 ? SettingsManager.getInstance().obstacleLevelSettings.obstacleCount - (int)1 : (int)1;
+		int otherCount = SettingsManager.getInstance().obstacleLevelSettings.obstacleCount != 1 ? SettingsManager.getInstance().obstacleLevelSettings.obstacleCount - (int)1 : (int)1;
 		int obstacleCount = SettingsManager.getInstance().obstacleLevelSettings.obstacleCount;
-		int d = obstacleCount;
+		int containerCount = obstacleCount;
 		for (int i = 0; i < 20; ++i)
 		{
-			ObstacleContainer container = new ObstacleContainer("obstacleContainer_" + i, d, floorCannon);
-			createObstaclesCache(container, d);
-			// Alternates the count for the next container: N becomes c, and c becomes N.
-			d = (d != obstacleCount) ? obstacleCount : c;
+			ObstacleContainer container = new ObstacleContainer("obstacleContainer_" + i, containerCount, floorCannon);
+			createObstaclesCache(container, containerCount);
+			// Alternates the count for the next container between N and otherCount.
+			containerCount = (containerCount != obstacleCount) ? obstacleCount : otherCount;
 		}
 		GameEngine.getInstance().handleObstaclesCreationComplete();
 	}

@@ -109,9 +109,9 @@ public class SettingsManager {
 		Debug.Log("SETTINGS MANAGER ShipMode: "+ ShipModes.shipMode + ", LaserManager.mode: " + LaserManager.MODE);
 		
 		// Prefs load after the ship mode is set, and before GameEngine is told setup is complete.
-		bool isWinWin7=settingsDelegate.getPrefs();
+		bool isLoadingScene=settingsDelegate.getPrefs();
 		GameEngine.getInstance().handleSettingsIntializeComplete();
-		return isWinWin7;
+		return isLoadingScene;
 	}
 	public void setGameOver (bool didQuit){
 		settingsDelegate.setGameOver(didQuit);

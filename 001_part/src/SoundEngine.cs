@@ -137,32 +137,32 @@ public class SoundEngine : MonoBehaviour
     public virtual void setPlayList()
     {
         // A level not listed here leaves currentPlayList as it was.
-        int levelSwitchVariable0 = GameLevels.currentLevel;
-        if(levelSwitchVariable0 == GameLevels.DOG_FIGHT)
+        int level = GameLevels.currentLevel;
+        if(level == GameLevels.DOG_FIGHT)
         {
             this.currentPlayList = this.dogFightPlayList;
         }
-        else if(levelSwitchVariable0 == GameLevels.CANNONS)
+        else if(level == GameLevels.CANNONS)
         {
             this.currentPlayList = this.cannonsPlayList;
         }
-        else if(levelSwitchVariable0 == GameLevels.OBSTACLES)
+        else if(level == GameLevels.OBSTACLES)
         {
             this.currentPlayList = this.obstaclesPlayList;
         }
-        else if(levelSwitchVariable0 == GameLevels.DARTH_VADER_CHASE)
+        else if(level == GameLevels.DARTH_VADER_CHASE)
         {
             this.currentPlayList = this.darthVaderPlayList;
         }
-        else if(levelSwitchVariable0 == GameLevels.EXHAUST_PORT)
+        else if(level == GameLevels.EXHAUST_PORT)
         {
             this.currentPlayList = this.exhaustPortPlayList;
         }
-        else if(levelSwitchVariable0 == GameLevels.DOG_FIGHT_ARCADE)
+        else if(level == GameLevels.DOG_FIGHT_ARCADE)
         {
             this.currentPlayList = this.dogFightPlayList;
         }
-        else if(levelSwitchVariable0 == GameLevels.TRENCH_RUN_ARCADE)
+        else if(level == GameLevels.TRENCH_RUN_ARCADE)
         {
             this.currentPlayList = this.trenchRunArcadePlayList;
         }
