@@ -263,7 +263,6 @@ public class PlayNow : MonoBehaviour
 	
 	public void Start()
 	{
-		var pn = this;
 		btnText.Add("Trench");
 		btnText.Add("Dog Fight");
 		
@@ -299,7 +298,7 @@ public class PlayNow : MonoBehaviour
 
 		// The textures load inside a coroutine, and canDrawGUI is set only after one frame's
 		// yield. OnGUI returns early until then, so nothing is drawn with missing textures.
-		StartCoroutine(pn.loadImages());	
+		StartCoroutine(loadImages());	
 		Debug.Log("--------------- Playnow: "+levelTR+", "+levelDF);	
 	}
 	
@@ -456,8 +455,6 @@ public class PlayNow : MonoBehaviour
 	
 	private void checkDifficultyLevelSelection()
 	{
-		var pn = this;
-		
 		// Any difficulty change puts the mission selection back to escape. The difficulty
 		// branches also run only when isMouseDown is set for this frame.
 		if(easyRect.Contains(new Vector2(mx,my)) && isMouseDown)
@@ -465,7 +462,7 @@ public class PlayNow : MonoBehaviour
 			Debug.Log("click easy");
 			difficultySelection = DifficultySettings.EASY;
 			MainMenu.getInstance().StartCoroutine(MainMenu.getInstance().playUIButton());
-			pn.resetSelectedMissions();
+			resetSelectedMissions();
 			selectedMissionLevel = GameLevels.ESCAPE;
 			isEscapeSelected = true;
 		}
@@ -474,7 +471,7 @@ public class PlayNow : MonoBehaviour
 			Debug.Log("click medium");
 			difficultySelection = DifficultySettings.MEDIUM;
 			MainMenu.getInstance().StartCoroutine(MainMenu.getInstance().playUIButton());
-			pn.resetSelectedMissions();
+			resetSelectedMissions();
 			selectedMissionLevel = GameLevels.ESCAPE;
 			isEscapeSelected = true;
 		}
@@ -483,7 +480,7 @@ public class PlayNow : MonoBehaviour
 			Debug.Log("click hard");
 			difficultySelection = DifficultySettings.HARD;
 			MainMenu.getInstance().StartCoroutine(MainMenu.getInstance().playUIButton());
-			pn.resetSelectedMissions();
+			resetSelectedMissions();
 			selectedMissionLevel = GameLevels.ESCAPE;
 			isEscapeSelected = true;
 		}
@@ -492,7 +489,7 @@ public class PlayNow : MonoBehaviour
 			Debug.Log("click jedi");
 			difficultySelection = DifficultySettings.JEDI;
 			MainMenu.getInstance().StartCoroutine(MainMenu.getInstance().playUIButton());
-			pn.resetSelectedMissions();
+			resetSelectedMissions();
 			selectedMissionLevel = GameLevels.ESCAPE;
 			isEscapeSelected = true;
 		}
@@ -540,7 +537,7 @@ public class PlayNow : MonoBehaviour
 		
 		currentDifficulty = difficultySelection;
 		
-		pn.drawSmallLine();
+		drawSmallLine();
 	}
 	
 	private void drawSmallLine()
@@ -550,15 +547,13 @@ public class PlayNow : MonoBehaviour
 	
 	private void checkMissionClickLocations(int level)
 	{
-		var pn = this;
-		
 		// Escape needs no unlock check, so it can be picked at any progress value. The rect checks
 		// run in order, so the first matching rect wins.
 		if(escapeRect.Contains(new Vector2(mx,my)))
 		{
 			Debug.Log("click escape");	
 				
-			pn.resetSelectedMissions();
+			resetSelectedMissions();
 			isEscapeSelected = true;
 			selectedMissionLevel = GameLevels.ESCAPE;
 			MainMenu.getInstance().StartCoroutine(MainMenu.getInstance().playUIButton());
@@ -567,7 +562,7 @@ public class PlayNow : MonoBehaviour
 		{
 			Debug.Log("click dogfight");
 			
-			pn.resetSelectedMissions();
+			resetSelectedMissions();
 			isDogFightSelected = true;
 			selectedMissionLevel = GameLevels.DOG_FIGHT;
 			MainMenu.getInstance().StartCoroutine(MainMenu.getInstance().playUIButton());
@@ -576,7 +571,7 @@ public class PlayNow : MonoBehaviour
 		{
 			Debug.Log("click cannons");
 			
-			pn.resetSelectedMissions();
+			resetSelectedMissions();
 			isCannonsSelected = true;
 			selectedMissionLevel = GameLevels.CANNONS;
 			MainMenu.getInstance().StartCoroutine(MainMenu.getInstance().playUIButton());
@@ -585,7 +580,7 @@ public class PlayNow : MonoBehaviour
 		{
 			Debug.Log("click obstacles");	
 			
-			pn.resetSelectedMissions();
+			resetSelectedMissions();
 			isObstaclesSelected = true;
 			selectedMissionLevel = GameLevels.OBSTACLES;
 			MainMenu.getInstance().StartCoroutine(MainMenu.getInstance().playUIButton());
@@ -594,7 +589,7 @@ public class PlayNow : MonoBehaviour
 		{
 			Debug.Log("click han solo");	
 				
-			pn.resetSelectedMissions();
+			resetSelectedMissions();
 			isHanSelected = true;
 			selectedMissionLevel = GameLevels.HAN_SOLO;
 			MainMenu.getInstance().StartCoroutine(MainMenu.getInstance().playUIButton());
@@ -603,7 +598,7 @@ public class PlayNow : MonoBehaviour
 		{
 			Debug.Log("click darth");
 			
-			pn.resetSelectedMissions();
+			resetSelectedMissions();
 			isDarthSelected = true;
 			selectedMissionLevel = GameLevels.DARTH_VADER_CHASE;
 			MainMenu.getInstance().StartCoroutine(MainMenu.getInstance().playUIButton());
@@ -612,7 +607,7 @@ public class PlayNow : MonoBehaviour
 		{
 			Debug.Log("click exhaust");
 			
-			pn.resetSelectedMissions();
+			resetSelectedMissions();
 			isExhaustSelected = true;
 			selectedMissionLevel = GameLevels.EXHAUST_PORT;
 			MainMenu.getInstance().StartCoroutine(MainMenu.getInstance().playUIButton());
@@ -632,8 +627,6 @@ public class PlayNow : MonoBehaviour
 	
 	private void drawMission()
 	{
-		var pn = this;
-		
 		GUI.DrawTexture(transparencyMissionRect,transparency_img);
 		GUI.DrawTexture(MissionTitleRect,mission_mode_img);
 		GUI.DrawTexture(missionPlayBtnRect,play_btn_img);
@@ -648,12 +641,12 @@ public class PlayNow : MonoBehaviour
 			
 		// Difficulty is handled before mission clicks because a difficulty change resets the
 		// mission selection to escape.
-		pn.checkDifficultyLevelSelection();
+		checkDifficultyLevelSelection();
 		
 		// Unlock gating happens inside the click handler through the level thresholds, so a click
 		// on a locked button does nothing even though its rect still gets hit tests.
 		if(isMouseDown)
-			pn.checkMissionClickLocations(highest);
+			checkMissionClickLocations(highest);
 		
 		//check levels
 		if(highest == -1)
@@ -754,15 +747,13 @@ public class PlayNow : MonoBehaviour
 		{
 			MainMenu.getInstance().StartCoroutine(MainMenu.getInstance().playUIButton());
 			DataManager.setStartingLevel(selectedMissionLevel);
-			StartCoroutine(pn.hide());						
+			StartCoroutine(hide());						
 			MainMenu.getInstance().startGamePlay();
 		}
 	}
 	
 	private void drawArcade()
 	{
-		var pn = this;
-
 		GUI.DrawTexture(transparencyArcadeRect,transparency_img);
 		GUI.DrawTexture(ArcadeTitleRect,arcade_mode_img);
 		GUI.DrawTexture(arcadePlayBtnRect,play_btn_img);
@@ -779,7 +770,7 @@ public class PlayNow : MonoBehaviour
 		if(tfa_selectedRect.Contains(new Vector2(mx,my)) && isMouseDown)
 		{
 			MainMenu.getInstance().StartCoroutine(MainMenu.getInstance().playUIButton());
-			pn.resetSelectedShip();		
+			resetSelectedShip();		
 			shipMode = ShipModes.SHIP_XWING;
 			isXwingSelected = true;
 			selectedMode = 0;
@@ -787,7 +778,7 @@ public class PlayNow : MonoBehaviour
 		else if(dfa_selectedRect.Contains(new Vector2(mx,my)) && isMouseDown)
 		{
 			MainMenu.getInstance().StartCoroutine(MainMenu.getInstance().playUIButton());
-			pn.resetSelectedShip();
+			resetSelectedShip();
 			shipMode = ShipModes.SHIP_XWING;
 			isXwingSelected = true;
 			selectedMode = 1;
@@ -795,7 +786,7 @@ public class PlayNow : MonoBehaviour
 		else if(hsa_selectedRect.Contains(new Vector2(mx,my)) && isMouseDown)
 		{
 			MainMenu.getInstance().StartCoroutine(MainMenu.getInstance().playUIButton());
-			pn.resetSelectedShip();
+			resetSelectedShip();
 			shipMode = ShipModes.SHIP_FALCON;
 			isFalconSelected = true;
 			selectedMode = 2;
@@ -834,7 +825,7 @@ public class PlayNow : MonoBehaviour
 			maxLevelToShow = level;
 		}
 		
-		pn.drawShipSelection();
+		drawShipSelection();
 		
 		GUI.Label(new Rect(435+leftSliderBuffer,278+topSliderBuffer,10,24),""+1);
 		GUI.Label(new Rect(470+184+25+leftSliderBuffer,278+topSliderBuffer,20,24),""+maxLevelToShow);
@@ -882,48 +873,46 @@ public class PlayNow : MonoBehaviour
 				DataManager.setStartingHanSoloArcadeSubLevel(level);		
 			
 			
-			StartCoroutine(pn.hide());						
+			StartCoroutine(hide());						
 			MainMenu.getInstance().startGamePlay();
 		}
 	}
 	
 	private void drawShipSelection()
 	{
-		var pn = this;
-		
 		// The ship clicks are gated by mode. Trench allows the X-wing, Y-wing and Falcon, dog
 		// fight allows all five ships, and han solo allows only the Falcon.
 		if(xwingShipRect.Contains(new Vector2(mx,my)) && isMouseDown && (selectedMode == 0 || selectedMode == 1))
 		{
-			pn.resetSelectedShip();
+			resetSelectedShip();
 			MainMenu.getInstance().StartCoroutine(MainMenu.getInstance().playUIButton());
 			shipMode = ShipModes.SHIP_XWING;
 			isXwingSelected = true;
 		}
 		else if(darthShipRect.Contains(new Vector2(mx,my)) && isMouseDown && selectedMode == 1)
 		{
-			pn.resetSelectedShip();
+			resetSelectedShip();
 			MainMenu.getInstance().StartCoroutine(MainMenu.getInstance().playUIButton());
 			shipMode = ShipModes.SHIP_DARTH_TIE;
 			isDarthTieSelected = true;
 		}
 		else if(ywingShipRect.Contains(new Vector2(mx,my)) && isMouseDown && (selectedMode == 0 || selectedMode == 1))
 		{
-			pn.resetSelectedShip();
+			resetSelectedShip();
 			MainMenu.getInstance().StartCoroutine(MainMenu.getInstance().playUIButton());
 			shipMode = ShipModes.SHIP_YWING;
 			isYwingSelected = true;
 		}
 		else if(tieShipRect.Contains(new Vector2(mx,my)) && isMouseDown && selectedMode == 1)
 		{
-			pn.resetSelectedShip();
+			resetSelectedShip();
 			MainMenu.getInstance().StartCoroutine(MainMenu.getInstance().playUIButton());
 			shipMode = ShipModes.SHIP_TIE_FIGHTER;
 			isTieSelected = true;
 		}
 		else if(falconShipRect.Contains(new Vector2(mx,my)) && isMouseDown)
 		{
-			pn.resetSelectedShip();
+			resetSelectedShip();
 			MainMenu.getInstance().StartCoroutine(MainMenu.getInstance().playUIButton());
 			shipMode = ShipModes.SHIP_FALCON;
 			isFalconSelected = true;
