@@ -46,7 +46,7 @@ public class Obstacle : MonoBehaviour
 	{
 		// Without a colliders object nothing is switched to trigger mode, so the colliders stay
 		// solid.
-		if ((bool)(UnityEngine.Object)colliders)
+		if (colliders)
 		{
 			// Every collider is put on layer 12 as a trigger so contacts raise OnTriggerEnter
 			// rather than physical pushes.
@@ -63,16 +63,16 @@ public class Obstacle : MonoBehaviour
 			{
 				collider = (Collider)Boo.Lang.Runtime.RuntimeServices.Coerce(enumerator.Current, typeof(Collider));
 				collider.isTrigger = true;
-				UnityScript.Lang.UnityRuntimeServices.Update(enumerator, (object)collider);
+				UnityScript.Lang.UnityRuntimeServices.Update(enumerator, collider);
 				collider.gameObject.layer = 12;
-				UnityScript.Lang.UnityRuntimeServices.Update(enumerator, (object)collider);
+				UnityScript.Lang.UnityRuntimeServices.Update(enumerator, collider);
 			}
 		}
 	}
 
 	public void enableColliders()
 	{
-		if ((bool)(UnityEngine.Object)colliders)
+		if (colliders)
 		{
 			colliders.active = true;
 			colliders.SetActiveRecursively(true);
@@ -81,7 +81,7 @@ public class Obstacle : MonoBehaviour
 
 	public void disableColliders()
 	{
-		if ((bool)(UnityEngine.Object)colliders)
+		if (colliders)
 		{
 			colliders.SetActiveRecursively(false);
 		}
@@ -125,10 +125,10 @@ public class Obstacle : MonoBehaviour
 		float newX;
 		UnityEngine.Vector3 position;
 		position = base.transform.localPosition;
-		newX = originalX - (float)50;
+		newX = originalX - 50;
 		position.x = newX;
 		base.transform.localPosition = position;
-		if ((bool)(UnityEngine.Object)colliders)
+		if (colliders)
 		{
 			colliders.SetActiveRecursively(false);
 		}
@@ -155,10 +155,10 @@ public class Obstacle : MonoBehaviour
 	{
 		GameObject obj;
 		obj = collider.gameObject;
-		Debug.Log((object)Boo.Lang.Runtime.RuntimeServices.op_Addition("OBSTACLE HIT: ", ((UnityEngine.Object)obj).name));
+		Debug.Log("OBSTACLE HIT: " + obj.name);
 		// Only a collider named exactly "Xwing" hides the obstacle; other trigger contacts are
 		// just logged.
-		if (((UnityEngine.Object)collider.gameObject).name == "Xwing")
+		if (collider.gameObject.name == "Xwing")
 		{
 			hideObstacle();
 		}

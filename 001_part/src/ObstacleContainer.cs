@@ -44,35 +44,35 @@ public class ObstacleContainer
 	{
 		obstacles = new UnityScript.Lang.Array();
 		parent = new GameObject();
-		((UnityEngine.Object)parent).name = Boo.Lang.Runtime.RuntimeServices.op_Addition(name, "Parent");
+		parent.name = name + "Parent";
 		// Absolute instance ID keeps the value non-negative, since Unity IDs can be negative.
-		instanceID = (int)Mathf.Abs(((UnityEngine.Object)parent).GetInstanceID());
+		instanceID = (int)Mathf.Abs(parent.GetInstanceID());
 		obstaclesParent = new GameObject();
-		((UnityEngine.Object)obstaclesParent).name = Boo.Lang.Runtime.RuntimeServices.op_Addition(name, "ObstaclesParent");
+		obstaclesParent.name = name + "ObstaclesParent";
 		obstaclesParent.transform.parent = parent.transform;
 		cannonsParent = new GameObject();
-		((UnityEngine.Object)cannonsParent).name = Boo.Lang.Runtime.RuntimeServices.op_Addition(name, "CannonsParent");
+		cannonsParent.name = name + "CannonsParent";
 		cannonsParent.transform.parent = parent.transform;
 		// These two are not parented yet; finalizeContainer attaches them after CombineChildren
 		// has been added.
 		nonShootablesContainer = new GameObject();
-		((UnityEngine.Object)nonShootablesContainer).name = Boo.Lang.Runtime.RuntimeServices.op_Addition(name, "nonShootablesContainer");
+		nonShootablesContainer.name = name + "nonShootablesContainer";
 		shootablesContainer = new GameObject();
-		((UnityEngine.Object)shootablesContainer).name = Boo.Lang.Runtime.RuntimeServices.op_Addition(name, "shootablesContainer");
+		shootablesContainer.name = name + "shootablesContainer";
 	}
 
 	public void addObstacle(GameObject o)
 	{
 		Obstacle obstacle;
 		obstacle = (Obstacle)o.GetComponent("Obstacle");
-		obstacles.Push((System.Object)obstacle);
+		obstacles.Push(obstacle);
 		o.layer = 12;
 		// A prefab without an Obstacle component is still pushed as null and treated as
 		// non-shootable.
 		if (obstacle != null && obstacle.shootable)
 		{
 			o.transform.parent = shootablesContainer.transform;
-			shootablesList.Push((System.Object)obstacle);
+			shootablesList.Push(obstacle);
 		}
 		else
 		{
@@ -129,16 +129,16 @@ public class ObstacleContainer
 		position = obstaclesParent.transform.position;
 		position.x = 0;
 		obstaclesParent.transform.position = position;
-		Debug.Log((object)Boo.Lang.Runtime.RuntimeServices.op_Addition("\t\t**************** DOM handleTrenchSectionMove - resetShootables called - ", (object)cannonsList.length));
+		Debug.Log("\t\t**************** DOM handleTrenchSectionMove - resetShootables called - " + cannonsList.length);
 		enumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(cannonsList);
 		while (enumerator.MoveNext())
 		{
 			cannon = (Cannon)Boo.Lang.Runtime.RuntimeServices.Coerce(enumerator.Current, typeof(Cannon));
-			if ((bool)(UnityEngine.Object)cannon)
+			if (cannon)
 			{
-				Debug.Log((object)"\t\t\t**************** DOM handleTrenchSectionMove - cannon exists, call reset");
+				Debug.Log("\t\t\t**************** DOM handleTrenchSectionMove - cannon exists, call reset");
 				cannon.resetCannon();
-				UnityScript.Lang.UnityRuntimeServices.Update(enumerator, (object)cannon);
+				UnityScript.Lang.UnityRuntimeServices.Update(enumerator, cannon);
 			}
 		}
 		// Colliders are re-enabled before the obstacles are shown, because hideObstacle and
@@ -148,14 +148,14 @@ public class ObstacleContainer
 		{
 			obstacle = (Obstacle)Boo.Lang.Runtime.RuntimeServices.Coerce(obstacleEnumerator.Current, typeof(Obstacle));
 			obstacle.enableColliders();
-			UnityScript.Lang.UnityRuntimeServices.Update(obstacleEnumerator, (object)obstacle);
+			UnityScript.Lang.UnityRuntimeServices.Update(obstacleEnumerator, obstacle);
 		}
 		resetEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(this.obstacles);
 		while (resetEnumerator.MoveNext())
 		{
 			resetTarget = (Obstacle)Boo.Lang.Runtime.RuntimeServices.Coerce(resetEnumerator.Current, typeof(Obstacle));
 			resetTarget.resetObstacle();
-			UnityScript.Lang.UnityRuntimeServices.Update(resetEnumerator, (object)resetTarget);
+			UnityScript.Lang.UnityRuntimeServices.Update(resetEnumerator, resetTarget);
 		}
 	}
 
@@ -183,7 +183,7 @@ public class ObstacleContainer
 			{
 				cannon = (Cannon)Boo.Lang.Runtime.RuntimeServices.Coerce(enumerator.Current, typeof(Cannon));
 				cannon.hideCannon();
-				UnityScript.Lang.UnityRuntimeServices.Update(enumerator, (object)cannon);
+				UnityScript.Lang.UnityRuntimeServices.Update(enumerator, cannon);
 			}
 		}
 		else if (level == GameLevels.OBSTACLES)
@@ -197,7 +197,7 @@ public class ObstacleContainer
 			{
 				cannon = (Cannon)Boo.Lang.Runtime.RuntimeServices.Coerce(enumerator.Current, typeof(Cannon));
 				cannon.showCannon();
-				UnityScript.Lang.UnityRuntimeServices.Update(enumerator, (object)cannon);
+				UnityScript.Lang.UnityRuntimeServices.Update(enumerator, cannon);
 			}
 		}
 	}
@@ -217,7 +217,7 @@ public class ObstacleContainer
 		{
 			obstacle = (Obstacle)Boo.Lang.Runtime.RuntimeServices.Coerce(enumerator.Current, typeof(Obstacle));
 			obstacle.disableColliders();
-			UnityScript.Lang.UnityRuntimeServices.Update(enumerator, (object)obstacle);
+			UnityScript.Lang.UnityRuntimeServices.Update(enumerator, obstacle);
 		}
 	}
 
@@ -257,7 +257,7 @@ public class ObstacleContainer
 			gameObject.layer = 17;
 			Cannon cannon;
 			cannon = (Cannon)gameObject.GetComponentInChildren(typeof(Cannon));
-			cannonsList.Push((System.Object)cannon);
+			cannonsList.Push(cannon);
 			// Lateral offset is -5 to 5 with the side chosen at random; Range(0,6) for ints never
 			// returns 6.
 			offset = UnityEngine.Random.Range(0, 6);

@@ -37,14 +37,14 @@ public class ObstaclesManager : MonoBehaviour
 
 	public static ObstaclesManager getInstance()
 	{
-		if (!(bool)(UnityEngine.Object)instance)
+		if (!instance)
 		{
 			// Looked up lazily and cached; it stays null, with an error logged, when the scene has
 			// no manager.
-			instance = (ObstaclesManager)(object)UnityEngine.Object.FindObjectOfType(typeof(ObstaclesManager));
-			if (!(bool)(UnityEngine.Object)instance)
+			instance = (ObstaclesManager)UnityEngine.Object.FindObjectOfType(typeof(ObstaclesManager));
+			if (!instance)
 			{
-				UnityEngine.Debug.LogError((object)"There needs to be one active ObstaclesManager script on a GameObject in your scene.");
+				UnityEngine.Debug.LogError("There needs to be one active ObstaclesManager script on a GameObject in your scene.");
 			}
 		}
 		return instance;
@@ -55,21 +55,21 @@ public class ObstaclesManager : MonoBehaviour
 		trenchContainerLength = TrenchManager.getInstance().trenchContainerLength;
 		obstacleList = new UnityScript.Lang.Array();
 		// Only these eleven prefabs are used; obs0, obs1, obs5, obs11 and obs15 are never added.
-		obstacleList.Push((System.Object)obs2);
-		obstacleList.Push((System.Object)obs3);
-		obstacleList.Push((System.Object)obs4);
-		obstacleList.Push((System.Object)obs6);
-		obstacleList.Push((System.Object)obs7);
-		obstacleList.Push((System.Object)obs8);
-		obstacleList.Push((System.Object)obs9);
-		obstacleList.Push((System.Object)obs10);
-		obstacleList.Push((System.Object)obs12);
-		obstacleList.Push((System.Object)obs13);
-		obstacleList.Push((System.Object)obs14);
+		obstacleList.Push(obs2);
+		obstacleList.Push(obs3);
+		obstacleList.Push(obs4);
+		obstacleList.Push(obs6);
+		obstacleList.Push(obs7);
+		obstacleList.Push(obs8);
+		obstacleList.Push(obs9);
+		obstacleList.Push(obs10);
+		obstacleList.Push(obs12);
+		obstacleList.Push(obs13);
+		obstacleList.Push(obs14);
 		oContainerList = new UnityScript.Lang.Array();
 		// With a setting of N (not 1), the 20 containers alternate between N and N-1 obstacles,
 		// starting at N; a setting of 1 gives 1 each time.
-		int otherCount = SettingsManager.getInstance().obstacleLevelSettings.obstacleCount != 1 ? SettingsManager.getInstance().obstacleLevelSettings.obstacleCount - (int)1 : (int)1;
+		int otherCount = SettingsManager.getInstance().obstacleLevelSettings.obstacleCount != 1 ? SettingsManager.getInstance().obstacleLevelSettings.obstacleCount - 1 : 1;
 		int obstacleCount = SettingsManager.getInstance().obstacleLevelSettings.obstacleCount;
 		int containerCount = obstacleCount;
 		for (int i = 0; i < 20; ++i)
@@ -131,9 +131,9 @@ public class ObstaclesManager : MonoBehaviour
 		{
 			// Integer Range excludes the upper bound, so p stays a valid index; with only one
 			// prefab this loop would never end.
-			int p = Mathf.RoundToInt((float)UnityEngine.Random.Range(0, obstacleList.length));
+			int p = Mathf.RoundToInt(UnityEngine.Random.Range(0, obstacleList.length));
 			while (p == lastR)
-				p = Mathf.RoundToInt((float)UnityEngine.Random.Range(0, obstacleList.length));
+				p = Mathf.RoundToInt(UnityEngine.Random.Range(0, obstacleList.length));
 			// lastR is shared with handleTrenchSectionMove, so picks of prefabs and of containers
 			// both avoid the last index from either.
 			lastR = p;
@@ -143,7 +143,7 @@ public class ObstaclesManager : MonoBehaviour
 			container.addObstacle(o);
 		}
 		container.finalizeContainer();
-		oContainerList.Push((System.Object)container);
+		oContainerList.Push(container);
 	}
 
 	public void resetForRollIn()
@@ -182,7 +182,7 @@ public class ObstaclesManager : MonoBehaviour
 		{
 			var container = (ObstacleContainer)it.Current;
 			// Containers that have never been assigned to a trench piece are skipped.
-			if (container.assignedTrenchContainer == (TrenchContainer) null)
+			if (container.assignedTrenchContainer == null)
 			{
 				continue;
 			}
@@ -204,7 +204,7 @@ public class ObstaclesManager : MonoBehaviour
 		// Chooses a container other than the last one that lies more than one trench length behind
 		// the player, looking at each container once from a random start; when no other one lies
 		// behind, the section is left without obstacles.
-		var n = Mathf.RoundToInt((float)UnityEngine.Random.Range(0, oContainerList.length));
+		var n = Mathf.RoundToInt(UnityEngine.Random.Range(0, oContainerList.length));
 		var container = (ObstacleContainer) oContainerList[n];
 		var isBehind = container.parent.transform.position.z < xwing.transform.position.z - trenchContainerLength;
 		var tries = 0;
