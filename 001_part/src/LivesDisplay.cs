@@ -25,10 +25,10 @@ public class LivesDisplay : UnityEngine.MonoBehaviour
 	{
 		// Unity's bool conversion is false for a destroyed object as well as null, so a destroyed
 		// instance triggers a fresh scene search.
-		if (!(bool)instance)
+		if (!instance)
 		{
 			instance = (LivesDisplay)UnityEngine.Object.FindObjectOfType(typeof(LivesDisplay));
-			if (!(bool)instance) UnityEngine.Debug.LogError("There needs to be one active LivesDisplay script on a GameObject in your scene.");
+			if (!instance) UnityEngine.Debug.LogError("There needs to be one active LivesDisplay script on a GameObject in your scene.");
 		}
 		return instance;
 	}
@@ -44,7 +44,7 @@ public class LivesDisplay : UnityEngine.MonoBehaviour
 	{
 		// Skipping at alpha 0 keeps the icon hidden between fades; a missing texture (lives
 		// outside 1 to 5 before any match) draws nothing.
-		if (alpha == 0 || !(bool)lifeTexture) return;
+		if (alpha == 0 || !lifeTexture) return;
 		UnityEngine.GUI.color = new UnityEngine.Color(UnityEngine.GUI.color.r, UnityEngine.GUI.color.g, UnityEngine.GUI.color.b, alpha);
 		UnityEngine.GUI.DrawTexture(new UnityEngine.Rect(0, 0, 128, 128), lifeTexture);
 	}

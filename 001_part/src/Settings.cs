@@ -127,14 +127,14 @@ public class Settings : MonoBehaviour{
 
 			trange = MAX_TRENCH_SENSITIVITY - MIN_TRENCH_SENSITIVITY;
 			
-			tfSensitivity = ((int)(MIN_TRENCH_SENSITIVITY + (((float)trange) * percent)));
+			tfSensitivity = ((int)(MIN_TRENCH_SENSITIVITY + (trange * percent)));
 			
 			
 			float drange = 0;
 
 			drange = MAX_DOG_FIGHT_SENSITIVITY - MIN_DOG_FIGHT_SENSITIVITY;
 			
-			ffSensitivity = ((int)(MIN_DOG_FIGHT_SENSITIVITY + (((float)drange) * percent)));
+			ffSensitivity = ((int)(MIN_DOG_FIGHT_SENSITIVITY + (drange * percent)));
 			
 			PlayerPrefs.SetFloat("trenchSensitivity", tfSensitivity);
 			
@@ -175,14 +175,14 @@ public class Settings : MonoBehaviour{
 			
 			trange = MAX_TRENCH_SENSITIVITY - MIN_TRENCH_SENSITIVITY;
 			
-			tfSensitivity = ((int)(MIN_TRENCH_SENSITIVITY + (((float)trange) * percent)));
+			tfSensitivity = ((int)(MIN_TRENCH_SENSITIVITY + (trange * percent)));
 			
 			
 			float drange = 0;
 			
 			drange = MAX_DOG_FIGHT_SENSITIVITY - MIN_DOG_FIGHT_SENSITIVITY;
 			
-			ffSensitivity = ((int)(MIN_DOG_FIGHT_SENSITIVITY + (((float)drange) * percent)));
+			ffSensitivity = ((int)(MIN_DOG_FIGHT_SENSITIVITY + (drange * percent)));
 			
 			PlayerPrefs.SetFloat("trenchSensitivity", tfSensitivity);
 			
@@ -302,14 +302,14 @@ public class Settings : MonoBehaviour{
 		
 		trange = MAX_TRENCH_SENSITIVITY - MIN_TRENCH_SENSITIVITY;
 		
-		tfSensitivity = ((int)(MIN_TRENCH_SENSITIVITY + (((float)trange) * percent)));
+		tfSensitivity = ((int)(MIN_TRENCH_SENSITIVITY + (trange * percent)));
 		
 		
 		float drange = 0;
 		
 		drange = MAX_DOG_FIGHT_SENSITIVITY - MIN_DOG_FIGHT_SENSITIVITY;
 		
-		ffSensitivity = ((int)(MIN_DOG_FIGHT_SENSITIVITY + (((float)drange) * percent)));
+		ffSensitivity = ((int)(MIN_DOG_FIGHT_SENSITIVITY + (drange * percent)));
 		
 		// Preferences are written only when the level differs from the last pass, so an idle
 		// slider causes no writes.

@@ -120,10 +120,10 @@ public class SettingsService{
 		ScoreManager.getInstance().setStartingScore(PlayerPrefs.GetInt ("prevScore"));
 		
 		// XWING SETTINGS 
-		xWingSettings.cameraChaseDistance = (float) PlayerPrefs.GetFloat ("cameraChaseDistance");
+		xWingSettings.cameraChaseDistance = PlayerPrefs.GetFloat ("cameraChaseDistance");
 		// Speed is set through setSpeed rather than assigned; the later override for levels above
 		// 4 uses the same call.
-		xWingSettings.setSpeed ((float)PlayerPrefs.GetFloat ("maxSpeed")); 
+		xWingSettings.setSpeed (PlayerPrefs.GetFloat ("maxSpeed")); 
 		xWingSettings.minSpeed = PlayerPrefs.GetFloat ("minSpeed");
 		xWingSettings.trenchSensitivity = PlayerPrefs.GetFloat ("trenchSensitivity");
 		xWingSettings.freeFlightSensitivity = PlayerPrefs.GetFloat ("freeFlightSensitivity");
@@ -144,17 +144,17 @@ public class SettingsService{
 		
 		
 		// CANNONS LEVEL SETTINGS 
-		cannonLevelSettings.rollInDistance = (int) PlayerPrefs.GetInt ("cannonsRollInDistance");
-		cannonLevelSettings.levelDistance = (int)PlayerPrefs.GetInt ("cannonsLevelDistance");
-		cannonLevelSettings.cannonCount = (int)PlayerPrefs.GetInt ("cannonsCannonCount");
-		cannonLevelSettings.obstacleCount = (int)PlayerPrefs.GetInt ("cannonsObstacleCount");
+		cannonLevelSettings.rollInDistance = PlayerPrefs.GetInt ("cannonsRollInDistance");
+		cannonLevelSettings.levelDistance = PlayerPrefs.GetInt ("cannonsLevelDistance");
+		cannonLevelSettings.cannonCount = PlayerPrefs.GetInt ("cannonsCannonCount");
+		cannonLevelSettings.obstacleCount = PlayerPrefs.GetInt ("cannonsObstacleCount");
 		Debug.Log ("\t\tINCOMING CANNON SETTINGS: " +cannonLevelSettings.levelDistance+", "
 			+cannonLevelSettings.cannonCount+", " +cannonLevelSettings.obstacleCount);
 				
 		
 		// OBSTACLE LEVEL SETTINGS 
-		obstacleLevelSettings.obstacleCount = (int) PlayerPrefs.GetInt ("obstaclesObstacleCount");
-		obstacleLevelSettings.levelDistance = (int) PlayerPrefs.GetInt ("obstaclesLevelDistance");
+		obstacleLevelSettings.obstacleCount = PlayerPrefs.GetInt ("obstaclesObstacleCount");
+		obstacleLevelSettings.levelDistance = PlayerPrefs.GetInt ("obstaclesLevelDistance");
 		Debug.Log ("\t\tINCOMING OBSTACLE SETTINGS: " +obstacleLevelSettings.obstacleCount +", "+obstacleLevelSettings.levelDistance);
 		
 		// TIE CHASE LEVEL SETTINGS 
@@ -162,15 +162,15 @@ public class SettingsService{
 		float darthPosY = PlayerPrefs.GetFloat("darthPositionSensitivityY");
 		float darthPosZ = PlayerPrefs.GetFloat("darthPositionSensitivityZ");
 		darthVaderChaseLevelSettings.darthPositionSensitivity = new Vector3(darthPosX, darthPosY, darthPosZ);
-		darthVaderChaseLevelSettings.levelDistance = (int) PlayerPrefs.GetInt ("darthVaderChaseLevelDistance");
-		darthVaderChaseLevelSettings.darthTargetLockTime = (float) PlayerPrefs.GetFloat ("darthTargetLockTime");
-		darthVaderChaseLevelSettings.darthTargetLockArea = (float) PlayerPrefs.GetFloat ("darthTargetLockArea");
+		darthVaderChaseLevelSettings.levelDistance = PlayerPrefs.GetInt ("darthVaderChaseLevelDistance");
+		darthVaderChaseLevelSettings.darthTargetLockTime = PlayerPrefs.GetFloat ("darthTargetLockTime");
+		darthVaderChaseLevelSettings.darthTargetLockArea = PlayerPrefs.GetFloat ("darthTargetLockArea");
 		Debug.Log ("\t\tINCOMING DARTH SETTINGS: " +darthVaderChaseLevelSettings.darthPositionSensitivity.ToString () +", "+darthVaderChaseLevelSettings.levelDistance);
 		
 		
 		// EXHAUST PORT
-		exhaustPortLevelSettings.levelDistance = (int) PlayerPrefs.GetInt ("exhaustPortLevelDistance");
-		exhaustPortLevelSettings.exhaustPortDistanceMultiplier = (int) PlayerPrefs.GetInt ("exhaustPortDistanceMultiplier");
+		exhaustPortLevelSettings.levelDistance = PlayerPrefs.GetInt ("exhaustPortLevelDistance");
+		exhaustPortLevelSettings.exhaustPortDistanceMultiplier = PlayerPrefs.GetInt ("exhaustPortDistanceMultiplier");
 		float exPortColSizeX = PlayerPrefs.GetFloat ("exhaustPortBoxColliderSizeX");
 		float exPortColSizeY = PlayerPrefs.GetFloat ("exhaustPortBoxColliderSizeY");
 		float exPortColSizeZ = PlayerPrefs.GetFloat ("exhaustPortBoxColliderSizeZ");
@@ -181,21 +181,21 @@ public class SettingsService{
 		Debug.Log ("\t\tINCOMING EXHAUSTPORT SETTINGS: " + exhaustPortLevelSettings.exhaustPortBoxColliderSize.ToString() + ", " + exhaustPortLevelSettings.exhaustPortBoxColliderPosition.ToString());
 		
 		// DOG FIGHT LEVEL SETTINGS 
-		dogFightLevelSettings.levelDuration = (float) PlayerPrefs.GetFloat ("dogFightLevelDuration");
+		dogFightLevelSettings.levelDuration = PlayerPrefs.GetFloat ("dogFightLevelDuration");
 		// TIE fighters take the X-wing's maximum speed as it is at this point, including the 750
 		// override for levels above 4.
-		dogFightLevelSettings.tieFighterSpeed = (float) xWingSettings.maxSpeed;
-		dogFightLevelSettings.cameraFarPlane = (int) PlayerPrefs.GetInt ("dogFightCameraFarPlane");
+		dogFightLevelSettings.tieFighterSpeed = xWingSettings.maxSpeed;
+		dogFightLevelSettings.cameraFarPlane = PlayerPrefs.GetInt ("dogFightCameraFarPlane");
 		
-		dogFightLevelSettings.tieFighterCount = (int) PlayerPrefs.GetInt ("tieFighterCount");
+		dogFightLevelSettings.tieFighterCount = PlayerPrefs.GetInt ("tieFighterCount");
 		float nextTieFighterTargetRangeX = PlayerPrefs.GetFloat ("nextTieFighterTargetRangeX");
 		float nextTieFighterTargetRangeY = PlayerPrefs.GetFloat ("nextTieFighterTargetRangeY");
 		dogFightLevelSettings.nextTieFighterTargetRange = new Vector2(nextTieFighterTargetRangeX, nextTieFighterTargetRangeY);
-		dogFightLevelSettings.tieFighterSensitivity = (float) PlayerPrefs.GetFloat ("tieFighterSensitivity");
-		dogFightLevelSettings.tieFighterNumberOfHitsToKill = (int) PlayerPrefs.GetInt ("tieFighterNumberOfHitsToKill");
-		dogFightLevelSettings.tieFighterTargetingAngle = (int) PlayerPrefs.GetInt ("tieFighterTargetingAngle");
-		dogFightLevelSettings.tieFighterAggressiveness = (float) PlayerPrefs.GetFloat ("tieFighterAggressiveness");
-		dogFightLevelSettings.tieFiringAngle = (float) PlayerPrefs.GetFloat ("tieFiringAngle");
+		dogFightLevelSettings.tieFighterSensitivity = PlayerPrefs.GetFloat ("tieFighterSensitivity");
+		dogFightLevelSettings.tieFighterNumberOfHitsToKill = PlayerPrefs.GetInt ("tieFighterNumberOfHitsToKill");
+		dogFightLevelSettings.tieFighterTargetingAngle = PlayerPrefs.GetInt ("tieFighterTargetingAngle");
+		dogFightLevelSettings.tieFighterAggressiveness = PlayerPrefs.GetFloat ("tieFighterAggressiveness");
+		dogFightLevelSettings.tieFiringAngle = PlayerPrefs.GetFloat ("tieFiringAngle");
 		
 		Debug.Log ("\t\tINCOMING DOGFIGHTING: " +dogFightLevelSettings.levelDuration +", "+ dogFightLevelSettings.cameraFarPlane +", "+ dogFightLevelSettings.tieFighterCount +", "+dogFightLevelSettings.tieFighterSensitivity);
 		
@@ -205,25 +205,25 @@ public class SettingsService{
 		// The same "score" key is read here for dog fight arcade and again below for trench run
 		// arcade, so both settings objects start from one shared stored score.
 		dogFightArcadeSettings.score = PlayerPrefs.GetInt ("score");
-		dogFightArcadeSettings.darthFrequency = (int) PlayerPrefs.GetInt ("dogFightArcadeDarthFrequency");
+		dogFightArcadeSettings.darthFrequency = PlayerPrefs.GetInt ("dogFightArcadeDarthFrequency");
 		
-		dogFightArcadeSettings.maxTieFighterCount = (int) PlayerPrefs.GetInt ("maxTieFighterCount");
-		dogFightArcadeSettings.minTieFighterCount = (int) PlayerPrefs.GetInt ("minTieFighterCount");
-		dogFightArcadeSettings.maxLevelDuration = (float) PlayerPrefs.GetFloat ("maxLevelDuration");
-		dogFightArcadeSettings.minLevelDuration = (float) PlayerPrefs.GetFloat ("minLevelDuration");
+		dogFightArcadeSettings.maxTieFighterCount = PlayerPrefs.GetInt ("maxTieFighterCount");
+		dogFightArcadeSettings.minTieFighterCount = PlayerPrefs.GetInt ("minTieFighterCount");
+		dogFightArcadeSettings.maxLevelDuration = PlayerPrefs.GetFloat ("maxLevelDuration");
+		dogFightArcadeSettings.minLevelDuration = PlayerPrefs.GetFloat ("minLevelDuration");
 		dogFightArcadeSettings.maxTieFighterTargetingAngle = PlayerPrefs.GetFloat("maxTieFighterTargetAngle");
 		dogFightArcadeSettings.minTieFighterTargetingAngle = PlayerPrefs.GetFloat("minTieFighterTargetAngle");
 		dogFightArcadeSettings.dogFightTimeMultiplier = PlayerPrefs.GetFloat ("dogFightTimeMultiplier");
-		dogFightArcadeSettings.tieFighterCountMultiplier = (int) PlayerPrefs.GetInt ("tieFighterCountMultiplier");
+		dogFightArcadeSettings.tieFighterCountMultiplier = PlayerPrefs.GetInt ("tieFighterCountMultiplier");
 		dogFightArcadeSettings.tieFighterSpeedMultiplier = (float) PlayerPrefs.GetInt ("xWingSpeedMultiplier");
 		dogFightArcadeSettings.nextTieFighterTargetRangeMultiplier = PlayerPrefs.GetFloat ("nextTieFighterTargetRangeMultiplier");
-		dogFightArcadeSettings.tieFighterTargetingAngleMultiplier = (float)PlayerPrefs.GetFloat ("tieFighterTargetingAngleMultiplier");
+		dogFightArcadeSettings.tieFighterTargetingAngleMultiplier = PlayerPrefs.GetFloat ("tieFighterTargetingAngleMultiplier");
 		
-		dogFightArcadeSettings.minNextTieFighterTargetRangeX = (float) PlayerPrefs.GetFloat ("minNextTieFighterTargetRangeX");
-		dogFightArcadeSettings.minNextTieFighterTargetRangeY = (float) PlayerPrefs.GetFloat ("minNextTieFighterTargetRangeY");
-		dogFightArcadeSettings.tieFighterSensitivityMultiplier = (float) PlayerPrefs.GetFloat ("tieFighterSensitivityMultiplier");
+		dogFightArcadeSettings.minNextTieFighterTargetRangeX = PlayerPrefs.GetFloat ("minNextTieFighterTargetRangeX");
+		dogFightArcadeSettings.minNextTieFighterTargetRangeY = PlayerPrefs.GetFloat ("minNextTieFighterTargetRangeY");
+		dogFightArcadeSettings.tieFighterSensitivityMultiplier = PlayerPrefs.GetFloat ("tieFighterSensitivityMultiplier");
 		
-		dogFightArcadeSettings.tieFighterSensitivity = (float) PlayerPrefs.GetFloat ("tieFighterArcadeSensitivity");
+		dogFightArcadeSettings.tieFighterSensitivity = PlayerPrefs.GetFloat ("tieFighterArcadeSensitivity");
 		
 		
 		// These arcade starting values are fixed and not read from preferences: the target range
@@ -261,9 +261,9 @@ public class SettingsService{
 		trenchRunArcadeSettings.startingTrenchSectionCount = PlayerPrefs.GetInt ("startingTrenchSectionCount");
 		trenchRunArcadeSettings.trenchSectionMultiplier = PlayerPrefs.GetInt ("trenchSectionMultiplier");
 		trenchRunArcadeSettings.xWingSpeedMultiplier = PlayerPrefs.GetInt ("xWingSpeedMultiplier");
-		trenchRunArcadeSettings.minXWingSpeedMultiplier = (int) PlayerPrefs.GetInt ("minXWingSpeedMultiplier");
-		trenchRunArcadeSettings.rollInDistance = (int) PlayerPrefs.GetInt ("rollInDistance");
-		trenchRunArcadeSettings.levelTransitionDistance = (int) PlayerPrefs.GetInt ("levelTransitionDistance");
+		trenchRunArcadeSettings.minXWingSpeedMultiplier = PlayerPrefs.GetInt ("minXWingSpeedMultiplier");
+		trenchRunArcadeSettings.rollInDistance = PlayerPrefs.GetInt ("rollInDistance");
+		trenchRunArcadeSettings.levelTransitionDistance = PlayerPrefs.GetInt ("levelTransitionDistance");
 				
 		// Trench run arcade is always played at HARD, whatever difficulty was stored before.
 		if(GameLevels.currentLevel == GameLevels.TRENCH_RUN_ARCADE)

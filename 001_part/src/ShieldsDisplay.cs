@@ -27,11 +27,11 @@ public class ShieldsDisplay : UnityEngine.MonoBehaviour
 	// create singleton instance
 	public static ShieldsDisplay getInstance()
 	{
-		if (!(bool)instance)
+		if (!instance)
 		{
 			instance = (ShieldsDisplay)UnityEngine.Object.FindObjectOfType(typeof(ShieldsDisplay));
 			// A failed search is logged, and null is returned to the caller.
-			if (!(bool)instance) UnityEngine.Debug.LogError("There needs to be one active ShieldsDisplay script on a GameObject in your scene.");
+			if (!instance) UnityEngine.Debug.LogError("There needs to be one active ShieldsDisplay script on a GameObject in your scene.");
 		}
 		return instance;
 	}
@@ -164,7 +164,7 @@ public class ShieldsDisplay : UnityEngine.MonoBehaviour
 	{
 		// Guards against updateDisplay being called from loadImages before init has found the
 		// manager.
-		if ((bool)xm)
+		if (xm)
 		{
 			// Only 1 to 5 are mapped; other values keep the previous texture and shieldValue.
 			var shields = xm.shieldHits;

@@ -6,8 +6,8 @@ public class SkyboxFollow : MonoBehaviour {
 	private Transform thisTransform;
 	
 	public void Start (){
-		thisTransform = (transform as Transform);
-		skbTransform = (skyBoxTarget.transform as Transform);
+		thisTransform = transform;
+		skbTransform = skyBoxTarget.transform;
 	}
 	
 	public void LateUpdate () {
