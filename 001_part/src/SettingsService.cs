@@ -136,7 +136,7 @@ public class SettingsService{
 		
 		// Levels above 4 replace the stored maximum speed with a fixed 750. minSpeed keeps its
 		// stored value and is not rescaled.
-		if(GameLevels.currentLevel > 4)
+		if(GameLevels.currentLevel > GameLevels.EXHAUST_PORT)
 			xWingSettings.setSpeed (750);
 		
 		Debug.Log ("\t\tINCOMING XWING SETTINGS: " +xWingSettings.maxSpeed +", " + xWingSettings.minSpeed +", "+ xWingSettings.trenchSensitivity +", "+ xWingSettings.freeFlightSensitivity);
@@ -382,7 +382,7 @@ public class SettingsService{
 			GameOverScreens.level = levelToSend;
 			// Within this branch, mission levels (4 and below) can only get here by quitting, so
 			// they show the failure view.
-			GameOverScreens.currentView = (GameLevels.currentLevel <= 4) 
+			GameOverScreens.currentView = (GameLevels.currentLevel <= GameLevels.EXHAUST_PORT) 
 				? GameOverScreens.VIEW_FAILURE
 									: GameOverScreens.VIEW_ARCADE_SCORE;
 
@@ -392,7 +392,7 @@ public class SettingsService{
 			Leaderboard.level = levelToSend;
 			// The name-entry view is used for arcade levels or when the player did not quit. A
 			// mission quit shows the mission leaderboard.
-			Leaderboard.currentView = ((GameLevels.currentLevel > 4) || !didQuit) 
+			Leaderboard.currentView = ((GameLevels.currentLevel > GameLevels.EXHAUST_PORT) || !didQuit) 
 										? Leaderboard.VIEW_ENTER_NAME 
 									: Leaderboard.VIEW_LEADERBOARD_MISSION;
 				
