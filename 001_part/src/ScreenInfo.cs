@@ -313,7 +313,7 @@ public class ScreenInfo : MonoBehaviour {
     			// outward, the vertical offset is eased back toward zero.
     			if (!xfc.freeFlight && !xfc.turretMode){
     				if((xfc.targetTransform.position.y >= (xfc.maxXAxis*topBottomRange) && mouseY >= 0 && lastY >= 0) || 
-    				   (xfc.targetTransform.position.y <= (9.5f*-1*topBottomRange) && mouseY <= 0 && lastY <= 0)){
+    				   (xfc.targetTransform.position.y <= (-9.5f*topBottomRange) && mouseY <= 0 && lastY <= 0)){
     					screenPosY = Mathf.Lerp(screenPosY,0,Time.time * backToZeroSensitivity);
     				}
     			}

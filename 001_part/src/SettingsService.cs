@@ -774,8 +774,7 @@ public class SettingsService{
 					exhaustPortLevelSettings.levelDistance = 6;
 					exhaustPortLevelSettings.exhaustPortDistanceMultiplier = 5;
 					exhaustPortLevelSettings.exhaustPortBoxColliderSize = new Vector3(1.0f, 2.0f, 0.85f);
-					// The position Z is -1.35, written as 1.35 times -1.
-					exhaustPortLevelSettings.exhaustPortBoxColliderPosition = new Vector3 (0.0f, 0.5f, 1.35f*-1);
+					exhaustPortLevelSettings.exhaustPortBoxColliderPosition = new Vector3 (0.0f, 0.5f, -1.35f);
 					
 					// DOG FIGHT LEVEL SETTINGS 
 					dogFightLevelSettings.levelDuration = 5;
@@ -813,7 +812,7 @@ public class SettingsService{
 					exhaustPortLevelSettings.levelDistance = 8;
 					exhaustPortLevelSettings.exhaustPortDistanceMultiplier = 5;
 					exhaustPortLevelSettings.exhaustPortBoxColliderSize = new Vector3(1.0f, 2.0f, 0.05f);
-					exhaustPortLevelSettings.exhaustPortBoxColliderPosition = new Vector3 (0.0f, 0.5f, 1.25f*-1);
+					exhaustPortLevelSettings.exhaustPortBoxColliderPosition = new Vector3 (0.0f, 0.5f, -1.25f);
 					
 					// DOG FIGHT LEVEL SETTINGS 
 					dogFightLevelSettings.levelDuration = 5;
