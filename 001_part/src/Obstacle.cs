@@ -109,11 +109,9 @@ public class Obstacle : MonoBehaviour
 	/// </summary>
 	public void showObstacle()
 	{
-		float newX;
 		UnityEngine.Vector3 position;
 		position = base.transform.localPosition;
-		newX = originalX;
-		position.x = newX;
+		position.x = originalX;
 		base.transform.localPosition = position;
 	}
 
@@ -122,11 +120,9 @@ public class Obstacle : MonoBehaviour
 		// originalX is re-read on every hide, so hiding twice without a show saves the shifted X
 		// and the next show puts it back only 50 units.
 		originalX = base.transform.localPosition.x;
-		float newX;
 		UnityEngine.Vector3 position;
 		position = base.transform.localPosition;
-		newX = originalX - 50;
-		position.x = newX;
+		position.x = originalX - 50;
 		base.transform.localPosition = position;
 		if (colliders)
 		{

@@ -25,9 +25,8 @@ private int sh = 540;
 public IEnumerator hide() {
 while (alpha > 0) {
 alpha -= 0.05f;
-float ra = alpha;
 Color c = overlay.color;
-c.a = ra;
+c.a = alpha;
 overlay.color = c;
 yield return new WaitForSeconds (0.01f);
 }
@@ -41,9 +40,8 @@ public IEnumerator show() {
 showing = true;
 while (alpha < 0.5f) {
 alpha += 0.05f;
-float ra = alpha;
 Color c = overlay.color;
-c.a = ra;
+c.a = alpha;
 overlay.color = c;
 yield return new WaitForSeconds (0.01f);
 }
