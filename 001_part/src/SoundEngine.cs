@@ -110,8 +110,7 @@ public class SoundEngine : MonoBehaviour
         }
     }
     /// <summary>
-    /// Builds every level's playlist. It is called only from this class, and not from Start or init
-    /// in the shown code.
+    /// Builds every level's playlist. Nothing calls it, neither Start nor init.
     /// </summary>
     private void createPlayLists()
     {
@@ -277,8 +276,7 @@ public class SoundEngine : MonoBehaviour
         {
             yield return null;
         }
-        AudioClip myClip = musicURL.audioClip;
-        this.obiWanVO.gameObject.audio.clip = myClip;
+        this.obiWanVO.gameObject.audio.clip = musicURL.audioClip;
     }
     public virtual void startMusic()
     {
@@ -365,8 +363,7 @@ public class SoundEngine : MonoBehaviour
         {
             yield return null;
         }
-        AudioClip myClip = musicURL.audioClip;
-        this.exhaustPortMusic.gameObject.audio.clip = myClip;
+        this.exhaustPortMusic.gameObject.audio.clip = musicURL.audioClip;
     }
     public virtual void playExhaustPortMusic()
     {
@@ -691,7 +688,6 @@ public class SoundEngine : MonoBehaviour
         {
             yield return null;
         }
-        AudioClip clip = www.audioClip;
         this.voSound.gameObject.audio.clip = www.audioClip;
         this.voSound.gameObject.audio.Play();
     }
