@@ -17,9 +17,7 @@ public class AnimatedTextureUV : MonoBehaviour{
 	private Vector2 offset = new Vector2(0, 0);
 	
 	public void Start () {
-		AnimatedTextureUV lightController = this;
-		
-		StartCoroutine(lightController.doBlink());
+		StartCoroutine(doBlink());
 	}
 	
 	public IEnumerator doBlink(){

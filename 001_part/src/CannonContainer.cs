@@ -90,13 +90,11 @@ public class CannonContainer{
 	/// </summary>
 	public void finalizeContainer(){
 		
-		CannonContainer container = this;
-		
 		parent.layer = 17;
 		
-		container.setCannonPositions();
+		setCannonPositions();
 		
-		container.resetForRollIn();
+		resetForRollIn();
 		
 	}
 	

@@ -239,7 +239,6 @@ public class CannonsManager : MonoBehaviour{
 			The cannonContainer is simply moving to the TrenchSection that has been captured on TrenchSectionMove.
 		*/
 		
-		CannonsManager ccm = this;
 		if (containersList == null || containersList.length == 0) {
 			return;
 		}
@@ -273,6 +272,6 @@ public class CannonsManager : MonoBehaviour{
 		// Resetting on reuse restores cannons and obstacles that were destroyed earlier.
 		cannonContainer.resetShootables(e.trenchContainer.assignedState);
 		
-		ccm.doUpdate();
+		doUpdate();
 	}
 }

@@ -21,10 +21,9 @@ public class JSonTest : MonoBehaviour, IEvaluationDomainProvider
 
 	public virtual void OnGUI()
 	{
-		JSonTest self_ = this;
 		if (GUI.Button(new Rect(5, 5, 100, 25), "get data"))
 		{
-			self_.StartCoroutine_Auto(self_.getData());
+			this.StartCoroutine_Auto(this.getData());
 		}
 	}
 

@@ -29,11 +29,10 @@ public class LaserControl : MonoBehaviour
 	private float flightDistance;
 	public void Start ()
 	{
-		LaserControl lc = this;
 		this.thisRenderer = ((Renderer)((Component)this).transform.renderer);
 		this.thisTransform = ((Transform)((Component)this).transform);
-		lc.resetLaser();
-		lc.initLightColor();
+		this.resetLaser();
+		this.initLightColor();
 	}
 	
 	public void initLightColor ()
