@@ -30,10 +30,8 @@ public class Background : MonoBehaviour {
 			
 			alpha -= 0.05f;
 			
-			float newAlpha = alpha;
-			
 			var col = overlay.color;
-			col.a = newAlpha;
+			col.a = alpha;
 			overlay.color = col;
 			
 			yield return new WaitForSeconds(0.01f); 
@@ -54,10 +52,8 @@ public class Background : MonoBehaviour {
 			
 			alpha += 0.05f;
 			
-			float newAlpha = alpha;
-			
 			var col = overlay.color;
-			col.a = newAlpha;
+			col.a = alpha;
 			overlay.color = col;
 			
 			yield return new WaitForSeconds(0.01f); 

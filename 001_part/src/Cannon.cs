@@ -118,11 +118,9 @@ public class Cannon : MonoBehaviour
 			this.isHidden = false;
 			this.StartCoroutine_Auto(this.lookAtTarget());
 		}
-		var shownX = originalX;
 		var localPosition = this.transform.localPosition;
-		localPosition.x = shownX;
-		var newPosition = localPosition;
-		this.transform.localPosition = newPosition;
+		localPosition.x = originalX;
+		this.transform.localPosition = localPosition;
 	}
 
 	public virtual void hideCannon()
@@ -130,11 +128,9 @@ public class Cannon : MonoBehaviour
 		this.isHidden = true;
 		// Hiding moves it 250 units along local x, e.g. originalX 30 gives -220; showCannon puts
 		// it back at originalX.
-		var hiddenX = originalX - 250;
 		var localPosition = this.transform.localPosition;
-		localPosition.x = hiddenX;
-		var newPosition = localPosition;
-		this.transform.localPosition = newPosition;
+		localPosition.x = originalX - 250;
+		this.transform.localPosition = localPosition;
 	}
 
 	public virtual void Start()

@@ -20,10 +20,8 @@ public class Credits : MonoBehaviour {
 		
 		GUI.depth = 2;
 		
-		float ta = alpha;
-		
 		var col = GUI.color;
-		col.a = ta;
+		col.a = alpha;
 		GUI.color = col;
 		
 		GUI.BeginGroup(new Rect( Screen.width*0.5f-405,  Screen.height*0.5f-270, 810, 540 ));

@@ -40,10 +40,8 @@ public class DialogManager : MonoBehaviour
 	{
 		isShowingModalAlert = isModal;
 		
-		int dialog = dialogToShow;
-		
 		//Shows specific alert based on alert it reads in, each alert needs to have a show method
-		if(dialog == ALERT_IE8)
+		if(dialogToShow == ALERT_IE8)
 		{
 			// The alert prefab is loaded from Resources by path, so renaming or moving it makes
 			// the cast yield null and the next lines fail.
@@ -61,10 +59,9 @@ public class DialogManager : MonoBehaviour
 	//Closes an alert
 	public IEnumerator closeDialog(GameObject dialog)
 	{
-		GameObject dialogObject = dialog;
-		if(dialogObject)
+		if(dialog)
 		{
-			Destroy(dialogObject);
+			Destroy(dialog);
 			//Needs to wait until frame is over in order for destroy to work
 			yield return new WaitForEndOfFrame();
 			// The flags are reset only when an object was actually destroyed; a null argument

@@ -48,12 +48,11 @@ public class ExhaustPortManager : MonoBehaviour {
 	}
 	
 	public void handleTrenchSectionMove ( TrenchSectionMoveEvent  e  ){
-		var final = true;
 		// Only the first matching section is taken until resetForRollIn clears trenchSection.
 		if(trenchSection != null) return;
 		// The port is placed only on an exhaust-port section that is also the last one in the
 		// level.
-		if(e.trenchContainer.assignedState == TrenchContainerSettings.EXHAUST_PORT_SECTION && e.trenchContainer.isLastInLevel == final) {
+		if(e.trenchContainer.assignedState == TrenchContainerSettings.EXHAUST_PORT_SECTION && e.trenchContainer.isLastInLevel) {
 			trenchSection = e.trench;
 			trenchContainer = e.trenchContainer;
 			Vector3 pos = transform.position;

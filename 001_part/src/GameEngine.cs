@@ -103,7 +103,7 @@ public class GameEngine : MonoBehaviour
     }
 
     void createFPS(){
-        FramesPerSecond_Modified fps = FramesPerSecond_Modified.getInstance();
+        FramesPerSecond_Modified.getInstance();
     }
     
     private IEnumerator startLoading()
@@ -365,9 +365,8 @@ public class GameEngine : MonoBehaviour
         
         // Setting the camera rotation to zero Euler angles and then recording it gives the flight
         // controls a level baseline to return to.
-        Vector3 currentRot = Vector3.zero;  
         Quaternion cameraRotation = mainCamera.transform.rotation;
-        cameraRotation.eulerAngles = currentRot;
+        cameraRotation.eulerAngles = Vector3.zero;
         mainCamera.transform.rotation = cameraRotation;
         // This must follow the reset above so the stored original rotation is the zeroed one, not
         // whatever the camera held before.

@@ -83,11 +83,10 @@ public class GameOverDisplay : MonoBehaviour
 	{
 
 		alpha = 0;
-		int a;
 		
-		Color zColorTint = dashBoard.Tint;
-		zColorTint.a = a = 0;
-		dashBoard.Tint = zColorTint;
+		Color clearTint = dashBoard.Tint;
+		clearTint.a = 0;
+		dashBoard.Tint = clearTint;
 		dashBoard.Visible = true;
 		
 		
@@ -99,11 +98,9 @@ public class GameOverDisplay : MonoBehaviour
 
 			if(timesUp_img == null)
 			{
-				float a1;
-				
-				Color zColorTint2 = dashBoard.Tint;
-				zColorTint2.a = a1 = alpha;
-				dashBoard.Tint = zColorTint2;
+				Color tint = dashBoard.Tint;
+				tint.a = alpha;
+				dashBoard.Tint = tint;
 			}
 	
 			if(alpha > 0.99f)
@@ -122,11 +119,9 @@ public class GameOverDisplay : MonoBehaviour
 		{
 			alpha=Mathf.Lerp(alpha, 0, Time.deltaTime*8);
 			
-			float a;
-			
-			Color zColorTint = dashBoard.Tint;
-			zColorTint.a = a = alpha;
-			dashBoard.Tint = zColorTint;
+			Color tint = dashBoard.Tint;
+			tint.a = alpha;
+			dashBoard.Tint = tint;
 			
 			// Snaps alpha to 0 below 0.01, since Lerp only approaches 0 and would not reach it.
 			if(alpha < 0.01f)
@@ -149,14 +144,9 @@ public class GameOverDisplay : MonoBehaviour
 		if(doShowCockpit && timesUp_img ) 
 		{   	
 			
-			float alpha1 = alpha;
-			Color currentAlpha = GUI.color;
-			
-			float a;
-			
-			Color zColorTint2 = currentAlpha;
-			zColorTint2.a = a = alpha1;
-			GUI.color = zColorTint2;
+			Color color = GUI.color;
+			color.a = alpha;
+			GUI.color = color;
 
 			// Centres the 810 by 540 image by offsetting half its size from the screen centre.
 			float sW = Screen.width *0.5f-405;

@@ -182,8 +182,7 @@ public class GameOverScreens : MonoBehaviour
 		// menu.
 		if (doReplay)
 		{
-			int level = LevelManager.getApplicationLevelForGameLevel();
-			Application.LoadLevel(level);
+			Application.LoadLevel(LevelManager.getApplicationLevelForGameLevel());
 			return;
 		}	
 		Application.LoadLevel(ApplicationLevels.MAIN_MENU);

@@ -79,9 +79,8 @@ public class LaserControl : MonoBehaviour
 					this.doInteruptFlight = true;
 				}
 				// Brings the light back to its starting z before the new flight begins.
-				float move = this.originalLightZ;
 				Vector3 lightPosition = this.laserLightTransform.localPosition;
-				lightPosition.z = move;
+				lightPosition.z = this.originalLightZ;
 				this.laserLightTransform.localPosition = lightPosition;
 				((Behaviour)this.laserLight).enabled=true;
 				this.StartCoroutine_Auto(this.flyLight());

@@ -368,9 +368,8 @@ public class LaserManager : MonoBehaviour
 
 			// Whatever the cannon's local position, the emitter is pushed forward to z = 12. Only
 			// x and y come from the cannon location.
-			float tmp = emitterZ;
 			Vector3 vtmp =  emitterTransform.localPosition;
-			vtmp.z = tmp;
+			vtmp.z = emitterZ;
 			emitterTransform.localPosition = vtmp;
 				
 				// do line cast 			
