@@ -7,10 +7,10 @@ public class CrosshairManager : MonoBehaviour
 	private static CrosshairManager instance;
 	public static CrosshairManager getInstance ()
 	{
-		if (!((bool) instance))
+		if (!instance)
 		{
-			instance = ((CrosshairManager) UnityEngine.Object.FindObjectOfType(typeof(CrosshairManager)));
-			if (!((bool) instance))
+			instance = (CrosshairManager) UnityEngine.Object.FindObjectOfType(typeof(CrosshairManager));
+			if (!instance)
 			{
 				Debug.LogError("There needs to be one active CrosshairManager script on a GameObject in your scene.");
 			}

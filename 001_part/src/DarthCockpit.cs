@@ -57,8 +57,8 @@ public class DarthCockpit : MonoBehaviour {
 		startTestingTime=false;
 		dvm = DarthVaderManager.getInstance();
 		explosion=ExplosionManager.getInstance().explosionLarge;
-		dashBoard = GameObject.Find("Cockpit_Darth_Chase_Prefab") as GameObject;
-		crosshair = GameObject.Find("Cockpit_Darth_Chase") as GameObject;
+		dashBoard = GameObject.Find("Cockpit_Darth_Chase_Prefab");
+		crosshair = GameObject.Find("Cockpit_Darth_Chase");
 		
 		// When several materials match the crosshair name, the last match wins. If none match,
 		// doUpdate will fail.

@@ -27,9 +27,9 @@ public class EventDispatcher : MonoBehaviour {
 		// Walks a copy, so that a handler removing its own listener does not shift the entries still to be called.
 		listenerList = new UnityScript.Lang.Array(new ArrayList(listenerList).ToArray());
 		
-		for(double i=0; i < listenerList.length;i += 1){
+		for(int i=0; i < listenerList.length;i++){
 			
-			ListenerObject listenerObject = (ListenerObject)listenerList[(int)i];
+			ListenerObject listenerObject = (ListenerObject)listenerList[i];
 			
 			if(listenerObject != null){
 				// invoke the method
@@ -78,13 +78,13 @@ public class EventDispatcher : MonoBehaviour {
 		
 		// Walks backwards so that splicing out a match does not shift the entries still to be
 		// checked. Every matching duplicate is removed.
-		for(double i=listenerList.length - 1; i >= 0;i -= 1){
+		for(int i=listenerList.length - 1; i >= 0;i--){
 			
-			ListenerObject listenerObject = (ListenerObject)listenerList[(int)i];
+			ListenerObject listenerObject = (ListenerObject)listenerList[i];
 			
 			if(object.Equals(listenerObject.listener, listenerObj) && listenerObject.methodName == methodName){
 			    // remove the listener
-			     listenerList.splice((int)i, 1, new object[]{});
+			     listenerList.splice(i, 1, new object[]{});
 			}
 		}
 	}

@@ -27,7 +27,7 @@ public class ExhaustPortManager : MonoBehaviour {
 	}
 	
 	public void Start (){
-		xwingTransform = (XWingFlightControls.getInstance() as XWingFlightControls).gameObject.transform;
+		xwingTransform = XWingFlightControls.getInstance().gameObject.transform;
 		epTransform = exhaustPort.transform;
 		xfc = XWingFlightControls.getInstance();
 		setDistance();

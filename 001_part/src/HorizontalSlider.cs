@@ -41,7 +41,7 @@ public class HorizontalSlider : MonoBehaviour
 	{
 		// Inverse of the drag mapping: 50 gives 132 + 220 * 0.5 = 242, then minus 32 centers the
 		// ball at 210.
-		ballRect.x = sliderAreaRect.x + (sliderAreaRect.xMax - sliderAreaRect.x) * ((float)newValue * 0.01f);
+		ballRect.x = sliderAreaRect.x + (sliderAreaRect.xMax - sliderAreaRect.x) * (newValue * 0.01f);
 		ballRect.x = ballRect.x - 32;
 		pos = new Vector2(ballRect.x, ballRect.y);
 		value = newValue;

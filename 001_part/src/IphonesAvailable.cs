@@ -80,27 +80,27 @@ public class IphonesAvailable : MonoBehaviour
   	/// </summary>
   	public bool canPressButton()
   	{
-		return (((!connectingDevice) && (!releasingDevice)));
+		return !connectingDevice && !releasingDevice;
   	}
   
   	public void drawFatalError( double gw, double gh)
   	{
-  		headerSkin.box.normal.textColor = new Color((float)1, (float)0, (float)0, (float)1);
+  		headerSkin.box.normal.textColor = new Color(1, 0, 0, 1);
   		GUI.skin = headerSkin;
         // Coordinates are inside the 810x540 group opened in OnGUI, so the box is centred on it:
         // with gw=350, gh=244 the origin is (230, 148).
-        GUI.BeginGroup(new Rect((float)(((float)sw * 0.5f) - ((float)gw * 0.5f)), (float)(((float)sh * 0.5f) - ((float)gh * 0.5f)), (float)gw, (float)gh));
-         GUI.Box(new Rect((float)0, (float)0, (float)gw, (float)gh), string.Empty);
+        GUI.BeginGroup(new Rect(sw * 0.5f - (float)gw * 0.5f, sh * 0.5f - (float)gh * 0.5f, (float)gw, (float)gh));
+         GUI.Box(new Rect(0, 0, (float)gw, (float)gh), string.Empty);
          
-         textStyleHeader.normal.textColor = new Color((float)1, (float)0, (float)0, (float)1);
-       	 GUI.Label(new Rect((float)0, (float)10, (float)gw, (float)20), "FATAL ERROR", textStyleHeader);
-       	 GUI.Label(new Rect((float)0, (float)100, (float)gw, (float)1 * 106), fatalErrorMsg, textStyleHeader);
-       	 textStyleHeader.normal.textColor = new Color((float)1, (float)1, (float)1, (float)1);
+         textStyleHeader.normal.textColor = new Color(1, 0, 0, 1);
+       	 GUI.Label(new Rect(0, 10, (float)gw, 20), "FATAL ERROR", textStyleHeader);
+       	 GUI.Label(new Rect(0, 100, (float)gw, 106), fatalErrorMsg, textStyleHeader);
+       	 textStyleHeader.normal.textColor = new Color(1, 1, 1, 1);
        	 
-       	 if (GUI.Button(new Rect((float)(152 + 30), (float)(gh - 26 - 10), (float)152, (float)26), string.Empty, ignoreStyle))
+       	 if (GUI.Button(new Rect(152 + 30, (float)(gh - 26 - 10), 152, 26), string.Empty, ignoreStyle))
        		hide();
        	
-       	 if (GUI.Button(new Rect((float)15, (float)(gh - 26 - 10), (float)152, (float)26), string.Empty, reconnectStyle))
+       	 if (GUI.Button(new Rect(15, (float)(gh - 26 - 10), 152, 26), string.Empty, reconnectStyle))
        	 	obtaNoDetection.Reconnect();
        
          GUI.EndGroup();
@@ -113,25 +113,25 @@ public class IphonesAvailable : MonoBehaviour
        // covering the message.
        int devicePadding = (!(currentErr == string.Empty)) ? 15 : 0;
        // The header box text is red when idle and white while a connect or release is in progress.
-       headerSkin.box.normal.textColor = (!connectingDevice && !releasingDevice) ? new Color((float)1, (float)0, (float)0, (float)1) : new Color((float)1, (float)1, (float)1, (float)1);
+       headerSkin.box.normal.textColor = (!connectingDevice && !releasingDevice) ? new Color(1, 0, 0, 1) : new Color(1, 1, 1, 1);
        
        GUI.skin = headerSkin;
        if (currentErr != string.Empty)
-       GUI.Box(new Rect((float)(((float)sw * 0.5f) - ((float)gw * 0.5f)), (float)(((float)sh * 0.5f) - ((float)gh * 0.5f) - devicePadding), (float)gw, (float)25), currentErr);
+       GUI.Box(new Rect(sw * 0.5f - (float)gw * 0.5f, sh * 0.5f - (float)gh * 0.5f - devicePadding, (float)gw, 25), currentErr);
 		
-       GUI.BeginGroup(new Rect((float)(((float)sw * 0.5f) - ((float)gw * 0.5f)), (float)(((float)sh * 0.5f) - ((float)gh * 0.5f) + devicePadding), (float)gw, (float)gh));
-         GUI.Box(new Rect((float)0, (float)0, (float)gw, (float)gh), string.Empty);
+       GUI.BeginGroup(new Rect(sw * 0.5f - (float)gw * 0.5f, sh * 0.5f - (float)gh * 0.5f + devicePadding, (float)gw, (float)gh));
+         GUI.Box(new Rect(0, 0, (float)gw, (float)gh), string.Empty);
           
-         GUI.DrawTexture(new Rect((float)(gw - 210) / 2, (float)10, (float)210, (float)30), availHeaderTexture);
+         GUI.DrawTexture(new Rect((float)(gw - 210) / 2, 10, 210, 30), availHeaderTexture);
         
          // The device list is fetched again on every OnGUI pass, so rows, indices and the
          // selection follow whatever the store holds this frame.
-         UnityScript.Lang.Array devices = (UnityScript.Lang.Array)(System.Array)DeviceStore.GetInstance().GetDevicesOfType(UnityServer.DeviceType.iPhone);
+         UnityScript.Lang.Array devices = DeviceStore.GetInstance().GetDevicesOfType(UnityServer.DeviceType.iPhone);
         
          if (devices.length == 1)
            selectedDevice = 0;
                             
-         deviceScrollPos = GUI.BeginScrollView(new Rect(LEFT, TOP - 15, (float)260, (float)110), deviceScrollPos, new Rect((float)0, (float)0, (float)240, Mathf.Max((float)110, devices.length * (BUTTON_HEIGHT + GAP))));
+         deviceScrollPos = GUI.BeginScrollView(new Rect(LEFT, TOP - 15, 260, 110), deviceScrollPos, new Rect(0, 0, 240, Mathf.Max(110, devices.length * (BUTTON_HEIGHT + GAP))));
          	
          // With more than one device, selectedDevice is rebuilt each frame only from a match
          // against selectedDeviceID or a click in the loop below.
@@ -139,10 +139,10 @@ public class IphonesAvailable : MonoBehaviour
            selectedDevice = -1;  
          for(int i = 0; i < devices.length; i++)
             {
-               float x = (float)0;
-               float y = (float)0 + i * (BUTTON_HEIGHT + GAP);
+               float x = 0;
+               float y = i * (BUTTON_HEIGHT + GAP);
                float width = BUTTON_WIDTH;
-               BMDevice device = (BMDevice)RuntimeServices.Coerce(devices[i], typeof(BMDevice));               
+               BMDevice device = (BMDevice)devices[i];               
                bool selected = false;
                
                // Selection is keyed by device ID rather than list index, so it stays on the same
@@ -154,8 +154,8 @@ public class IphonesAvailable : MonoBehaviour
                   selectedDevice = i;
                }
 
-               textStyleLabels.onNormal.textColor = (!selected) ? new Color((float)1, (float)1, (float)1, (float)1) : new Color((float)0.23f, (float)0.8f, (float)0.113f, (float)1);
-               if (GUI.Toggle(new Rect(x, y, (float)BUTTON_WIDTH, (float)BUTTON_HEIGHT), selected, RuntimeServices.op_Addition("  ", device.GetDeviceName()), textStyleLabels))
+               textStyleLabels.onNormal.textColor = (!selected) ? new Color(1, 1, 1, 1) : new Color(0.23f, 0.8f, 0.113f, 1);
+               if (GUI.Toggle(new Rect(x, y, BUTTON_WIDTH, BUTTON_HEIGHT), selected, "  " + device.GetDeviceName(), textStyleLabels))
                {
                   selectedDeviceID = device.GetDeviceId();
                   selectedDevice = i;
@@ -168,12 +168,12 @@ public class IphonesAvailable : MonoBehaviour
 	         {
 		         // The click is tested before the selection and busy checks, so the button always
 		         // draws, but presses with no selection or during connect/release do nothing.
-		         if (GUI.Button(new Rect((float)15, (float)gh - 26 - 10, (float)152, (float)26), string.Empty, useDeviceStyle) && ((selectedDevice > -1)
+		         if (GUI.Button(new Rect(15, (float)gh - 26 - 10, 152, 26), string.Empty, useDeviceStyle) && ((selectedDevice > -1)
 			                && canPressButton()))
 		         {
 		         	connectingDevice = true;
 		        
-		         	currentErr = RuntimeServices.op_Addition(RuntimeServices.op_Addition("Connecting: ",((BMDevice)devices[(int)selectedDevice]).GetDeviceName()), "...");
+		         	currentErr = "Connecting: " + ((BMDevice)devices[(int)selectedDevice]).GetDeviceName() + "...";
 		         	// Choosing the device the detector already holds as its iphone needs no new
 		         	// connection, so the overlay just hides.
 		         	if (RuntimeServices.EqualityOperator(devices[(int)selectedDevice], ObtaNoDetection.iphone))
@@ -185,10 +185,10 @@ public class IphonesAvailable : MonoBehaviour
 		                 return;
 		            }
 		            
-		            obtaNoDetection.ConnectDevice((BMDevice)RuntimeServices.Coerce(devices[(int)selectedDevice], typeof(BMDevice)));
+		            obtaNoDetection.ConnectDevice((BMDevice)devices[(int)selectedDevice]);
 		         }
 			
-		         if (GUI.Button(new Rect((float)(152 + 30), (float)gh - 26 - 10,  (float)152, (float)26), string.Empty, useMouseStyle) && canPressButton())
+		         if (GUI.Button(new Rect(152 + 30, (float)gh - 26 - 10, 152, 26), string.Empty, useMouseStyle) && canPressButton())
 		         {
 		             selectedDeviceID = string.Empty;
 		             obtaNoDetection.PlayOnline();
@@ -196,9 +196,9 @@ public class IphonesAvailable : MonoBehaviour
 	         }
          else
          {
-         	GUI.Label(new Rect((float)0, (float)(70),(float)gw, (float)1 * 106), "NO DEVICES AVAILABLE*\n\nTo control the game using the ObtaNo Remote,\nyou will need to install and run Star Wars: Trench Run\non your iPod Touch or iPhone. Click the iPhone button\nbelow for a link to the App Store. You will also\n need to purchase the ObtaNo Remote\n upgrade within the app.", textStyleHeader);         
+         	GUI.Label(new Rect(0, 70, (float)gw, 106), "NO DEVICES AVAILABLE*\n\nTo control the game using the ObtaNo Remote,\nyou will need to install and run Star Wars: Trench Run\non your iPod Touch or iPhone. Click the iPhone button\nbelow for a link to the App Store. You will also\n need to purchase the ObtaNo Remote\n upgrade within the app.", textStyleHeader);         
         
-         	if (GUI.Button(new Rect((float)((gw - 152) * 0.5f), (float)gh - 26 - 10, (float)152, (float) 26), string.Empty, useMouseStyle) && canPressButton())
+         	if (GUI.Button(new Rect((float)((gw - 152) * 0.5f), (float)gh - 26 - 10, 152, 26), string.Empty, useMouseStyle) && canPressButton())
 	         {
 	             selectedDeviceID = string.Empty;
 	             obtaNoDetection.PlayOnline();
@@ -209,14 +209,14 @@ public class IphonesAvailable : MonoBehaviour
          GUI.skin = headerSkin;             
          // While connecting or releasing, an empty box is drawn over the whole panel to dim it.
          if (!canPressButton())
-         	 GUI.Box(new Rect((float)0, (float)0, (float)gw, (float)gh), string.Empty);             
+         	 GUI.Box(new Rect(0, 0, (float)gw, (float)gh), string.Empty);             
          
        GUI.EndGroup();
       
        if(devices.length == 0)
        {
-         headerSkin.box.normal.textColor = new Color((float)1, (float)1, (float)1, (float)1);
-		 GUI.Box(new Rect((float)(((float)sw * 0.5f) - ((float)gw * 0.5f)), (float)(((float)sh * 0.5f) + ((float)gh * 0.5f) + devicePadding + 10), (float)gw, (float)45), "*If your device is not detecting turn off all firewalls,\n and open ports 9050-9061 on your router.");
+         headerSkin.box.normal.textColor = new Color(1, 1, 1, 1);
+		 GUI.Box(new Rect(sw * 0.5f - (float)gw * 0.5f, sh * 0.5f + (float)gh * 0.5f + devicePadding + 10, (float)gw, 45), "*If your device is not detecting turn off all firewalls,\n and open ports 9050-9061 on your router.");
        }
 	}
 
@@ -226,14 +226,14 @@ public class IphonesAvailable : MonoBehaviour
        // faded.
        if (alpha == 0.0f)
          return;
-       double gw = (double)350;
-       double gh = (double)244;
+       double gw = 350;
+       double gh = 244;
        // Depth 100 draws this overlay behind GUI at lower depths; it is reset to 0 afterwards for
        // other scripts.
        GUI.depth = 100;
        // A fixed 810x540 group is centred on the screen (405 and 270 are half of sw and sh), so
        // all child layout is in menu-space pixels and does not scale.
-       GUI.BeginGroup(new Rect(((float)Screen.width * 0.5f) - 405, ((float)Screen.height * 0.5f) - 270, (float)810, (float)540));
+       GUI.BeginGroup(new Rect(Screen.width * 0.5f - 405, Screen.height * 0.5f - 270, 810, 540));
         
         
        if (hasFatalError)

@@ -75,10 +75,10 @@ public class JSonTest : MonoBehaviour, IEvaluationDomainProvider
 			row = parseRow((string) ary[i]);
 			this.rows.Push(row);
 			object key;
-			for (System.Collections.IEnumerator keyEnumerator = UnityRuntimeServices.GetEnumerator(((Hashtable) (row)).Keys); keyEnumerator.MoveNext(); )
+			for (System.Collections.IEnumerator keyEnumerator = UnityRuntimeServices.GetEnumerator(row.Keys); keyEnumerator.MoveNext(); )
 			{
 				key = keyEnumerator.Current;
-				Debug.Log("key:" + key + ", value: " + ((Hashtable) (row))[key]);
+				Debug.Log("key:" + key + ", value: " + row[key]);
 				UnityRuntimeServices.Update(keyEnumerator, key);
 			}
 			++i;

@@ -29,8 +29,8 @@ public class LaserControl : MonoBehaviour
 	private float flightDistance;
 	public void Start ()
 	{
-		this.thisRenderer = ((Renderer)((Component)this).transform.renderer);
-		this.thisTransform = ((Transform)((Component)this).transform);
+		this.thisRenderer = this.transform.renderer;
+		this.thisTransform = this.transform;
 		this.resetLaser();
 		this.initLightColor();
 	}
@@ -41,18 +41,18 @@ public class LaserControl : MonoBehaviour
 		// those levels laserLightTransform and originalLightZ stay unset.
 		if (SettingsDelegate.gameLevel != GameLevels.DOG_FIGHT && SettingsDelegate.gameLevel != GameLevels.DOG_FIGHT_ARCADE && SettingsDelegate.gameLevel != GameLevels.ESCAPE)
 		{
-			this.laserLightTransform = ((Transform)((Component)this.laserLight).transform);
+			this.laserLightTransform = this.laserLight.transform;
 			this.originalLightZ = this.laserLightTransform.localPosition.z;
-			((Behaviour)this.laserLight).enabled=false;
+			this.laserLight.enabled=false;
 			this.laserLight.range = 100;
 			this.laserLight.intensity = 1.75f;
-			if ((bool) this.blastLight)
+			if (this.blastLight)
 			{
-				((Behaviour)this.blastLight).enabled=false;
+				this.blastLight.enabled=false;
 				this.blastLight.range = 100;
 				this.blastLight.intensity = 1.75f;
 				// The blast light copies the laser light's colour so both look the same.
-				this.blastLight.color = new Color(((Color)this.laserLight.color).r, ((Color)this.laserLight.color).g, ((Color)this.laserLight.color).b, ((Color)this.laserLight.color).a);
+				this.blastLight.color = new Color(this.laserLight.color.r, this.laserLight.color.g, this.laserLight.color.b, this.laserLight.color.a);
 			}
 		}
 	}
@@ -82,9 +82,9 @@ public class LaserControl : MonoBehaviour
 				Vector3 lightPosition = this.laserLightTransform.localPosition;
 				lightPosition.z = this.originalLightZ;
 				this.laserLightTransform.localPosition = lightPosition;
-				((Behaviour)this.laserLight).enabled=true;
+				this.laserLight.enabled=true;
 				this.StartCoroutine_Auto(this.flyLight());
-				if ((bool) this.blastLight)
+				if (this.blastLight)
 				{
 					// Setting cancelled lets the playBlast loop that is starting end without
 					// switching the blast light off.
@@ -104,7 +104,7 @@ public class LaserControl : MonoBehaviour
 		// shot resets it to full.
 		this.intensity = 1.75f;
 		this.blastLight.intensity = this.intensity;
-		((Behaviour)this.blastLight).enabled=true;
+		this.blastLight.enabled=true;
 		while (this.intensity > 0.02f || this.cancelled == false)
 		{
 			this.intensity = this.intensity - 0.15f;
@@ -119,7 +119,7 @@ public class LaserControl : MonoBehaviour
 		{
 			this.intensity = 0;
 			this.cancelled = false;
-			((Behaviour)this.blastLight).enabled=false;
+			this.blastLight.enabled=false;
 		}
 	}
 	
@@ -145,7 +145,7 @@ public class LaserControl : MonoBehaviour
 		// An interrupted flight leaves the light on, because the newer shot now owns it.
 		if (this.doInteruptFlight == false)
 		{
-			((Behaviour)this.laserLight).enabled=false;
+			this.laserLight.enabled=false;
 		}
 		this.isFlyingLight = false;
 		this.doInteruptFlight = false;

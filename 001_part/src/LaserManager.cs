@@ -183,7 +183,7 @@ public class LaserManager : MonoBehaviour
 			// Falcon lasers re-tint the shared particle to red and TIE lasers to green. Other
 			// modes keep whichever tint was set last.
 			particleRenderer =  xwing_0.GetComponent("ParticleRenderer") as ParticleRenderer;
-			if (!!particleRenderer)
+			if (particleRenderer)
 			 			particleRenderer.material = redMaterial;
 			if (SettingsDelegate.gameLevel == GameLevels.TRENCH_RUN_ARCADE)
 				xwingTransform = XWingFlightControls.getInstance().transform;
@@ -196,7 +196,7 @@ public class LaserManager : MonoBehaviour
 		}
 		else if (MODE == MODE_TIE_LASERS) {
 			particleRenderer =  xwing_0.GetComponent("ParticleRenderer") as ParticleRenderer;
-			if (!!particleRenderer)
+			if (particleRenderer)
 						 particleRenderer.material = greenMaterial;
 			xwingTransform = XWingFlightControls.getInstance().transform;
 		}
@@ -515,7 +515,7 @@ public class LaserManager : MonoBehaviour
 				 	}
 				 	else if (layer.ToLower().IndexOf("y-wing") > -1) {
 				 		YWing ywing = rch.collider.gameObject.GetComponent("YWing") as YWing;
-				 		if (!!ywing) {
+				 		if (ywing) {
 				 			increaseYWingHitCount(ywing);	
 				 		}
 				 		

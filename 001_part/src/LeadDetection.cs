@@ -126,12 +126,12 @@ public class LeadDetection : MonoBehaviour {
 	
 	public void init() {
 		if(!cockpitDarth) {
-			cockpitDarth = GameObject.Find("Cockpit_Darth") as GameObject;
+			cockpitDarth = GameObject.Find("Cockpit_Darth");
 		}
 		Array materials = new Array(cockpitDarth.renderer.materials);
 		foreach (Material m in materials) {
 			if(m.name.IndexOf("cockpit_darth-crosshairs") > -1) {
-				darthCrossHairMaterial = m as Material;
+				darthCrossHairMaterial = m;
 			}
 		}
 	}
