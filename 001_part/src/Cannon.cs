@@ -66,8 +66,7 @@ public class Cannon : MonoBehaviour
 	private IEnumerator flyLight()
 	{
 		this.isFlyingLight = true;
-		// originalLightZ holds the light's starting local y despite its name.
-		this.flightDistance = this.originalLightZ - 5000;
+		this.flightDistance = this.originalLightY - 5000;
 		while (this.laserLightTransform.localPosition.y > this.flightDistance && !this.doInteruptFlight)
 		{
 			// Steps 10 units per wait, and each wait lasts at least one frame, so the speed
@@ -149,7 +148,7 @@ public class Cannon : MonoBehaviour
 			this.laserLight.enabled = false;
 			this.laserLight.range = 50;
 			this.laserLight.intensity = 1.75f;
-			this.originalLightZ = laserLightTransform.localPosition.y;
+			this.originalLightY = laserLightTransform.localPosition.y;
 		}
 		// The integer overload excludes the maximum, so the roll is 0 or 1 and about half the
 		// cannons get canFire.
@@ -351,7 +350,7 @@ public class Cannon : MonoBehaviour
 	
 	private Transform laserLightTransform;
 	
-	private float originalLightZ;
+	private float originalLightY;
 	
 	private Transform transformToLookAt;
 	
