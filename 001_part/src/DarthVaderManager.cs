@@ -107,8 +107,8 @@ public class DarthVaderManager : MonoBehaviour {
 		}
 	}
 	
-	private Vector3 camWorld;
-	private float sqrLen;
+	private Vector3 xwingScreenPoint;
+	private float centreDistance;
 	private Vector2 camV2;
 	private Vector2 xwingV2;
 	
@@ -116,18 +116,18 @@ public class DarthVaderManager : MonoBehaviour {
 	private int lockEntries = 0;
 	
 	public void checkDarthTarget() {
-		camWorld = mainCamera.WorldToScreenPoint(xwingTransform.position);
+		xwingScreenPoint = mainCamera.WorldToScreenPoint(xwingTransform.position);
 		// Distance is Manhattan in whole pixels from screen centre, e.g. offsets of 3.7 and -2.2
 		// truncate to 3 and 2, giving 5.
-		sqrLen = getDistance(new Vector2(camWorld.x, camWorld.y), new Vector2(ScreenInfo.swHalf, ScreenInfo.shHalf));
+		centreDistance = getDistance(new Vector2(xwingScreenPoint.x, xwingScreenPoint.y), new Vector2(ScreenInfo.swHalf, ScreenInfo.shHalf));
 		
 		// Entering the area starts one timed check; leaving it clears inLock, which cancels that
 		// check's shot.
-		if (sqrLen < targetArea && !inLock) {
+		if (centreDistance < targetArea && !inLock) {
 			inLock = true;
 			lockEntries++;
 			StartCoroutine(stillInLockCheck());
-		} else if (sqrLen >= targetArea && inLock) {
+		} else if (centreDistance >= targetArea && inLock) {
 			inLock = false;
 		}
 	}

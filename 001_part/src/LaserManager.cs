@@ -489,9 +489,9 @@ public class LaserManager : MonoBehaviour
 		
 		if (hit) {
 			
-			string layer = rch.collider.gameObject.name;
+			string hitName = rch.collider.gameObject.name;
 			Debug.Log ("==============================LASER HIT:"+ rch.collider.gameObject.name);
-			switch (layer) {
+			switch (hitName) {
 				case "ExhaustPortTraditional": 
 					handleExhaustPortHit();
 					break;
@@ -509,11 +509,11 @@ public class LaserManager : MonoBehaviour
 				default:
 				 	// Any name containing "tieFighter" counts as a TIE hit. The case of the name
 				 	// must match here, unlike the Y-wing test below.
-				 	if (layer.IndexOf("tieFighter") > -1) {
+				 	if (hitName.IndexOf("tieFighter") > -1) {
 				 		sm.updateShotsHit();
 				 		increaseTiFighterHitCount(rch.collider.gameObject.GetComponent("TieFighter") as TieFighter);
 				 	}
-				 	else if (layer.ToLower().IndexOf("y-wing") > -1) {
+				 	else if (hitName.ToLower().IndexOf("y-wing") > -1) {
 				 		YWing ywing = rch.collider.gameObject.GetComponent("YWing") as YWing;
 				 		if (ywing) {
 				 			increaseYWingHitCount(ywing);	

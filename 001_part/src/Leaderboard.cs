@@ -333,8 +333,8 @@ public class Leaderboard : MonoBehaviour
 					GUI.Label(new Rect(viewNormalLeft,viewNormalTop+counter*rowSpacer,159,24), scoreStr, scoreStyle);			
 				} else if("rank".Equals(key)) {
 					int rankVal = System.Convert.ToInt32(row[key]);
-					int levelStr = getLevelFromRank(rankVal);
-					GUI.Label(new Rect(viewNormalLeft+205,viewNormalTop+counter*rowSpacer,159,24), levelStr.ToString(), levelStyle);			
+					int levelValue = getLevelFromRank(rankVal);
+					GUI.Label(new Rect(viewNormalLeft+205,viewNormalTop+counter*rowSpacer,159,24), levelValue.ToString(), levelStyle);			
 				} else if("name".Equals(key)) {
 					string nameStr = row[key].ToString();										
 					GUI.Label(new Rect(viewNormalLeft+335,viewNormalTop+counter*rowSpacer,159,24), WWW.UnEscapeURL(nameStr), playerStyle);			
@@ -356,8 +356,8 @@ public class Leaderboard : MonoBehaviour
 					GUI.Label(new Rect(viewNormalLeft+225,viewNormalTop+counter*rowSpacer,159,24), scoreStr, addScoreStyle);			
 				} else if("rank".Equals(key)) {
 					int rankVal = System.Convert.ToInt32(row[key]);
-					int levelStr = getLevelFromRank(rankVal);
-					GUI.Label(new Rect(viewNormalLeft+300,viewNormalTop+counter*rowSpacer,159,24), levelStr.ToString(), addLevelStyle);			
+					int levelValue = getLevelFromRank(rankVal);
+					GUI.Label(new Rect(viewNormalLeft+300,viewNormalTop+counter*rowSpacer,159,24), levelValue.ToString(), addLevelStyle);			
 				} else if("name".Equals(key)) {
 					string nameStr = row[key].ToString();										
 					GUI.Label(new Rect(viewNormalLeft+340,viewNormalTop+counter*rowSpacer,159,24), WWW.UnEscapeURL(nameStr), addPlayerStyle);				
