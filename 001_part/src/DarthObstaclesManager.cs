@@ -67,15 +67,15 @@ public class DarthObstaclesManager : MonoBehaviour {
 		
 		// Containers alternate between obstacleCount and obstacleCount-1 obstacles; for a count of
 		// 1 both are 1, e.g. count 4 gives 4,3,4,3,... over eight containers.
-		int one = (obstacleCount != 1) ? obstacleCount-1: 1;
+		int lowerCount = (obstacleCount != 1) ? obstacleCount-1: 1;
 		
-		int first = obstacleCount;
-		int second = first;
+		int defaultCount = obstacleCount;
+		int newCount = defaultCount;
 		
 		for(int c = 0; c<8; c++){
-			ObstacleContainer oContainer = new ObstacleContainer("obstacleContainer_"+c, second, floorCannon);
-			this.createObstaclesCache(oContainer, second);
-			second = (second == first) ? one:first;
+			ObstacleContainer oContainer = new ObstacleContainer("obstacleContainer_"+c, newCount, floorCannon);
+			this.createObstaclesCache(oContainer, newCount);
+			newCount = (newCount == defaultCount) ? lowerCount:defaultCount;
 		}
 	}
 	

@@ -161,8 +161,8 @@ public class DogFightGameManager : MonoBehaviour {
 		
 		// Must be taken before startDogFightTimer resets the start time, or the summary would show
 		// the new round's value.
-		var divideTotalTime = getTimePercentage();
-		output += "\n"+ "\nTime left:         "+divideTotalTime + "%";
+		var timeLeftPercentage = getTimePercentage();
+		output += "\n"+ "\nTime left:         "+timeLeftPercentage + "%";
 		output += "\n"+ "\nScore:             "+ScoreManager.currentScore.ToString("n0");
 		
 		UIManager.getInstance().arcadeSubLevelCompletionMessage = output;

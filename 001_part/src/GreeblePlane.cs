@@ -25,21 +25,21 @@ public class GreeblePlane : MonoBehaviour {
 	
 	public void createTiles () {
 		int i = 0;
-		Vector3 posX = new Vector3();	
+		Vector3 tilePosition = new Vector3();	
 		
-		int xWhack = 0;
+		int row = 0;
 
 		for (i = 0; i<20; i++){
-			posX.x = i%10*sizeX;
+			tilePosition.x = i%10*sizeX;
 			// Every tenth tile starts a new row one plane height up, e.g. tile 13 sits at
 			// x=3*sizeX, y=sizeY.
-			if (i > 0 && i%10==0) xWhack++;
-			posX.y = xWhack*sizeY;
-			posX.z = 0;
+			if (i > 0 && i%10==0) row++;
+			tilePosition.y = row*sizeY;
+			tilePosition.z = 0;
 			
 			// Copies carry this script and become siblings of this plane, so a copy never copies
 			// the tiles made before it.
-			GameObject c = (GameObject)GameObject.Instantiate(this.gameObject, posX, this.gameObject.transform.rotation);
+			GameObject c = (GameObject)GameObject.Instantiate(this.gameObject, tilePosition, this.gameObject.transform.rotation);
 
 			c.transform.parent = this.gameObject.transform.parent;
 		}

@@ -22,14 +22,14 @@ public class HitData
     /// speed is not stored; the target transform, rigidbody and renderer are taken from the fighter
     /// once, here.
     /// </summary>
-    public HitData(TieFighter t1, float speed)
+    public HitData(TieFighter fighter, float speed)
     {
-        tie = t1;
+        tie = fighter;
         pa = new Vector3();
         pb = new Vector3();
-        hitTarget = t1.gameObject.transform;
-        rigidBody = t1.gameObject.rigidbody;
-        renderer = t1.gameObject.renderer;
+        hitTarget = fighter.gameObject.transform;
+        rigidBody = fighter.gameObject.rigidbody;
+        renderer = fighter.gameObject.renderer;
         hasHit = false;
     }
 

@@ -51,7 +51,7 @@ public class ItouchFlightControls : MonoBehaviour {
 	}
 	
 	public void userInput() {
-		int numberprtouches = 0;
+		int touchCount = 0;
 		List<float> touchXArray = new List<float>();
 		List<float> touchYArray = new List<float>();
 		
@@ -59,7 +59,7 @@ public class ItouchFlightControls : MonoBehaviour {
 		double deltaY = 0.0;
 		
 		foreach (iPhoneTouch touch in iPhoneInput.touches) {
-			numberprtouches++;
+			touchCount++;
 			deltaX += touch.position.x;
 			deltaY += touch.position.y;
 			touchXArray.Add(touch.position.x);
