@@ -206,10 +206,10 @@ public class HanSoloGameManager : MonoBehaviour
         }
         else
         {
-            float currentLevel = 0;
+            float subLevel = 0;
             if (SettingsDelegate.gameLevel == GameLevels.TRENCH_RUN_ARCADE || SettingsDelegate.gameLevel == GameLevels.HAN_SOLO_ARCADE)
             {
-                currentLevel = TrenchRunArcadeSettings.getInstance().getCurrentTrenchRunArcadeSubLevel();
+                subLevel = TrenchRunArcadeSettings.getInstance().getCurrentTrenchRunArcadeSubLevel();
             }
             else
             {
@@ -219,12 +219,12 @@ public class HanSoloGameManager : MonoBehaviour
             }
 
             // Every arcade sub-level range currently gives the same 5-second delay.
-            if (currentLevel < 5) cannonWaitTime = 5;
-            else if (!(currentLevel < 5) && currentLevel < 10) cannonWaitTime = 5;
-            else if (!(currentLevel < 10) && currentLevel < 15) cannonWaitTime = 5;
-            else if (!(currentLevel < 15)) cannonWaitTime = 5;
+            if (subLevel < 5) cannonWaitTime = 5;
+            else if (!(subLevel < 5) && subLevel < 10) cannonWaitTime = 5;
+            else if (!(subLevel < 10) && subLevel < 15) cannonWaitTime = 5;
+            else if (!(subLevel < 15)) cannonWaitTime = 5;
 
-            Debug.Log ("currentLevel: " + currentLevel + ", cannonWaitTime: " + cannonWaitTime);
+            Debug.Log ("currentLevel: " + subLevel + ", cannonWaitTime: " + cannonWaitTime);
         }
 
         
