@@ -18,7 +18,7 @@ public class LeaderboardTests : MonoBehaviour
 
 	public static float score = 100f;
 	public static int level = 1;
-	public static int modeID = 6;
+	public static int modeID = Leaderboard.MODE_DFA;
 	private bool scoreSubmitted = false;
 	private Array rows = new Array();
 	private Hash playerScore;
