@@ -66,8 +66,7 @@ public class Cannon : MonoBehaviour
 	private IEnumerator flyLight()
 	{
 		this.isFlyingLight = true;
-		// originalLightZ holds the light's starting local y despite its name.
-		this.flightDistance = this.originalLightZ - 5000;
+		this.flightDistance = this.originalLightY - 5000;
 		while (this.laserLightTransform.localPosition.y > this.flightDistance && !this.doInteruptFlight)
 		{
 			// Steps 10 units per wait, and each wait lasts at least one frame, so the speed
@@ -118,11 +117,9 @@ public class Cannon : MonoBehaviour
 			this.isHidden = false;
 			this.StartCoroutine_Auto(this.lookAtTarget());
 		}
-		var shownX = originalX;
 		var localPosition = this.transform.localPosition;
-		localPosition.x = shownX;
-		var newPosition = localPosition;
-		this.transform.localPosition = newPosition;
+		localPosition.x = originalX;
+		this.transform.localPosition = localPosition;
 	}
 
 	public virtual void hideCannon()
@@ -130,11 +127,9 @@ public class Cannon : MonoBehaviour
 		this.isHidden = true;
 		// Hiding moves it 250 units along local x, e.g. originalX 30 gives -220; showCannon puts
 		// it back at originalX.
-		var hiddenX = originalX - 250;
 		var localPosition = this.transform.localPosition;
-		localPosition.x = hiddenX;
-		var newPosition = localPosition;
-		this.transform.localPosition = newPosition;
+		localPosition.x = originalX - 250;
+		this.transform.localPosition = localPosition;
 	}
 
 	public virtual void Start()
@@ -153,7 +148,7 @@ public class Cannon : MonoBehaviour
 			this.laserLight.enabled = false;
 			this.laserLight.range = 50;
 			this.laserLight.intensity = 1.75f;
-			this.originalLightZ = laserLightTransform.localPosition.y;
+			this.originalLightY = laserLightTransform.localPosition.y;
 		}
 		// The integer overload excludes the maximum, so the roll is 0 or 1 and about half the
 		// cannons get canFire.
@@ -355,7 +350,7 @@ public class Cannon : MonoBehaviour
 	
 	private Transform laserLightTransform;
 	
-	private float originalLightZ;
+	private float originalLightY;
 	
 	private Transform transformToLookAt;
 	

@@ -21,10 +21,9 @@ public class JSonTest : MonoBehaviour, IEvaluationDomainProvider
 
 	public virtual void OnGUI()
 	{
-		JSonTest self_ = this;
 		if (GUI.Button(new Rect(5, 5, 100, 25), "get data"))
 		{
-			self_.StartCoroutine_Auto(self_.getData());
+			this.StartCoroutine_Auto(this.getData());
 		}
 	}
 
@@ -76,10 +75,10 @@ public class JSonTest : MonoBehaviour, IEvaluationDomainProvider
 			row = parseRow((string) ary[i]);
 			this.rows.Push(row);
 			object key;
-			for (System.Collections.IEnumerator keyEnumerator = UnityRuntimeServices.GetEnumerator(((Hashtable) (row)).Keys); keyEnumerator.MoveNext(); )
+			for (System.Collections.IEnumerator keyEnumerator = UnityRuntimeServices.GetEnumerator(row.Keys); keyEnumerator.MoveNext(); )
 			{
 				key = keyEnumerator.Current;
-				Debug.Log("key:" + key + ", value: " + ((Hashtable) (row))[key]);
+				Debug.Log("key:" + key + ", value: " + row[key]);
 				UnityRuntimeServices.Update(keyEnumerator, key);
 			}
 			++i;

@@ -183,7 +183,7 @@ public class LaserManager : MonoBehaviour
 			// Falcon lasers re-tint the shared particle to red and TIE lasers to green. Other
 			// modes keep whichever tint was set last.
 			particleRenderer =  xwing_0.GetComponent("ParticleRenderer") as ParticleRenderer;
-			if (!!particleRenderer)
+			if (particleRenderer)
 			 			particleRenderer.material = redMaterial;
 			if (SettingsDelegate.gameLevel == GameLevels.TRENCH_RUN_ARCADE)
 				xwingTransform = XWingFlightControls.getInstance().transform;
@@ -196,7 +196,7 @@ public class LaserManager : MonoBehaviour
 		}
 		else if (MODE == MODE_TIE_LASERS) {
 			particleRenderer =  xwing_0.GetComponent("ParticleRenderer") as ParticleRenderer;
-			if (!!particleRenderer)
+			if (particleRenderer)
 						 particleRenderer.material = greenMaterial;
 			xwingTransform = XWingFlightControls.getInstance().transform;
 		}
@@ -368,9 +368,8 @@ public class LaserManager : MonoBehaviour
 
 			// Whatever the cannon's local position, the emitter is pushed forward to z = 12. Only
 			// x and y come from the cannon location.
-			float tmp = emitterZ;
 			Vector3 vtmp =  emitterTransform.localPosition;
-			vtmp.z = tmp;
+			vtmp.z = emitterZ;
 			emitterTransform.localPosition = vtmp;
 				
 				// do line cast 			
@@ -490,9 +489,9 @@ public class LaserManager : MonoBehaviour
 		
 		if (hit) {
 			
-			string layer = rch.collider.gameObject.name;
+			string hitName = rch.collider.gameObject.name;
 			Debug.Log ("==============================LASER HIT:"+ rch.collider.gameObject.name);
-			switch (layer) {
+			switch (hitName) {
 				case "ExhaustPortTraditional": 
 					handleExhaustPortHit();
 					break;
@@ -510,13 +509,13 @@ public class LaserManager : MonoBehaviour
 				default:
 				 	// Any name containing "tieFighter" counts as a TIE hit. The case of the name
 				 	// must match here, unlike the Y-wing test below.
-				 	if (layer.IndexOf("tieFighter") > -1) {
+				 	if (hitName.IndexOf("tieFighter") > -1) {
 				 		sm.updateShotsHit();
 				 		increaseTiFighterHitCount(rch.collider.gameObject.GetComponent("TieFighter") as TieFighter);
 				 	}
-				 	else if (layer.ToLower().IndexOf("y-wing") > -1) {
+				 	else if (hitName.ToLower().IndexOf("y-wing") > -1) {
 				 		YWing ywing = rch.collider.gameObject.GetComponent("YWing") as YWing;
-				 		if (!!ywing) {
+				 		if (ywing) {
 				 			increaseYWingHitCount(ywing);	
 				 		}
 				 		
