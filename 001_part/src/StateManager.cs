@@ -40,9 +40,8 @@ public class StateManager : MonoBehaviour
 
 	public void  init()
 	{
-		StateManager self = this;
 		StateManager.isFinalLevel = false;
-		self.setCurrentState(TrenchContainerSettings.TRENCH_BLANK);
+		setCurrentState(TrenchContainerSettings.TRENCH_BLANK);
 		// Dog fight and escape levels use no trench course, so they stop here with the state set
 		// to blank and none of the manager references fetched; notifyLevelChangeListeners would
 		// then have no managers to call.
@@ -158,13 +157,12 @@ public class StateManager : MonoBehaviour
 
 	public void  createCourse()
 	{
-		StateManager self = this;
 		if (((GameLevels.currentLevel == GameLevels.TRENCH_RUN_ARCADE) || (GameLevels.currentLevel == GameLevels.HAN_SOLO_ARCADE)))
 		{
-			self.createArcadeCourseList(GameLevels.currentLevel);
+			createArcadeCourseList(GameLevels.currentLevel);
 			return;
 		}
-		self.createCourseList(GameLevels.currentLevel);
+		createCourseList(GameLevels.currentLevel);
 	}
 
 	private void  setCurrentState(int state)
@@ -187,7 +185,7 @@ public class StateManager : MonoBehaviour
 			}
 			else if (((SettingsDelegate.gameLevel == GameLevels.TRENCH_RUN_ARCADE) || (SettingsDelegate.gameLevel == GameLevels.HAN_SOLO_ARCADE)))
 			{
-				subLevel = (float)TrenchRunArcadeSettings.getInstance().getCurrentTrenchRunArcadeSubLevel();
+				subLevel = TrenchRunArcadeSettings.getInstance().getCurrentTrenchRunArcadeSubLevel();
 			}
 			else
 			{
@@ -250,10 +248,9 @@ public class StateManager : MonoBehaviour
 
 	private void  createCourseList(int setToLevel)
 	{
-		StateManager self = this;
 		Debug.Log("Create course list: " + setToLevel);
 		this.courseList = new Array();
-		self.setRollInCount();
+		setRollInCount();
 		int i = 0;
 		// The Han Solo stage skips the opening roll-in blanks; it adds its own blanks after the
 		// turret exit.
@@ -309,7 +306,7 @@ public class StateManager : MonoBehaviour
 			{
 				// The transition marker replaces, not adds to, the middle section: with
 				// levelDistance 9 index 4 becomes the transition and the run still has 9 entries.
-				if (i == Mathf.FloorToInt((float)(SettingsManager.getInstance().hanSoloLevelSettings.levelDistance * 0.5f)))
+				if (i == Mathf.FloorToInt(SettingsManager.getInstance().hanSoloLevelSettings.levelDistance * 0.5f))
 				{
 					this.courseList.Push(TrenchContainerSettings.HAN_SOLO_TRANSITION_TIES);
 				}
@@ -373,17 +370,15 @@ public class StateManager : MonoBehaviour
 		this.courseIsBlanks = false;
 		this.courseLength = this.courseList.length;
 		// The distance shown to other code runs six sections past the queue length, e.g. a
-		// 40-entry course reports 41 before the first shift... in fact 46, then drops by one per
-		// assigned container.
+		// 40-entry course reports 46, then drops by one per assigned container.
 		StateManager.courseListDistance = this.courseLength + 6;
 		Debug.Log("courseList: " + this.courseList.ToString());
 	}
 
 	private void  createArcadeCourseList(int setToLevel)
 	{
-		StateManager self = this;
 		this.courseList = new Array();
-		self.setRollInCount();
+		setRollInCount();
 		int i = 0;
 		// Every darthFrequency-th sub-level (sub-level modulo frequency is zero) opens with Vader
 		// in trench arcade; Han Solo arcade never does. The same test at the end adds the matching
@@ -555,7 +550,6 @@ public class StateManager : MonoBehaviour
 
 	public void  stateChange(int previous, int current)
 	{
-		StateManager self = this;
 		Debug.Log("		LEVEL CHANGE: " + previous + " | " + current);
 		if (previous == TrenchContainerSettings.TRENCH_BLANK)
 		{
@@ -572,7 +566,7 @@ public class StateManager : MonoBehaviour
 			if (current == TrenchContainerSettings.TRENCH_ARCADE_SUBLEVEL_END)
 			{
 				TrenchRunArcadeGameManager.getInstance().StartCoroutine_Auto(TrenchRunArcadeGameManager.getInstance().levelComplete());
-				self.createArcadeCourseList(GameLevels.currentLevel);
+				createArcadeCourseList(GameLevels.currentLevel);
 			}
 		}
 		else if (previous == TrenchContainerSettings.EXHAUST_PORT_SECTION)
@@ -586,8 +580,8 @@ public class StateManager : MonoBehaviour
 		}
 		// The state is set before listeners run so they read the new section while being handed
 		// the previous one.
-		self.setCurrentState(current);
-		self.notifyLevelChangeListeners(previous);
+		setCurrentState(current);
+		notifyLevelChangeListeners(previous);
 	}
 
 	public void  notifyLevelChangeListeners(int previousLevel)
@@ -599,7 +593,7 @@ public class StateManager : MonoBehaviour
 		this.uim.handleLevelChange(previousLevel);
 	}
 
-	public void  notifyRolIinCompleteListeners()
+	public void  notifyRollInCompleteListeners()
 	{
 	}
 
