@@ -61,7 +61,7 @@ public class TrenchManager : MonoBehaviour
 	
 	private TrenchContainer lastTrenchMoved;
 	
-	private GameObject t_check;
+	private GameObject nextTrench;
 	
 	private TrenchContainer tc_current;
 	
@@ -73,7 +73,7 @@ public class TrenchManager : MonoBehaviour
 	
 	private bool hasDiedAtExhaustPort;
 	
-	private int testLength;
+	private int xwingZ;
 	
 	private ScoreManager sm;
 	
@@ -95,7 +95,7 @@ public class TrenchManager : MonoBehaviour
 		// Placeholder length; init replaces it with the configured section length.
 		this.trenchContainerLength = 222;
 		this.e = new TrenchSectionMoveEvent();
-		this.testLength = 0;
+		this.xwingZ = 0;
 		this.epDeathSections = new UnityScript.Lang.Array();
 	}
 	
@@ -184,8 +184,7 @@ public class TrenchManager : MonoBehaviour
 	/// </summary>
 	public void createTrench ()
 	{
-		TrenchManager trenchManager = this;
-		trenchManager.init();
+		init();
 		// List order is the travel order; doUpdate always treats index 1 as the section after the
 		// current one.
 		this.trenchList.push(this.trenchContainer_0);
@@ -240,7 +239,7 @@ public class TrenchManager : MonoBehaviour
 		trenchCreationCompleteEvent.trenchContainer_4 = this.trenchContainer_4;
 		trenchCreationCompleteEvent.trenchContainer_5 = this.trenchContainer_5;
 		trenchCreationCompleteEvent.trenchContainer_6 = this.trenchContainer_6;
-		trenchManager.notifiyCreationListeners(trenchCreationCompleteEvent);
+		notifiyCreationListeners(trenchCreationCompleteEvent);
 	}
 	
 	/// <summary>
@@ -249,7 +248,6 @@ public class TrenchManager : MonoBehaviour
 	/// </summary>
 	public void setInitialPositionOfTrenchContainers ()
 	{
-		TrenchManager trenchManager = this;
 		Vector3 position1 = this.trenchContainer_1.transform.position;
 		position1.z = this.trenchContainerLength;
 		this.trenchContainer_1.transform.position = position1;
@@ -283,14 +281,14 @@ public class TrenchManager : MonoBehaviour
 			trenchSectionMoveEvent.trench = trench;
 			UnityScript.Lang.UnityRuntimeServices.Update(enumerator, trench);
 			trenchSectionMoveEvent.trenchContainer = trenchContainer;
-			trenchManager.notifiyMoveListeners(trenchSectionMoveEvent);
+			notifiyMoveListeners(trenchSectionMoveEvent);
 		}
 		TrenchContainer trenchContainer2 = (TrenchContainer) trenchContainer_0.GetComponent("TrenchContainer");
 		this.currentTrenchContainer = trenchContainer2;
 		this.currentTrenchContainerTransform = trenchContainer2.transform;
 		// Reported as a change from blank so listeners start from a known state for the first
 		// section.
-		trenchManager.notifiyStateChangeListeners(TrenchContainerSettings.TRENCH_BLANK, trenchContainer2.assignedState);
+		notifiyStateChangeListeners(TrenchContainerSettings.TRENCH_BLANK, trenchContainer2.assignedState);
 	}
 	
 	/// <summary>
@@ -299,7 +297,6 @@ public class TrenchManager : MonoBehaviour
 	/// </summary>
 	public void updateContainerAssignments ()
 	{
-		TrenchManager trenchManager = this;
 		if (GameEngine.GAME_STATE != GameEngine.GAME_STATE_SUB_LEVEL_PAUSE)
 		{
 			return;
@@ -320,7 +317,7 @@ public class TrenchManager : MonoBehaviour
 				trenchSectionMoveEvent.trench = trench;
 				UnityScript.Lang.UnityRuntimeServices.Update(enumerator, trench);
 				trenchSectionMoveEvent.trenchContainer = trenchContainer;
-				trenchManager.notifiyMoveListeners(trenchSectionMoveEvent);
+				notifiyMoveListeners(trenchSectionMoveEvent);
 				UnityEngine.Debug.Log("*********************   UPDATE CONTAINERS WITH: " + trenchContainer.gameObject.name + ", assignedState: " + trenchContainer.assignedState);
 			}
 		}
@@ -341,13 +338,12 @@ public class TrenchManager : MonoBehaviour
 	/// </summary>
 	public void doUpdate ()
 	{
-		TrenchManager trenchManager = this;
 		if (this.xwingTransform == null || this.currentTrenchContainerTransform == null)
 		{
 			return;
 		}
 		// Truncated to int, so the crossing is detected up to one unit late.
-		this.testLength = (int) this.xwingTransform.position.z;
+		this.xwingZ = (int) this.xwingTransform.position.z;
 		// After a death at the exhaust port the sections no longer cycle; the player flies through
 		// the three fixed sections set up by resetRollinAfterDeath and only the remaining distance
 		// is counted down.
@@ -357,7 +353,7 @@ public class TrenchManager : MonoBehaviour
 			// Assumes epDeathSections holds at least three entries in flight order.
 			if (transform == (this.epDeathSections[0] as GameObject).transform)
 			{
-				if (this.testLength >= this.currentTrenchContainerTransform.position.z + this.trenchContainerLength)
+				if (this.xwingZ >= this.currentTrenchContainerTransform.position.z + this.trenchContainerLength)
 				{
 					StateManager.courseListDistance--;
 					this.currentTrenchContainerTransform = (this.epDeathSections[1] as GameObject).transform;
@@ -365,7 +361,7 @@ public class TrenchManager : MonoBehaviour
 			}
 			else if (transform == (this.epDeathSections[1] as GameObject).transform)
 			{
-				if (this.testLength >= this.currentTrenchContainerTransform.position.z + this.trenchContainerLength)
+				if (this.xwingZ >= this.currentTrenchContainerTransform.position.z + this.trenchContainerLength)
 				{
 					StateManager.courseListDistance--;
 					this.currentTrenchContainerTransform = (this.epDeathSections[2] as GameObject).transform;
@@ -373,7 +369,7 @@ public class TrenchManager : MonoBehaviour
 			}
 			else if (transform == (this.epDeathSections[2] as GameObject).transform)
 			{
-				if (this.testLength >= this.currentTrenchContainerTransform.position.z + this.trenchContainerLength)
+				if (this.xwingZ >= this.currentTrenchContainerTransform.position.z + this.trenchContainerLength)
 				{
 					// The last fixed section has no successor, so only the distance drops here.
 					StateManager.courseListDistance--;
@@ -384,19 +380,19 @@ public class TrenchManager : MonoBehaviour
 		{
 			if (this.currentTrenchContainerTransform)
 			{
-				if (this.testLength >= this.currentTrenchContainerTransform.position.z + this.trenchContainerLength)
+				if (this.xwingZ >= this.currentTrenchContainerTransform.position.z + this.trenchContainerLength)
 				{
 					UnityEngine.Debug.Log("       ^^^^^^^^^^^^^^^^^^^^ SHOULD MOVE CONTAINER: " + this.currentTrenchContainer.assignedState + ", container: " + this.currentTrenchContainerTransform.gameObject.name);
 					// Index 1 is the next section because the current one is still at index 0
 					// until the rotation below.
-					this.t_check = (GameObject) Boo.Lang.Runtime.RuntimeServices.Coerce(this.trenchList[1], typeof(GameObject));
+					this.nextTrench = (GameObject) Boo.Lang.Runtime.RuntimeServices.Coerce(this.trenchList[1], typeof(GameObject));
 					this.tc_current = (TrenchContainer) this.currentTrenchContainer.GetComponent("TrenchContainer");
-					this.tc_next = (TrenchContainer) this.t_check.GetComponent("TrenchContainer");
+					this.tc_next = (TrenchContainer) this.nextTrench.GetComponent("TrenchContainer");
 					// Listeners are told only when the content type actually changes between
 					// sections.
 					if (this.tc_current.assignedState != this.tc_next.assignedState)
 					{
-						trenchManager.notifiyStateChangeListeners(this.tc_current.assignedState, this.tc_next.assignedState);
+						notifiyStateChangeListeners(this.tc_current.assignedState, this.tc_next.assignedState);
 					}
 					// Rotates the passed section to the end of the list before moving it, keeping
 					// list order equal to z order.
@@ -418,8 +414,8 @@ public class TrenchManager : MonoBehaviour
 					this.previousTrenchContainer = this.currentTrenchContainer;
 					this.currentTrenchContainer = this.tc_next;
 					this.currentTrenchContainerTransform = this.tc_next.transform;
-					trenchManager.notifiyMoveListeners(this.e);
-					trenchManager.notifyCurrentTrenchSectionListeners(this.tc_next);
+					notifiyMoveListeners(this.e);
+					notifyCurrentTrenchSectionListeners(this.tc_next);
 					// Obstacle checks are skipped on the frame a section is recycled.
 					return;
 				}
@@ -430,7 +426,7 @@ public class TrenchManager : MonoBehaviour
 				{
 					if (GameLevels.currentLevel != GameLevels.HAN_SOLO_ARCADE)
 					{
-						trenchManager.checkObstaclesAgainstXwingPosition();
+						checkObstaclesAgainstXwingPosition();
 					}
 				}
 			}
@@ -574,7 +570,7 @@ public class TrenchManager : MonoBehaviour
 	/// </summary>
 	public void resetRollinAfterDeath ()
 	{
-		if (typeof(ExhaustPortManager) != null && ExhaustPortManager.isPortInPlay && GameLevels.currentLevel == GameLevels.EXHAUST_PORT)
+		if (ExhaustPortManager.isPortInPlay && GameLevels.currentLevel == GameLevels.EXHAUST_PORT)
 		{
 			this.hasDiedAtExhaustPort = true;
 			// The roll-in section sits four lengths before the port, one before the three stacked
