@@ -77,7 +77,6 @@ public class TrenchManager_original : MonoBehaviour
 	/// </summary>
 	public void createTrench ()
 	{
-		TrenchManager_original cm = this;
 		this.leftAry.Push(this.left0);
 		this.leftAry.Push(this.left1);
 		this.leftAry.Push(this.left4);
@@ -111,7 +110,7 @@ public class TrenchManager_original : MonoBehaviour
 		// order as the sections.
 		for (int i = 0; i < 8; i++)
 		{
-			GameObject shortObject = cm.createTrenchSection(i);
+			GameObject shortObject = createTrenchSection(i);
 			shortObject.transform.parent = this.trenchContainer_0.transform;
 		}
 		this.leftSideContainer.transform.parent = this.trenchContainer_0.transform;
@@ -140,7 +139,7 @@ public class TrenchManager_original : MonoBehaviour
 		bc.size = new Vector3(20, 1, 110);
 		bc.material.dynamicFriction = 0.2f;
 		bc.material.staticFriction = 0.3f;
-		TrenchCreationCompleteEvent dispatcher;
+		TrenchCreationCompleteEvent creationEvent;
 		// Doubles the local z depth of container 0 before it is cloned, so all three containers
 		// share that depth.
 		int depthScale = 2;
@@ -162,11 +161,11 @@ public class TrenchManager_original : MonoBehaviour
 		this.trenchList.push(this.trenchContainer_1);
 		this.trenchList.push(this.trenchContainer_2);
 		// The event is sent only after trenchList holds all three containers.
-		dispatcher = new TrenchCreationCompleteEvent();
-		dispatcher.trenchContainer_0 = this.trenchContainer_0;
-		dispatcher.trenchContainer_1 = this.trenchContainer_1;
-		dispatcher.trenchContainer_2 = this.trenchContainer_2;
-		EventDispatcher.dispatchEvent(EventTypes.EVENT_TRENCH_CREATION_COMPLETE,dispatcher);
+		creationEvent = new TrenchCreationCompleteEvent();
+		creationEvent.trenchContainer_0 = this.trenchContainer_0;
+		creationEvent.trenchContainer_1 = this.trenchContainer_1;
+		creationEvent.trenchContainer_2 = this.trenchContainer_2;
+		EventDispatcher.dispatchEvent(EventTypes.EVENT_TRENCH_CREATION_COMPLETE,creationEvent);
 	}
 	
 	public void test ()
@@ -176,17 +175,14 @@ public class TrenchManager_original : MonoBehaviour
 	
 	public void FixedUpdate ()
 	{
-		TrenchManager_original cm = this;
-		cm.dealWithUpdatingPanels();
+		dealWithUpdatingPanels();
 	}
 	
 	public void dealWithUpdatingPanels ()
 	{
-		bool b = true;
-		TrenchManager_original cm = this;
 		// Obstacles are always placed through the first TileSet in panels.
-		TileSet tm = ((TileSet)( (TileSet)this.panels[0]));
-		GameObject trench = ((GameObject)( (GameObject)this.trenchList[0]));
+		TileSet tm = (TileSet)this.panels[0];
+		GameObject trench = (GameObject)this.trenchList[0];
 		// The rearmost container has been fully passed once the ship reaches its start plus one
 		// length. For example, a container at z 0 with length 222 gives 222.
 		float start_new = trench.transform.position.z + this.trenchContainerLength;
@@ -204,13 +200,13 @@ public class TrenchManager_original : MonoBehaviour
 			// The coroutine clears createNewObstacle and sets it again only after its delay. This
 			// keeps at least one trench move between placements, and never more than one placement
 			// in flight.
-			if (this.createNewObstacle == b && this.obstaclesInactiveCache.length > 0)
+			if (this.createNewObstacle && this.obstaclesInactiveCache.length > 0)
 			{
-				StartCoroutine_Auto(cm.createObstacle(tm));
+				StartCoroutine_Auto(createObstacle(tm));
 			}
-			TrenchSectionMoveEvent dispatcher = new TrenchSectionMoveEvent();
-			dispatcher.trench = trench;
-			EventDispatcher.dispatchEvent(EventTypes.EVENT_TRENCH_SECTION_MOVED,dispatcher);
+			TrenchSectionMoveEvent moveEvent = new TrenchSectionMoveEvent();
+			moveEvent.trench = trench;
+			EventDispatcher.dispatchEvent(EventTypes.EVENT_TRENCH_SECTION_MOVED,moveEvent);
 		}
 	}
 	
@@ -221,7 +217,7 @@ public class TrenchManager_original : MonoBehaviour
 		{
 			// The integer overload of Random.Range excludes its maximum, so index always falls in
 			// 0 to length - 1.
-			int index = Mathf.RoundToInt((float)UnityEngine.Random.Range(0, this.obstaclesInactiveCache.length));
+			int index = Mathf.RoundToInt(UnityEngine.Random.Range(0, this.obstaclesInactiveCache.length));
 			GameObject obstacle = ((GameObject)this.obstaclesInactiveCache[index]);
 			this.obstaclesInactiveCache.RemoveAt(index);
 			this.obstaclesActiveCache.push(obstacle);
@@ -249,7 +245,6 @@ public class TrenchManager_original : MonoBehaviour
 				{
 					temp.AddComponent("MeshCollider");
 				}
-				Transform _inst = temp.transform;
 				this.obstaclesInactiveCache.push(temp);
 			}
 		}
@@ -279,16 +274,15 @@ public class TrenchManager_original : MonoBehaviour
 	/// </summary>
 	public GameObject createTrenchSection ( int index )
 	{
-		TrenchManager_original cm = this;
 		Panel lp = new Panel(1);
 		Panel bp = new Panel(0);
 		Panel rp = new Panel(2);
-		Transform lp_trans = ((Panel)lp).getTransform();
-		Transform bp_trans = ((Panel)bp).getTransform();
-		Transform rp_trans = ((Panel)rp).getTransform();
-		cm.setScale(lp_trans);
-		cm.setScale(bp_trans);
-		cm.setScale(rp_trans);
+		Transform lp_trans = lp.getTransform();
+		Transform bp_trans = bp.getTransform();
+		Transform rp_trans = rp.getTransform();
+		setScale(lp_trans);
+		setScale(bp_trans);
+		setScale(rp_trans);
 		// These offsets read localScale, so setScale has to run first.
 		float moveX = lp_trans.position.x - lp_trans.localScale.x * this.leftSideDistanceMultiplier;
 		Vector3 pos_lp = lp_trans.position;
@@ -311,9 +305,9 @@ public class TrenchManager_original : MonoBehaviour
 		tempPosR.y = tran_z_r;
 		rp_trans.position = tempPosR;
 		// The TileSet receives both side containers, so its panels can be combined under them.
-		TileSet ts = new TileSet(lp_trans, rp_trans, bp_trans, index, (Transform)this.leftSideContainer.transform, (Transform)this.rightSideContainer.transform);
+		TileSet ts = new TileSet(lp_trans, rp_trans, bp_trans, index, this.leftSideContainer.transform, this.rightSideContainer.transform);
 		this.panels.push(ts);
-		return ((TileSet)ts).parent;
+		return ts.parent;
 	}
 	
 	/// <summary>
@@ -341,15 +335,14 @@ public class TrenchManager_original : MonoBehaviour
 	/// </summary>
 	public void resetTrench ()
 	{
-		TrenchManager_original cm = this;
 		int i = 0;
 		while (i < this.panels.length)
 		{
-			TileSet p = ((TileSet)( (TileSet)this.panels[i]));
+			TileSet p = (TileSet)this.panels[i];
 			p.setIndex(i);
-			if ((bool) p.obstacle)
+			if (p.obstacle)
 			{
-				cm.destroyObstacle(p);
+				destroyObstacle(p);
 			}
 			i++;
 		}
@@ -360,9 +353,9 @@ public class TrenchManager_original : MonoBehaviour
 			// it is empty.
 			while (i < this.obstaclesActiveCache.length)
 			{
-				GameObject placeholder = ((GameObject)( (GameObject)this.obstaclesActiveCache[i]));
+				GameObject obstacle = (GameObject)this.obstaclesActiveCache[i];
 				this.obstaclesActiveCache.RemoveAt(i);
-				this.obstaclesInactiveCache.push(placeholder);
+				this.obstaclesInactiveCache.push(obstacle);
 			}
 		}
 	}
@@ -373,10 +366,10 @@ public class TrenchManager_original : MonoBehaviour
 	/// </summary>
 	public static TrenchManager_original getInstance ()
 	{
-		if (!((bool) instance))
+		if (!instance)
 		{
 			instance = ((TrenchManager_original) UnityEngine.Object.FindObjectOfType(typeof(TrenchManager_original)));
-			if (!((bool) instance))
+			if (!instance)
 			{
 				Debug.LogError("There needs to be one active TrenchManager_original script on a GameObject in your scene.");
 			}
