@@ -40,7 +40,6 @@ public class XwingCockpit : MonoBehaviour
     /// </summary>
     public virtual void  init()
     {
-        XwingCockpit self_ = this;
         xfc = XWingFlightControls.getInstance();
 
         // Each prefab is looked up again after it is destroyed. This works only because
@@ -48,7 +47,7 @@ public class XwingCockpit : MonoBehaviour
         // then.
         if (ShipModes.shipMode == ShipModes.SHIP_DARTH_TIE)
         {
-            self_.dashBoard = GameObject.Find("Cockpit_Darth_Prefab") as GameObject;
+            dashBoard = GameObject.Find("Cockpit_Darth_Prefab") as GameObject;
             if (GameObject.Find("Cockpit_XWing_Prefab"))
                 Object.Destroy(GameObject.Find("Cockpit_XWing_Prefab"));
             if (GameObject.Find("Cockpit_Tie_Prefab"))
@@ -62,7 +61,7 @@ public class XwingCockpit : MonoBehaviour
         }
         else if (ShipModes.shipMode == ShipModes.SHIP_TIE_FIGHTER)
         {
-            self_.dashBoard = GameObject.Find("Cockpit_Tie_Prefab") as GameObject;
+            dashBoard = GameObject.Find("Cockpit_Tie_Prefab") as GameObject;
             if (GameObject.Find("Cockpit_Darth_Prefab"))
                 Object.Destroy(GameObject.Find("Cockpit_Darth_Prefab"));
             if (GameObject.Find("Cockpit_XWing_Prefab"))
@@ -76,10 +75,10 @@ public class XwingCockpit : MonoBehaviour
         }
         else if (ShipModes.shipMode == ShipModes.SHIP_FALCON)
         {
-            self_.dashBoard = GameObject.Find("Cockpit_Falcon_Prefab") as GameObject;
+            dashBoard = GameObject.Find("Cockpit_Falcon_Prefab") as GameObject;
             // Falcon modes keep a second turret cockpit. show() picks it over the main dashboard
             // whenever turretMode is set.
-            self_.falconDashBoard = GameObject.Find("Cockpit_FalconTurret_Prefab") as GameObject;
+            falconDashBoard = GameObject.Find("Cockpit_FalconTurret_Prefab") as GameObject;
             if (GameObject.Find("Cockpit_Darth_Prefab"))
                 Object.Destroy(GameObject.Find("Cockpit_Darth_Prefab"));
             if (GameObject.Find("Cockpit_Tie_Prefab"))
@@ -94,8 +93,8 @@ public class XwingCockpit : MonoBehaviour
         }
         else if (ShipModes.shipMode == ShipModes.SHIP_XWING_FALCON)
         {
-            self_.dashBoard = GameObject.Find("Cockpit_XWing_Prefab") as GameObject;
-            self_.falconDashBoard = GameObject.Find("Cockpit_FalconTurret_Prefab") as GameObject;
+            dashBoard = GameObject.Find("Cockpit_XWing_Prefab") as GameObject;
+            falconDashBoard = GameObject.Find("Cockpit_FalconTurret_Prefab") as GameObject;
             if (GameObject.Find("Cockpit_Darth_Prefab"))
                 Object.Destroy(GameObject.Find("Cockpit_Darth_Prefab"));
             if (GameObject.Find("Cockpit_Tie_Prefab"))
@@ -107,7 +106,7 @@ public class XwingCockpit : MonoBehaviour
         }
         else if (ShipModes.shipMode == ShipModes.SHIP_XWING)
         {
-            self_.dashBoard = GameObject.Find("Cockpit_XWing_Prefab") as GameObject;
+            dashBoard = GameObject.Find("Cockpit_XWing_Prefab") as GameObject;
             if (GameObject.Find("Cockpit_Darth_Prefab"))
                 Object.Destroy(GameObject.Find("Cockpit_Darth_Prefab"));
             if (GameObject.Find("Cockpit_Tie_Prefab"))
@@ -123,7 +122,7 @@ public class XwingCockpit : MonoBehaviour
         }
         else if (ShipModes.shipMode == ShipModes.SHIP_YWING)
         {
-            self_.dashBoard = GameObject.Find("Cockpit_YWing_Prefab") as GameObject;
+            dashBoard = GameObject.Find("Cockpit_YWing_Prefab") as GameObject;
             if (GameObject.Find("Cockpit_Darth_Prefab"))
                 Object.Destroy(GameObject.Find("Cockpit_Darth_Prefab"));
             if (GameObject.Find("Cockpit_Tie_Prefab"))
@@ -138,29 +137,27 @@ public class XwingCockpit : MonoBehaviour
 
         // Only logs, and only when no cockpit matched the mode. The later toggles skip a missing
         // dashboard.
-        if (!self_.dashBoard)
-            Debug.Log((("DASHBOARD EXIST? :" + self_.dashBoard)));
-        self_.gatherRenderers();
-        self_.resetForRollin();
+        if (!dashBoard)
+            Debug.Log("DASHBOARD EXIST? :" + dashBoard);
+        gatherRenderers();
+        resetForRollin();
     }
 
     public virtual void  resetForRollin()
     {
-        XwingCockpit self_ = this;
-        self_.hide();
+        hide();
     }
 
     public virtual void  showCockpit(bool value)
     {
-        XwingCockpit self_ = this;
-        self_.doShowCockpit = value;
-        if (self_.doShowCockpit)
+        doShowCockpit = value;
+        if (doShowCockpit)
         {
-            self_.show();
+            show();
         }
-        else if (!self_.doShowCockpit)
+        else if (!doShowCockpit)
         {
-            self_.hide();
+            hide();
         }
     }
 
@@ -199,43 +196,41 @@ public class XwingCockpit : MonoBehaviour
 
     public virtual void  hide()
     {
-        XwingCockpit self_ = this;
         //show crosshairs
         if (ShipModes.shipMode == ShipModes.SHIP_DARTH_TIE)
             CrosshairManager.getInstance().gameObject.renderer.enabled = true;
 
-        Debug.Log((((("HIDE CALLED IN XWING COCKPITS: " + (self_.dashBoard == null)) + ", falconDash? ") + (self_.falconDashBoard == null))));
-        if (self_.dashBoard)
+        Debug.Log("HIDE CALLED IN XWING COCKPITS: " + (dashBoard == null) + ", falconDash? " + (falconDashBoard == null));
+        if (dashBoard)
         {
             Debug.Log(0);
-            self_.toggleRenderers(self_.dashBoard, false);
+            toggleRenderers(dashBoard, false);
         }
-        if (self_.falconDashBoard)
+        if (falconDashBoard)
         {
             Debug.Log(1);
-            self_.toggleRenderers(self_.falconDashBoard, false);
+            toggleRenderers(falconDashBoard, false);
         }
     }
 
     public virtual void  show()
     {
-        XwingCockpit self_ = this;
         //Hide Crosshairs
         if (ShipModes.shipMode == ShipModes.SHIP_DARTH_TIE)
             CrosshairManager.getInstance().gameObject.renderer.enabled = false;
 
         // Exactly one cockpit is shown: the turret cockpit in turret mode, otherwise the main
         // dashboard. Nothing here hides the other one, so callers hide first when switching.
-        if (!self_.xfc.turretMode)
+        if (!xfc.turretMode)
         {
-            if (self_.dashBoard)
+            if (dashBoard)
             {
-                self_.toggleRenderers(self_.dashBoard, true);
+                toggleRenderers(dashBoard, true);
             }
         }
-        else if (self_.falconDashBoard)
+        else if (falconDashBoard)
         {
-            self_.toggleRenderers(self_.falconDashBoard, true);
+            toggleRenderers(falconDashBoard, true);
         }
     }
 
