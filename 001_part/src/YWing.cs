@@ -37,24 +37,23 @@ public class YWing : MonoBehaviour
 
 	public virtual void updateHitCount()
 	{
-		YWing self_ = this;
 		// In debug mode hits are ignored entirely, so hitCount never advances.
-		if (self_.xm.debugMode)
+		if (xm.debugMode)
 		{
 			return;
 		}
 		Debug.Log("Y-WING HIT");
-		self_.hitCount++;
+		hitCount++;
 		// Equality test: with hitsToDestroy 3, the third hit kills. Hits after death keep counting
 		// past 3 without calling die again.
-		if (self_.hitCount == self_.hitsToDestroy)
+		if (hitCount == hitsToDestroy)
 		{
-			self_.die();
+			die();
 		}
 		else
 		{
-			self_.explosion = ExplosionManager.getInstance().getDetonator(0.7f);
-			self_.explosion.transform.position = self_.thisTransform.position;
+			explosion = ExplosionManager.getInstance().getDetonator(0.7f);
+			explosion.transform.position = thisTransform.position;
 		}
 	}
 

@@ -20,10 +20,10 @@ public class YWingManager : MonoBehaviour
 	/// <summary>
 	/// Fixed panel slots, 31px apart vertically, inside the 29x110 background.
 	/// </summary>
-	private Rect ywing_0_rect = new Rect((float) 8, (float) 10, (float) 14, (float) 26);
-	private Rect ywing_1_rect = new Rect((float) 8, (float) 41, (float) 14, (float) 26);
-	private Rect ywing_2_rect = new Rect((float) 8, (float) 72, (float) 14, (float) 26);
-	public Rect bgRect = new Rect((float) 0, (float) 0, (float) 29, (float) 110);
+	private Rect ywing_0_rect = new Rect(8, 10, 14, 26);
+	private Rect ywing_1_rect = new Rect(8, 41, 14, 26);
+	private Rect ywing_2_rect = new Rect(8, 72, 14, 26);
+	public Rect bgRect = new Rect(0, 0, 29, 110);
 	private Color orange;
 	private int lastYWingGivenOut = 0;
 	private int index;
@@ -50,12 +50,11 @@ public class YWingManager : MonoBehaviour
 
 	public virtual void Start()
 	{
-		YWingManager self_ = this;
-		self_.orange.a = 1;
-		self_.orange.r = ((float) 1);
+		orange.a = 1;
+		orange.r = 1;
 		// 153 / 255 is integer division, so g becomes 0.
-		self_.orange.g = 153 / 255;
-		self_.orange.b = 0;
+		orange.g = 153 / 255;
+		orange.b = 0;
 	}
 
 	public virtual void init()
@@ -68,10 +67,9 @@ public class YWingManager : MonoBehaviour
 
 	public virtual void OnGUI()
 	{
-		YWingManager self_ = this;
 		// The panel is drawn only once the textures are loaded by init(), the escorts are enabled,
 		// and the level is a Han Solo level.
-		if (!self_.bg || !self_.yWingsEnabled)
+		if (!bg || !yWingsEnabled)
 		{
 			return;
 		}
@@ -81,31 +79,31 @@ public class YWingManager : MonoBehaviour
 		}
 		// Anchors the panel 2px from the right edge, centred vertically. Rects inside the group
 		// are relative to it.
-		GUI.BeginGroup(new Rect(Screen.width - (self_.bgRect.width + 2), Screen.height * 0.5f - self_.bgRect.height * 0.5f, self_.bgRect.width, self_.bgRect.height));
-		GUI.DrawTexture(self_.bgRect, self_.bg);
+		GUI.BeginGroup(new Rect(Screen.width - (bgRect.width + 2), Screen.height * 0.5f - bgRect.height * 0.5f, bgRect.width, bgRect.height));
+		GUI.DrawTexture(bgRect, bg);
 		YWing ywing;
 		string ywingName;
-		for (System.Collections.IEnumerator i = UnityRuntimeServices.GetEnumerator(self_.ywings); i.MoveNext();)
+		for (System.Collections.IEnumerator i = UnityRuntimeServices.GetEnumerator(ywings); i.MoveNext();)
 		{
 			ywing = (YWing) RuntimeServices.Coerce(i.Current, typeof(YWing));
 			ywingName = ywing.gameObject.name;
-			UnityRuntimeServices.Update(i, ((YWing) (ywing)));
+			UnityRuntimeServices.Update(i, ywing);
 			// Slots are assigned by GameObject name, Right on top and Left at the bottom. Any
 			// other name is not drawn.
 			if (ywingName == "Left_Y-WingPrefab")
 			{
-				self_.setColor(ywing, self_.ywing_2_rect);
-				UnityRuntimeServices.Update(i, ((YWing) (ywing)));
+				setColor(ywing, ywing_2_rect);
+				UnityRuntimeServices.Update(i, ywing);
 			}
 			else if (ywingName == "Middle_Y-WingPrefab")
 			{
-				self_.setColor(ywing, self_.ywing_1_rect);
-				UnityRuntimeServices.Update(i, ((YWing) (ywing)));
+				setColor(ywing, ywing_1_rect);
+				UnityRuntimeServices.Update(i, ywing);
 			}
 			else if (ywingName == "Right_Y-WingPrefab")
 			{
-				self_.setColor(ywing, self_.ywing_0_rect);
-				UnityRuntimeServices.Update(i, ((YWing) (ywing)));
+				setColor(ywing, ywing_0_rect);
+				UnityRuntimeServices.Update(i, ywing);
 			}
 		}
 		GUI.EndGroup();
@@ -145,7 +143,7 @@ public class YWingManager : MonoBehaviour
 		this.yWingsEnabled = true;
 		this.ywings = new Array();
 		YWing ywing;
-		for (System.Collections.IEnumerator i = UnityRuntimeServices.GetEnumerator(this.ywingList); i.MoveNext(); this.ywings.Add(ywing), UnityRuntimeServices.Update(i, ((YWing) (ywing))))
+		for (System.Collections.IEnumerator i = UnityRuntimeServices.GetEnumerator(this.ywingList); i.MoveNext(); this.ywings.Add(ywing), UnityRuntimeServices.Update(i, ywing))
 		{
 			ywing = (YWing) RuntimeServices.Coerce(i.Current, typeof(YWing));
 		}
@@ -154,9 +152,9 @@ public class YWingManager : MonoBehaviour
 		{
 			newYwing = (YWing) RuntimeServices.Coerce(i.Current, typeof(YWing));
 			newYwing.hitCount = 0;
-			UnityRuntimeServices.Update(i, ((YWing) (newYwing)));
+			UnityRuntimeServices.Update(i, newYwing);
 			newYwing.renderer.enabled = true;
-			UnityRuntimeServices.Update(i, ((YWing) (newYwing)));
+			UnityRuntimeServices.Update(i, newYwing);
 		}
 	}
 
@@ -168,7 +166,7 @@ public class YWingManager : MonoBehaviour
 		{
 			ywing = (YWing) RuntimeServices.Coerce(i.Current, typeof(YWing));
 			ywing.renderer.enabled = false;
-			UnityRuntimeServices.Update(i, ((YWing) (ywing)));
+			UnityRuntimeServices.Update(i, ywing);
 		}
 	}
 
