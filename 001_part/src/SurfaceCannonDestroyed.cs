@@ -12,9 +12,7 @@ public class SurfaceCannonDestroyed : MonoBehaviour{
 	}
 
 	public void Start(){
-		SurfaceCannonDestroyed sn = this;
-		
-		StartCoroutine (sn.destroyLater());
+		StartCoroutine (destroyLater());
 	}
 	
 	private IEnumerator destroyLater() {

@@ -38,8 +38,6 @@ public class SurfaceCannonEmitterController : MonoBehaviour{
     }
 		
 	public void Start(){
-		SurfaceCannonEmitterController sc = this;
-		
 		thisTransform = transform;
 		xwing = XWingFlightControls.getInstance().gameObject;
 		xwingTransform = xwing.transform;
@@ -47,9 +45,9 @@ public class SurfaceCannonEmitterController : MonoBehaviour{
 		tras = TrenchRunArcadeSettings.getInstance();
 		scoreManager = ScoreManager.getInstance();
 		
-		sc.setFiringRange();
+		setFiringRange();
 		 
-		StartCoroutine(sc.loadSurfaceCannonSound());
+		StartCoroutine(loadSurfaceCannonSound());
 	}
 	
 	public IEnumerator loadSurfaceCannonSound () {
@@ -150,9 +148,8 @@ public class SurfaceCannonEmitterController : MonoBehaviour{
 	/// canFire blocks new volleys while the two-shot sequence is still running.
 	/// </summary>
 	public void OnTriggerEnter(Collider other) {
-		SurfaceCannonEmitterController t = this;
 		if(canFire){
-			t.handleOnTriggerEvent(other);
+			handleOnTriggerEvent(other);
 		}
 	}
 	
@@ -160,8 +157,6 @@ public class SurfaceCannonEmitterController : MonoBehaviour{
 	private int firedCount = 0;
 
 	private void handleOnTriggerEvent(Collider other){
-		
-		SurfaceCannonEmitterController se = this;
 		
 		if(other.gameObject.name == "CannonsContainer"){
 			Cannon cannon = other.gameObject.GetComponent("Cannon") as Cannon;
@@ -175,35 +170,33 @@ public class SurfaceCannonEmitterController : MonoBehaviour{
 				scoreManager.addCannonToTotal();
 			}
 			
-			se.StartCoroutine(se.handleFireCannons(other, cannon));	
+			StartCoroutine(handleFireCannons(other, cannon));	
 		}
 	}
 	
 	private IEnumerator handleFireCannons(Collider other, Cannon cannon) {
-		SurfaceCannonEmitterController se = this;
-		
-		se.fireCannons(other, cannon, false);
-		se.canFire = false;
+		fireCannons(other, cannon, false);
+		canFire = false;
 		
 		
-		yield return new WaitForSeconds(se.secondShotWaitTime);
+		yield return new WaitForSeconds(secondShotWaitTime);
 		
 		// isHidden is read before the null check, so a destroyed cannon can still throw here.
 		if(cannon.isHidden || !cannon || !cannon.transform) {
-			se.canFire = true;
+			canFire = true;
 			yield break;
 			
 		}
 		
-		se.fireCannons(other, cannon, true);
-		se.canFire = true;
+		fireCannons(other, cannon, true);
+		canFire = true;
 		
-		Vector3 newPosition = se.thisTransform.position;
+		Vector3 newPosition = thisTransform.position;
 		// Sets both x and the r field to 0, and rotation is reset, undoing the LookAt from
 		// fireCannons.
 		newPosition.x = r = 0;
-		se.thisTransform.position = newPosition;
-		se.thisTransform.eulerAngles = Vector3.zero;
+		thisTransform.position = newPosition;
+		thisTransform.eulerAngles = Vector3.zero;
 		
 		yield return null;
 	}
