@@ -60,10 +60,10 @@ public class XwingManager : MonoBehaviour
 		thisTransform = transform;
 		canTakeHits = true;
 		af = AnimatedForce.getInstance ();
-		xwingLives = (XWingSettings.getInstance () as XWingSettings).livesCount;
-		shieldHits = (XWingSettings.getInstance () as XWingSettings).shieldHitCount;
-		xfc = XWingFlightControls.getInstance () as XWingFlightControls;
-		se = SoundEngine.getInstance () as SoundEngine;
+		xwingLives = XWingSettings.getInstance ().livesCount;
+		shieldHits = XWingSettings.getInstance ().shieldHitCount;
+		xfc = XWingFlightControls.getInstance ();
+		se = SoundEngine.getInstance ();
 		StartCoroutine (monitorShieldPowerUp ());
 	}
 
@@ -81,7 +81,7 @@ public class XwingManager : MonoBehaviour
 				rechargeRate = 5;
 			// One shield point is regained per cycle, and only while playing, up to the configured
 			// maximum. The wait is 10 s on easy and medium, 7 s on hard and 5 s on Jedi.
-			if (shieldHits < (XWingSettings.getInstance () as XWingSettings).shieldHitCount) {
+			if (shieldHits < XWingSettings.getInstance ().shieldHitCount) {
 				if (GameEngine.GAME_STATE == GameEngine.GAME_STATE_IS_PLAYING) {
 					shieldHits++;
 					ShieldsDisplay.getInstance ().updateDisplay ();
@@ -93,7 +93,7 @@ public class XwingManager : MonoBehaviour
 
 	public void setFOVs ()
 	{
-		targetFOV = (XWingSettings.getInstance () as XWingSettings).getFieldOfView ();
+		targetFOV = XWingSettings.getInstance ().getFieldOfView ();
 		alternateFOV = targetFOV - 10;
 	}
 
@@ -135,7 +135,7 @@ public class XwingManager : MonoBehaviour
 			XWingFlightControls.getInstance ().switchBrakes (true);
 			if (TieFlightManager.getInstance ())
 				TieFlightManager.getInstance ().applyBrakes (true);
-			XWingFlightControls.getInstance ().forwardVelocity = (XWingSettings.getInstance () as XWingSettings).maxSpeed * 0.5f;
+			XWingFlightControls.getInstance ().forwardVelocity = XWingSettings.getInstance ().maxSpeed * 0.5f;
 			af.forcePower = forcePower;
 			af.showForce ();
 			StartCoroutine (expandFieldOfView ());
@@ -175,7 +175,7 @@ public class XwingManager : MonoBehaviour
 		if (!af)
 			return;
 		Time.timeScale = 1;
-		XWingFlightControls.getInstance ().forwardVelocity = (XWingSettings.getInstance () as XWingSettings).maxSpeed;
+		XWingFlightControls.getInstance ().forwardVelocity = XWingSettings.getInstance ().maxSpeed;
 		SoundEngine.getInstance ().setAudioSpeed (1);
 		af.forcePower = 0;
 		af.hideForce ();
