@@ -594,9 +594,7 @@ public class TieFlightManager : MonoBehaviour
     private Bounds getBounds(GameObject go)
 	{
 	    MeshFilter filter = (MeshFilter) go.GetComponentInChildren(typeof(MeshFilter));
-	    Bounds b = filter.mesh.bounds;
-	    
-	    return b;
+	    return filter.mesh.bounds;
 	}
 
     public Array getTargets(int count)
@@ -616,8 +614,8 @@ public class TieFlightManager : MonoBehaviour
             // by the player ship.
             if (GameLevels.currentLevel == GameLevels.ESCAPE) {
                 
-                foreach (GameObject galaxyPort in targets) {
-                    outputTargets.Push(galaxyPort);
+                foreach (GameObject target in targets) {
+                    outputTargets.Push(target);
                 }
                 
                 outputTargets.Push(xwing);
@@ -700,7 +698,7 @@ public class TieFlightManager : MonoBehaviour
         // This is integer division, so a quantity that does not divide 360 loses the remainder.
         // For example, quantity 7 gives 51 degrees per step. A quantity of zero throws here.
         float rotationY = 360 / quantity;
-        bool albedo = false;
+        bool alternateSide = false;
         
         for (int i=0; i<quantity; i++)
         {
@@ -718,9 +716,9 @@ public class TieFlightManager : MonoBehaviour
             
             // Targets alternate below and above the centre by fieldHeight, forming a zigzag ring
             // at radius fieldWidth.
-            yAxisPositions = albedo == false ? fieldHeight*-1 : fieldHeight; 
+            yAxisPositions = alternateSide == false ? fieldHeight*-1 : fieldHeight; 
             
-            albedo = !albedo;
+            alternateSide = !alternateSide;
             
             child.transform.Translate(new Vector3(0, yAxisPositions, fieldWidth));
             
@@ -749,8 +747,8 @@ public class TieFlightManager : MonoBehaviour
         GameObject child = null;
         float yAxisPositions = 0;
         
-        float leftPort = fieldWidth  * .5f;
-        bool albedo = false;
+        float halfWidth = fieldWidth  * .5f;
+        bool alternateSide = false;
         float randomXPosition;
         
         for (int i=0; i<quantity; i++)
@@ -770,9 +768,9 @@ public class TieFlightManager : MonoBehaviour
             // Waypoints alternate between the right and left bands, each spanning half to the full
             // fieldWidth away from the centre. For example, fieldWidth 300 gives bands of 150 to
             // 300 and -150 to -300.
-            if (albedo == true) randomXPosition = Random.Range(leftPort, (float) fieldWidth);
-            else  randomXPosition = Random.Range(leftPort*-1, (float) (fieldWidth*-1));
-            albedo = !albedo;
+            if (alternateSide == true) randomXPosition = Random.Range(halfWidth, fieldWidth);
+            else  randomXPosition = Random.Range(halfWidth*-1, fieldWidth*-1);
+            alternateSide = !alternateSide;
             
             child.transform.Translate(new Vector3(randomXPosition, yAxisPositions, 0));
             
