@@ -388,8 +388,7 @@ public class TieFighter : MonoBehaviour {
 	private void updateRotation(){
 		// Lerp with deltaTime times sensitivity gives a smooth turn whose rate depends on
 		// sensitivity, and faster while chasing the player.
-		Quaternion rotQ = Quaternion.Lerp(thisTransform.rotation, rotationVector, Time.deltaTime * actualSensitivity);
-        thisTransform.rotation = rotQ;
+		thisTransform.rotation = Quaternion.Lerp(thisTransform.rotation, rotationVector, Time.deltaTime * actualSensitivity);
 	}
 	
 	
@@ -532,7 +531,7 @@ public class TieFighter : MonoBehaviour {
 				// parent for darthHurlTime seconds before removal.
 				isDarthHurling = true;
 				
-				TieFlightManager.getInstance().removeTie(transform.transform.gameObject);
+				TieFlightManager.getInstance().removeTie(gameObject);
 							
 				playExplosion();
 				
@@ -542,7 +541,7 @@ public class TieFighter : MonoBehaviour {
 				
 				tieEngine.Stop();
 				
-				TieFlightManager.getInstance().removeTie(transform.transform.gameObject);
+				TieFlightManager.getInstance().removeTie(gameObject);
 			
 				// Scaling to zero hides the ship immediately while the object stays alive for the
 				// explosion sound and the delayed destroy in finalizeDestruction.
@@ -608,8 +607,8 @@ public class TieFighter : MonoBehaviour {
 			}
 		}
 		tieEngine.Stop();
-		if(transform && transform.transform.gameObject)
-			Destroy(transform.transform.gameObject);
+		if(transform && gameObject)
+			Destroy(gameObject);
 	}
 	
 	
@@ -622,7 +621,7 @@ public class TieFighter : MonoBehaviour {
 			doFixedUpdate();
 			yield return new WaitForSeconds(0.015f);
 		}
-		Destroy(transform.transform.gameObject);
+		Destroy(gameObject);
 	}
 	
 	
@@ -638,7 +637,7 @@ public class TieFighter : MonoBehaviour {
 		
 		yield return new WaitForSeconds(4.2f);
 		
-		Destroy(transform.transform.gameObject);
+		Destroy(gameObject);
 		// helmet_go is null when no helmet was spawned.
 		Destroy(helmet_go);
 		
