@@ -276,8 +276,8 @@ public class UIManager : MonoBehaviour
 			xfc.sensitivity = tfSensitivity;
 			xfc.freeFlight_sensitivity = ffSensitivity;
 			
-			PlayerPrefs.SetFloat("trenchSensitivity",(float)tfSensitivity);
-			PlayerPrefs.SetFloat("freeFlightSensitivity",(float)ffSensitivity);
+			PlayerPrefs.SetFloat("trenchSensitivity",tfSensitivity);
+			PlayerPrefs.SetFloat("freeFlightSensitivity",ffSensitivity);
 			
 			Debug.Log("Setting Level: " + sliderLevel +  ", ffSensitivity: " + ffSensitivity + ", drange: " + drange + ", percent: " +  percent);
 			
@@ -403,9 +403,8 @@ public class UIManager : MonoBehaviour
 		else{
 			// GUI.color alpha is left changed after this call and affects any GUI drawn after it
 			// in the same pass.
-			float alpha = mlca;
 			Color c = GUI.color;
-			c.a = alpha;
+			c.a = mlca;
 			
 			GUI.color = c;
 			GUI.BeginGroup(new Rect((Screen.width*.5f) -(810*.5f), (Screen.height*.5f) -(540*.5f) - 0, 810, 540));
@@ -656,10 +655,8 @@ public class UIManager : MonoBehaviour
 	
 	private void checkKeyboardControls(){
         
-        System.Type types = typeof(ControlsDisplay);
-
         // While the controls display is shown, the cockpit and pause shortcuts are ignored.
-        if (types != null && ControlsDisplay.doShowControls)
+        if (ControlsDisplay.doShowControls)
             return;
     
 		if(Input.GetKeyUp(KeyCode.C) && canToggleCockpit && !xfc.inTransition && xfc.canFireWeapons && !xfc.isDead){
@@ -783,9 +780,9 @@ public class UIManager : MonoBehaviour
 					ypos 	= ( 320 - touch.position.y );
 					phase 	= (int)touch.phase;
 					
-					// Phase 4 is treated as the touch ending, so pause and resume fire once on
-					// release rather than every frame the finger is down.
-					if(xpos > 240 && ypos > 225 && phase == 4){//Menu button
+					// Pause and resume act on the touch ending, so they fire once on release rather
+					// than every frame the finger is down.
+					if(xpos > 240 && ypos > 225 && phase == (int)TouchPhase.Ended){//Menu button
 	
 						if(GameEngine.GAME_STATE != GameEngine.GAME_STATE_SUB_LEVEL_PAUSE && GameEngine.GAME_STATE != GameEngine.GAME_STATE_SWITCHING_SCENES && GameEngine.GAME_STATE != GameEngine.GAME_STATE_LOADING_TRENCH && GameEngine.GAME_STATE != GameEngine.GAME_STATE_PAUSED && GameEngine.GAME_STATE != GameEngine.GAME_STATE_GAME_OVER) {
 							Debug.Log("Pausing game because of a touch");
@@ -807,7 +804,7 @@ public class UIManager : MonoBehaviour
 						// A lifted touch in the lower-left corner toggles the cockpit or turret.
 						// The continue keeps that same touch from also counting as a brake or fire
 						// touch.
-						if(canToggleCockpit && !xfc.inTransition && xfc.canFireWeapons && !xfc.isDead && canToggleCockpit && xpos <= 200 && ypos > 225 && phase == 4){
+						if(canToggleCockpit && !xfc.inTransition && xfc.canFireWeapons && !xfc.isDead && canToggleCockpit && xpos <= 200 && ypos > 225 && phase == (int)TouchPhase.Ended){
 							if(ShipModes.shipMode == ShipModes.SHIP_XWING_FALCON && xfc.turretMode){
 							}
 							else if(GameLevels.currentLevel == GameLevels.ESCAPE){
@@ -830,12 +827,12 @@ public class UIManager : MonoBehaviour
 					
 					
 					if(xpos >=300 && ypos < 225){
-						if(phase != 4 && !xm.isDead){
+						if(phase != (int)TouchPhase.Ended && !xm.isDead){
 							laserMgr.setCanFire(true);
 							
 							hasSetLaserFire = true;
 						}
-						else if(phase == 4 || phase == 2 || xfc.inTransition){
+						else if(phase == (int)TouchPhase.Ended || phase == (int)TouchPhase.Moved || xfc.inTransition){
 							laserMgr.setCanFire(false);
 						}
 					}
@@ -850,11 +847,11 @@ public class UIManager : MonoBehaviour
 							continue;
 						
 						if(xpos < 180 && ypos < 225){
-							if(phase != 4 && !xm.isDead){
+							if(phase != (int)TouchPhase.Ended && !xm.isDead){
 								xm.switchBrakes(true);
 								applyBrakes = true;
 							}
-							else if(phase == 4){
+							else if(phase == (int)TouchPhase.Ended){
 								applyBrakes = false;
 								xm.switchBrakes(false);
 							}
