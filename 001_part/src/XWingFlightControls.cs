@@ -131,9 +131,9 @@ public class XWingFlightControls : MonoBehaviour
 	/// settings.
 	/// </summary>
 	public void init() {
-        calibrationMatrix.SetRow(0, new Vector4(0.7163053f, 0.00746565f * -1, 0.6977471f, 0));
-        calibrationMatrix.SetRow(1, new Vector4(0.007465651f * -1, 0.9998035f, 0.01836176f, 0));
-        calibrationMatrix.SetRow(2, new Vector4(0.6977471f * -1, 0.01836176f * -1, 0.7161088f, 0));
+        calibrationMatrix.SetRow(0, new Vector4(0.7163053f, -0.00746565f, 0.6977471f, 0));
+        calibrationMatrix.SetRow(1, new Vector4(-0.007465651f, 0.9998035f, 0.01836176f, 0));
+        calibrationMatrix.SetRow(2, new Vector4(-0.6977471f, -0.01836176f, 0.7161088f, 0));
         calibrationMatrix.SetRow(3, new Vector4(0, 0, 0, 1));
 
         if (debug) {
@@ -332,7 +332,7 @@ public class XWingFlightControls : MonoBehaviour
 			if(GameLevels.currentLevel == GameLevels.ESCAPE || GameLevels.currentLevel == GameLevels.HAN_SOLO) {
 				xwingLaserManager.transform.parent = GameObject.Find("XwingContainer").transform;
 				xwingLaserManager.transform.localEulerAngles = Vector3.zero;
-				xwingLaserManager.transform.localPosition = new Vector3(0, 0, 0.6652328f * -1);
+				xwingLaserManager.transform.localPosition = new Vector3(0, 0, -0.6652328f);
                 
                 Debug.Log("===================RESETING CROSSHAIRS: " + originalXLMPos);
                 crosshairs.transform.parent = GameObject.Find("XwingContainer").transform;
@@ -340,15 +340,15 @@ public class XWingFlightControls : MonoBehaviour
 				crosshairs.transform.localPosition = new Vector3(0, 0, 10);
 			}
 			else if(ShipModes.shipMode == ShipModes.SHIP_FALCON && GameLevels.currentLevel != GameLevels.ESCAPE ) {
-				GameObject.Find("FalconCargoLaserL").transform.localPosition = new Vector3(0.03158553f * -1, 0.003759571f * -1, 0.6179835f);
-				GameObject.Find("FalconCargoLaserR").transform.localPosition = new Vector3(0.1623865f, 0.0156371f * -1,  0.6235205f);
-				GameObject.Find("FalconCargoEmitterBottom").transform.localPosition = new Vector3(0.07501391f, 0.04786337f * -1, 12.63886f);
+				GameObject.Find("FalconCargoLaserL").transform.localPosition = new Vector3(-0.03158553f, -0.003759571f, 0.6179835f);
+				GameObject.Find("FalconCargoLaserR").transform.localPosition = new Vector3(0.1623865f, -0.0156371f,  0.6235205f);
+				GameObject.Find("FalconCargoEmitterBottom").transform.localPosition = new Vector3(0.07501391f, -0.04786337f, 12.63886f);
 			}
 		} else {
 			if(ShipModes.shipMode == ShipModes.SHIP_FALCON  && GameLevels.currentLevel != GameLevels.ESCAPE ) {
-				GameObject.Find("FalconCargoLaserL").transform.localPosition = new Vector3(3.315267f * -1, 0.1682195f  * -1,      0.9709919f);
-				GameObject.Find("FalconCargoLaserR").transform.localPosition = new Vector3( 3.252715f  * -1, 0.2995852f  * -1,   0.9390249f);
-				GameObject.Find("FalconCargoEmitterBottom").transform.localPosition = new Vector3(3.315238f  * -1, 0.168223f  * -1,  10.72833f);
+				GameObject.Find("FalconCargoLaserL").transform.localPosition = new Vector3(-3.315267f, -0.1682195f,      0.9709919f);
+				GameObject.Find("FalconCargoLaserR").transform.localPosition = new Vector3( -3.252715f, -0.2995852f,   0.9390249f);
+				GameObject.Find("FalconCargoEmitterBottom").transform.localPosition = new Vector3(-3.315238f, -0.168223f,  10.72833f);
 			}
 			// Escape keeps the model visible in the cockpit view, since there the camera sits in a
 			// turret.
@@ -383,7 +383,7 @@ public class XWingFlightControls : MonoBehaviour
 			Debug.Log(2);
 			mainCamera.transform.localPosition = new Vector3(0, 0, 525);
 		} else if( ShipModes.shipMode == ShipModes.SHIP_FALCON) {
-			mainCamera.transform.localPosition = new Vector3(1.691929f * -1, 10.7751f, 32.93796f * -1);
+			mainCamera.transform.localPosition = new Vector3(-1.691929f, 10.7751f, -32.93796f);
 			mainCamera.transform.localEulerAngles = new Vector3(346.0762f, 0, 0);
 		} else {
 			Debug.Log(3);
@@ -399,7 +399,7 @@ public class XWingFlightControls : MonoBehaviour
 		Debug.Log("SET TURRET VIEW: " + turret);
         if (turret == 0 && topTurret) {
             mainCamera.transform.parent = topTurret.transform;
-            xwingLaserManager.transform.localPosition = new Vector3(0.05f * -1, 0, 1.55f * -1);
+            xwingLaserManager.transform.localPosition = new Vector3(-0.05f, 0, -1.55f);
             float xAngle = 359.9f;
 			Vector3 eulerAngle = mainCamera.transform.localEulerAngles;
 			eulerAngle.x = xAngle;
@@ -408,7 +408,7 @@ public class XWingFlightControls : MonoBehaviour
 		if(turret == 1 && bottomTurret) {
 			Debug.Log("GO TO BOTTOM TURRET");
 			mainCamera.transform.parent = bottomTurret.transform;
-            xwingLaserManager.transform.localPosition = new Vector3(0.05f * -1, 0, 1.55f * -1);
+            xwingLaserManager.transform.localPosition = new Vector3(-0.05f, 0, -1.55f);
             float xAngle = 0.9f;
 			Vector3 eulerAngle = mainCamera.transform.localEulerAngles;
 			eulerAngle.x = xAngle;
@@ -447,7 +447,7 @@ public class XWingFlightControls : MonoBehaviour
 		setCockpitCamera();
 		
 		xwingPrefab.renderer.enabled = false;
-		xwingLaserManager.transform.localPosition = new Vector3(0.05f * -1, 0, 1.55f * -1);
+		xwingLaserManager.transform.localPosition = new Vector3(-0.05f, 0, -1.55f);
 
 
         UIManager.getInstance().showCockpit(UIManager.COCKPIT_XWING);
@@ -592,7 +592,7 @@ public class XWingFlightControls : MonoBehaviour
                 yield return new WaitForSeconds(.025f);
             }
 
-            xwingLaserManager.transform.localPosition = new Vector3(0.05f * -1, 0, 1.55f * -1);
+            xwingLaserManager.transform.localPosition = new Vector3(-0.05f, 0, -1.55f);
 
             UIManager.getInstance().showCockpit(UIManager.COCKPIT_XWING);
             if (SettingsDelegate.gameLevel == GameLevels.HAN_SOLO_ARCADE) LaserManager.getInstance().updateLaserMode(LaserManager.MODE_FALCON_LASERS);
@@ -648,7 +648,7 @@ public class XWingFlightControls : MonoBehaviour
             falconTransform.position = new Vector3(falconTransform.position.x, -1000, falconTransform.position.z);
             falconRenderer.enabled = false;
             YWingManager.getInstance().disableYWings();
-            surfaceCannonTransform.position = new Vector3(surfaceCannonTransform.position.x, 1.632961f * -1, surfaceCannonTransform.position.z);
+            surfaceCannonTransform.position = new Vector3(surfaceCannonTransform.position.x, -1.632961f, surfaceCannonTransform.position.z);
             SurfaceCannonEmitterController.getInstance().xwingTransform = thisTransform;
             LaserManager.getInstance().updateLaserMode(LaserManager.MODE_XWING_LASERS);
             ShieldsDisplay.getInstance().loadImages(ShipModes.SHIP_XWING);
@@ -667,7 +667,7 @@ public class XWingFlightControls : MonoBehaviour
 		dTime = Time.deltaTime;
 		// Outside Han Solo levels the surface cannons are pinned to a fixed height every frame.
 		if(surfaceCannonTransform && GameLevels.currentLevel != GameLevels.HAN_SOLO && GameLevels.currentLevel != GameLevels.HAN_SOLO_ARCADE) {
-				surfaceCannonTransform.position =  new Vector3(surfaceCannonTransform.position.x, 1.632961f*-1, surfaceCannonTransform.position.z);
+				surfaceCannonTransform.position =  new Vector3(surfaceCannonTransform.position.x, -1.632961f, surfaceCannonTransform.position.z);
 		}
 		
 		if(GameLevels.currentLevel == GameLevels.DOG_FIGHT || GameLevels.currentLevel == GameLevels.DOG_FIGHT_ARCADE) updateFreeFlight();
@@ -686,8 +686,8 @@ public class XWingFlightControls : MonoBehaviour
 			// With a connected phone, the reading is rotated by calibrationMatrix and eased toward
 			// with rate deltaTime * bmLerpSensitivity, so at 7 and a 1/60 s frame about 12% of the
 			// gap is closed per call; mouse input below is skipped entirely.
-			@out = Vector3.Lerp(@out, XWingFlightControls.calibrationMatrix.MultiplyVector(XWingFlightControls.accelerationController.GetAcceleration()), Time.deltaTime * bmLerpSensitivity);
-			return @out;
+			smoothedAcceleration = Vector3.Lerp(smoothedAcceleration, XWingFlightControls.calibrationMatrix.MultiplyVector(XWingFlightControls.accelerationController.GetAcceleration()), Time.deltaTime * bmLerpSensitivity);
+			return smoothedAcceleration;
 		}
 		
 		// Mouse path: screen position is scaled by screen size so an offset of half the width
@@ -730,7 +730,7 @@ public class XWingFlightControls : MonoBehaviour
 	}
 	
 	public float bmLerpSensitivity = 7;
-	Vector3 @out = Vector3.zero;
+	Vector3 smoothedAcceleration = Vector3.zero;
 	
 	
 	public float freeFlight_sensitivity = 250;
@@ -887,7 +887,7 @@ public class XWingFlightControls : MonoBehaviour
 				exhaustPortFollow = false;
 				// Normal yaw is clamped to -9.5..maxXAxis and pitch to -7..7 before being used as
 				// the look-at point.
-				euler.y = Mathf.Lerp(euler.y, Mathf.Clamp( euler.y - ((!SettingsDelegate.invert_pitch) ? xMove : xMove * -1), (9.5f * -1), maxXAxis),  ySensitivity);
+				euler.y = Mathf.Lerp(euler.y, Mathf.Clamp( euler.y - ((!SettingsDelegate.invert_pitch) ? xMove : xMove * -1), -9.5f, maxXAxis),  ySensitivity);
             }
 			
 			euler.x = Mathf.Lerp(euler.x, Mathf.Clamp(euler.x + yMove, -7, 7),  xSensitivity);
