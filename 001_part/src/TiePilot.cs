@@ -16,7 +16,7 @@ public class TiePilot : MonoBehaviour
 	
 	public void Update ()
 	{
-		transform.Rotate(1, (-1), (-1));
+		transform.Rotate(1, -1, -1);
 	}
 	
 	public void OnTriggerEnter (Collider other)

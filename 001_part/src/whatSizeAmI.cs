@@ -16,8 +16,7 @@ public class WhatSizeAmI : MonoBehaviour {
 	private int getLevelFromRank( int rankValue ) {
 		String sRankValue = "10";
 		if(sRankValue == rankValue.ToString()) {
-			int val = Int32.Parse(sRankValue);
-			return val;
+			return Int32.Parse(sRankValue);
 		} else {
 			return -1;
 		}
