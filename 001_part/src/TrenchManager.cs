@@ -144,34 +144,27 @@ public class TrenchManager : MonoBehaviour
 		// The length must agree with the scale above or sections would overlap or leave gaps when
 		// laid end to end.
 		this.trenchContainerLength = TrenchContainerSettings.trenchContainerLength;
-		float z = trenchContainer_0.transform.localScale.z;
-		Vector3 vector2 = this.trenchContainer_1.transform.localScale;
-		vector2.z = z;
-		this.trenchContainer_1.transform.localScale = vector2;
-		float z2 = this.trenchContainer_0.transform.localScale.z;
-		Vector3 vector4 = this.trenchContainer_2.transform.localScale;
-		vector4.z = z2;
-		this.trenchContainer_2.transform.localScale = vector4;
-		float z3 = this.trenchContainer_0.transform.localScale.z;
-		Vector3 vector6 = this.trenchContainer_3.transform.localScale;
-		vector6.z = z3;
-		this.trenchContainer_3.transform.localScale = vector6;
-		float z4 = this.trenchContainer_0.transform.localScale.z;
-		Vector3 vector8 = this.trenchContainer_4.transform.localScale;
-		vector8.z = z4;
-		this.trenchContainer_4.transform.localScale = vector8;
-		float z5 = this.trenchContainer_0.transform.localScale.z;
-		Vector3 vector10 = this.trenchContainer_5.transform.localScale;
-		vector10.z = z5;
-		this.trenchContainer_5.transform.localScale = vector10;
-		float z6 = this.trenchContainer_0.transform.localScale.z;
-		Vector3 vector12 = this.trenchContainer_6.transform.localScale;
-		vector12.z = z6;
-		this.trenchContainer_6.transform.localScale = vector12;
-		float z7 = this.trenchContainer_0.transform.localScale.z;
-		Vector3 vector14 = this.trenchContainer_deathRollin.transform.localScale;
-		vector14.z = z7;
-		this.trenchContainer_deathRollin.transform.localScale = vector14;
+		Vector3 scale1 = this.trenchContainer_1.transform.localScale;
+		scale1.z = trenchContainer_0.transform.localScale.z;
+		this.trenchContainer_1.transform.localScale = scale1;
+		Vector3 scale2 = this.trenchContainer_2.transform.localScale;
+		scale2.z = this.trenchContainer_0.transform.localScale.z;
+		this.trenchContainer_2.transform.localScale = scale2;
+		Vector3 scale3 = this.trenchContainer_3.transform.localScale;
+		scale3.z = this.trenchContainer_0.transform.localScale.z;
+		this.trenchContainer_3.transform.localScale = scale3;
+		Vector3 scale4 = this.trenchContainer_4.transform.localScale;
+		scale4.z = this.trenchContainer_0.transform.localScale.z;
+		this.trenchContainer_4.transform.localScale = scale4;
+		Vector3 scale5 = this.trenchContainer_5.transform.localScale;
+		scale5.z = this.trenchContainer_0.transform.localScale.z;
+		this.trenchContainer_5.transform.localScale = scale5;
+		Vector3 scale6 = this.trenchContainer_6.transform.localScale;
+		scale6.z = this.trenchContainer_0.transform.localScale.z;
+		this.trenchContainer_6.transform.localScale = scale6;
+		Vector3 deathRollinScale = this.trenchContainer_deathRollin.transform.localScale;
+		deathRollinScale.z = this.trenchContainer_0.transform.localScale.z;
+		this.trenchContainer_deathRollin.transform.localScale = deathRollinScale;
 		this.xwingTransform = this.PlayerXwing.transform;
 		this.stateManager = StateManager.getInstance();
 		this.levelManager = LevelManager.getInstance();
@@ -575,10 +568,9 @@ public class TrenchManager : MonoBehaviour
 			this.hasDiedAtExhaustPort = true;
 			// The roll-in section sits four lengths before the port, one before the three stacked
 			// sections.
-			float z = ExhaustPortManager.getInstance().trenchSection.transform.position.z - this.trenchContainerLength * 4;
-			Vector3 vector = this.trenchContainer_deathRollin.transform.position;
-			vector.z = z;
-			this.trenchContainer_deathRollin.transform.position = vector;
+			Vector3 rollinPosition = this.trenchContainer_deathRollin.transform.position;
+			rollinPosition.z = ExhaustPortManager.getInstance().trenchSection.transform.position.z - this.trenchContainerLength * 4;
+			this.trenchContainer_deathRollin.transform.position = rollinPosition;
 			// Counts down from 3, so the first section found lands three lengths before the port,
 			// the next two and the last one; epDeathSections therefore holds them in flight order.
 			int num = 3;
@@ -589,10 +581,9 @@ public class TrenchManager : MonoBehaviour
 				gameObject = (GameObject) Boo.Lang.Runtime.RuntimeServices.Coerce(enumerator.Current, typeof(GameObject));
 				if (gameObject != ExhaustPortManager.getInstance().trenchSection)
 				{
-					float z2 = ExhaustPortManager.getInstance().trenchSection.transform.position.z - this.trenchContainerLength * num;
-					Vector3 vector2 = gameObject.transform.position;
-					vector2.z = z2;
-					gameObject.transform.position = vector2;
+					Vector3 sectionPosition = gameObject.transform.position;
+					sectionPosition.z = ExhaustPortManager.getInstance().trenchSection.transform.position.z - this.trenchContainerLength * num;
+					gameObject.transform.position = sectionPosition;
 					UnityScript.Lang.UnityRuntimeServices.Update(enumerator, gameObject);
 					this.epDeathSections.Push(gameObject);
 					UnityScript.Lang.UnityRuntimeServices.Update(enumerator, gameObject);
@@ -618,20 +609,18 @@ public class TrenchManager : MonoBehaviour
 		{
 			// Outside the exhaust port the roll-in section goes one length behind the current
 			// section.
-			float z3 = this.currentTrenchContainerTransform.position.z - this.trenchContainerLength;
-			Vector3 vector3 = this.trenchContainer_deathRollin.transform.position;
-			vector3.z = z3;
-			this.trenchContainer_deathRollin.transform.position = vector3;
+			Vector3 rollinPosition = this.trenchContainer_deathRollin.transform.position;
+			rollinPosition.z = this.currentTrenchContainerTransform.position.z - this.trenchContainerLength;
+			this.trenchContainer_deathRollin.transform.position = rollinPosition;
 		}
 		CannonsManager.getInstance().resetForRollIn();
 		ObstaclesManager.getInstance().resetForRollIn();
 		DarthObstaclesManager.getInstance().resetForRollIn();
 		// Resets x and y to zero, then puts the fighter at the roll-in section's z.
 		XWingFlightControls.getInstance().gameObject.transform.position = Vector3.zero;
-		float z6 = this.trenchContainer_deathRollin.transform.position.z;
-		Vector3 vector4 = XWingFlightControls.getInstance().gameObject.transform.position;
-		vector4.z = z6;
-		XWingFlightControls.getInstance().gameObject.transform.position = vector4;
+		Vector3 xwingPosition = XWingFlightControls.getInstance().gameObject.transform.position;
+		xwingPosition.z = this.trenchContainer_deathRollin.transform.position.z;
+		XWingFlightControls.getInstance().gameObject.transform.position = xwingPosition;
 	}
 	
 	public void resetTrench ()
