@@ -251,14 +251,14 @@ public class XwingManager : MonoBehaviour
 		// the sub-level instead: under 5 gives 0.0025, 5 to 9 gives 0.0035, 10 to 14 gives 0.005,
 		// and 15 or more gives 0.0075.
 		if (SettingsDelegate.gameLevel < GameLevels.EXHAUST_PORT) {
-			int level = SettingsDelegate.difficulty;
-			if (level == DifficultySettings.EASY)
+			int difficulty = SettingsDelegate.difficulty;
+			if (difficulty == DifficultySettings.EASY)
 				depleteAmt = 0.0025f;
-			else if (level == DifficultySettings.MEDIUM)
+			else if (difficulty == DifficultySettings.MEDIUM)
 				depleteAmt = 0.0035f;
-			else if (level == DifficultySettings.HARD)
+			else if (difficulty == DifficultySettings.HARD)
 				depleteAmt = 0.005f;
-			else if (level == DifficultySettings.JEDI)
+			else if (difficulty == DifficultySettings.JEDI)
 				depleteAmt = 0.0075f;
 		} else {
 					float subLevel;
