@@ -292,7 +292,6 @@ public class XWingFlightControls : MonoBehaviour
 				falconRenderer.enabled = false;
                 if (yWingContainer)
                 {
-                    Component yWingRenderer = yWingContainer.GetComponentInChildren(typeof(Renderer));
                     yWingContainerTransform = yWingContainer.transform;
 					yWingContainerTransform.localPosition = new Vector3(yWingContainerTransform.localPosition.x, yWingContainerTransform.localPosition.y, 250);
 				}
@@ -400,18 +399,16 @@ public class XWingFlightControls : MonoBehaviour
         if (turret == 0 && topTurret) {
             mainCamera.transform.parent = topTurret.transform;
             xwingLaserManager.transform.localPosition = new Vector3(-0.05f, 0, -1.55f);
-            float xAngle = 359.9f;
 			Vector3 eulerAngle = mainCamera.transform.localEulerAngles;
-			eulerAngle.x = xAngle;
+			eulerAngle.x = 359.9f;
 			mainCamera.transform.localEulerAngles = eulerAngle;
 		}
 		if(turret == 1 && bottomTurret) {
 			Debug.Log("GO TO BOTTOM TURRET");
 			mainCamera.transform.parent = bottomTurret.transform;
             xwingLaserManager.transform.localPosition = new Vector3(-0.05f, 0, -1.55f);
-            float xAngle = 0.9f;
 			Vector3 eulerAngle = mainCamera.transform.localEulerAngles;
-			eulerAngle.x = xAngle;
+			eulerAngle.x = 0.9f;
 			mainCamera.transform.localEulerAngles = eulerAngle;
 		}
 
