@@ -61,7 +61,7 @@ public class TrenchManager : MonoBehaviour
 	
 	private TrenchContainer lastTrenchMoved;
 	
-	private GameObject t_check;
+	private GameObject nextTrench;
 	
 	private TrenchContainer tc_current;
 	
@@ -73,7 +73,7 @@ public class TrenchManager : MonoBehaviour
 	
 	private bool hasDiedAtExhaustPort;
 	
-	private int testLength;
+	private int xwingZ;
 	
 	private ScoreManager sm;
 	
@@ -95,7 +95,7 @@ public class TrenchManager : MonoBehaviour
 		// Placeholder length; init replaces it with the configured section length.
 		this.trenchContainerLength = 222;
 		this.e = new TrenchSectionMoveEvent();
-		this.testLength = 0;
+		this.xwingZ = 0;
 		this.epDeathSections = new UnityScript.Lang.Array();
 	}
 	
@@ -144,34 +144,27 @@ public class TrenchManager : MonoBehaviour
 		// The length must agree with the scale above or sections would overlap or leave gaps when
 		// laid end to end.
 		this.trenchContainerLength = TrenchContainerSettings.trenchContainerLength;
-		float z = trenchContainer_0.transform.localScale.z;
-		Vector3 vector2 = this.trenchContainer_1.transform.localScale;
-		vector2.z = z;
-		this.trenchContainer_1.transform.localScale = vector2;
-		float z2 = this.trenchContainer_0.transform.localScale.z;
-		Vector3 vector4 = this.trenchContainer_2.transform.localScale;
-		vector4.z = z2;
-		this.trenchContainer_2.transform.localScale = vector4;
-		float z3 = this.trenchContainer_0.transform.localScale.z;
-		Vector3 vector6 = this.trenchContainer_3.transform.localScale;
-		vector6.z = z3;
-		this.trenchContainer_3.transform.localScale = vector6;
-		float z4 = this.trenchContainer_0.transform.localScale.z;
-		Vector3 vector8 = this.trenchContainer_4.transform.localScale;
-		vector8.z = z4;
-		this.trenchContainer_4.transform.localScale = vector8;
-		float z5 = this.trenchContainer_0.transform.localScale.z;
-		Vector3 vector10 = this.trenchContainer_5.transform.localScale;
-		vector10.z = z5;
-		this.trenchContainer_5.transform.localScale = vector10;
-		float z6 = this.trenchContainer_0.transform.localScale.z;
-		Vector3 vector12 = this.trenchContainer_6.transform.localScale;
-		vector12.z = z6;
-		this.trenchContainer_6.transform.localScale = vector12;
-		float z7 = this.trenchContainer_0.transform.localScale.z;
-		Vector3 vector14 = this.trenchContainer_deathRollin.transform.localScale;
-		vector14.z = z7;
-		this.trenchContainer_deathRollin.transform.localScale = vector14;
+		Vector3 scale1 = this.trenchContainer_1.transform.localScale;
+		scale1.z = trenchContainer_0.transform.localScale.z;
+		this.trenchContainer_1.transform.localScale = scale1;
+		Vector3 scale2 = this.trenchContainer_2.transform.localScale;
+		scale2.z = this.trenchContainer_0.transform.localScale.z;
+		this.trenchContainer_2.transform.localScale = scale2;
+		Vector3 scale3 = this.trenchContainer_3.transform.localScale;
+		scale3.z = this.trenchContainer_0.transform.localScale.z;
+		this.trenchContainer_3.transform.localScale = scale3;
+		Vector3 scale4 = this.trenchContainer_4.transform.localScale;
+		scale4.z = this.trenchContainer_0.transform.localScale.z;
+		this.trenchContainer_4.transform.localScale = scale4;
+		Vector3 scale5 = this.trenchContainer_5.transform.localScale;
+		scale5.z = this.trenchContainer_0.transform.localScale.z;
+		this.trenchContainer_5.transform.localScale = scale5;
+		Vector3 scale6 = this.trenchContainer_6.transform.localScale;
+		scale6.z = this.trenchContainer_0.transform.localScale.z;
+		this.trenchContainer_6.transform.localScale = scale6;
+		Vector3 deathRollinScale = this.trenchContainer_deathRollin.transform.localScale;
+		deathRollinScale.z = this.trenchContainer_0.transform.localScale.z;
+		this.trenchContainer_deathRollin.transform.localScale = deathRollinScale;
 		this.xwingTransform = this.PlayerXwing.transform;
 		this.stateManager = StateManager.getInstance();
 		this.levelManager = LevelManager.getInstance();
@@ -184,8 +177,7 @@ public class TrenchManager : MonoBehaviour
 	/// </summary>
 	public void createTrench ()
 	{
-		TrenchManager trenchManager = this;
-		trenchManager.init();
+		init();
 		// List order is the travel order; doUpdate always treats index 1 as the section after the
 		// current one.
 		this.trenchList.push(this.trenchContainer_0);
@@ -240,7 +232,7 @@ public class TrenchManager : MonoBehaviour
 		trenchCreationCompleteEvent.trenchContainer_4 = this.trenchContainer_4;
 		trenchCreationCompleteEvent.trenchContainer_5 = this.trenchContainer_5;
 		trenchCreationCompleteEvent.trenchContainer_6 = this.trenchContainer_6;
-		trenchManager.notifiyCreationListeners(trenchCreationCompleteEvent);
+		notifiyCreationListeners(trenchCreationCompleteEvent);
 	}
 	
 	/// <summary>
@@ -249,7 +241,6 @@ public class TrenchManager : MonoBehaviour
 	/// </summary>
 	public void setInitialPositionOfTrenchContainers ()
 	{
-		TrenchManager trenchManager = this;
 		Vector3 position1 = this.trenchContainer_1.transform.position;
 		position1.z = this.trenchContainerLength;
 		this.trenchContainer_1.transform.position = position1;
@@ -283,14 +274,14 @@ public class TrenchManager : MonoBehaviour
 			trenchSectionMoveEvent.trench = trench;
 			UnityScript.Lang.UnityRuntimeServices.Update(enumerator, trench);
 			trenchSectionMoveEvent.trenchContainer = trenchContainer;
-			trenchManager.notifiyMoveListeners(trenchSectionMoveEvent);
+			notifiyMoveListeners(trenchSectionMoveEvent);
 		}
 		TrenchContainer trenchContainer2 = (TrenchContainer) trenchContainer_0.GetComponent("TrenchContainer");
 		this.currentTrenchContainer = trenchContainer2;
 		this.currentTrenchContainerTransform = trenchContainer2.transform;
 		// Reported as a change from blank so listeners start from a known state for the first
 		// section.
-		trenchManager.notifiyStateChangeListeners(TrenchContainerSettings.TRENCH_BLANK, trenchContainer2.assignedState);
+		notifiyStateChangeListeners(TrenchContainerSettings.TRENCH_BLANK, trenchContainer2.assignedState);
 	}
 	
 	/// <summary>
@@ -299,7 +290,6 @@ public class TrenchManager : MonoBehaviour
 	/// </summary>
 	public void updateContainerAssignments ()
 	{
-		TrenchManager trenchManager = this;
 		if (GameEngine.GAME_STATE != GameEngine.GAME_STATE_SUB_LEVEL_PAUSE)
 		{
 			return;
@@ -320,7 +310,7 @@ public class TrenchManager : MonoBehaviour
 				trenchSectionMoveEvent.trench = trench;
 				UnityScript.Lang.UnityRuntimeServices.Update(enumerator, trench);
 				trenchSectionMoveEvent.trenchContainer = trenchContainer;
-				trenchManager.notifiyMoveListeners(trenchSectionMoveEvent);
+				notifiyMoveListeners(trenchSectionMoveEvent);
 				UnityEngine.Debug.Log("*********************   UPDATE CONTAINERS WITH: " + trenchContainer.gameObject.name + ", assignedState: " + trenchContainer.assignedState);
 			}
 		}
@@ -341,13 +331,12 @@ public class TrenchManager : MonoBehaviour
 	/// </summary>
 	public void doUpdate ()
 	{
-		TrenchManager trenchManager = this;
 		if (this.xwingTransform == null || this.currentTrenchContainerTransform == null)
 		{
 			return;
 		}
 		// Truncated to int, so the crossing is detected up to one unit late.
-		this.testLength = (int) this.xwingTransform.position.z;
+		this.xwingZ = (int) this.xwingTransform.position.z;
 		// After a death at the exhaust port the sections no longer cycle; the player flies through
 		// the three fixed sections set up by resetRollinAfterDeath and only the remaining distance
 		// is counted down.
@@ -357,7 +346,7 @@ public class TrenchManager : MonoBehaviour
 			// Assumes epDeathSections holds at least three entries in flight order.
 			if (transform == (this.epDeathSections[0] as GameObject).transform)
 			{
-				if (this.testLength >= this.currentTrenchContainerTransform.position.z + this.trenchContainerLength)
+				if (this.xwingZ >= this.currentTrenchContainerTransform.position.z + this.trenchContainerLength)
 				{
 					StateManager.courseListDistance--;
 					this.currentTrenchContainerTransform = (this.epDeathSections[1] as GameObject).transform;
@@ -365,7 +354,7 @@ public class TrenchManager : MonoBehaviour
 			}
 			else if (transform == (this.epDeathSections[1] as GameObject).transform)
 			{
-				if (this.testLength >= this.currentTrenchContainerTransform.position.z + this.trenchContainerLength)
+				if (this.xwingZ >= this.currentTrenchContainerTransform.position.z + this.trenchContainerLength)
 				{
 					StateManager.courseListDistance--;
 					this.currentTrenchContainerTransform = (this.epDeathSections[2] as GameObject).transform;
@@ -373,7 +362,7 @@ public class TrenchManager : MonoBehaviour
 			}
 			else if (transform == (this.epDeathSections[2] as GameObject).transform)
 			{
-				if (this.testLength >= this.currentTrenchContainerTransform.position.z + this.trenchContainerLength)
+				if (this.xwingZ >= this.currentTrenchContainerTransform.position.z + this.trenchContainerLength)
 				{
 					// The last fixed section has no successor, so only the distance drops here.
 					StateManager.courseListDistance--;
@@ -384,19 +373,19 @@ public class TrenchManager : MonoBehaviour
 		{
 			if (this.currentTrenchContainerTransform)
 			{
-				if (this.testLength >= this.currentTrenchContainerTransform.position.z + this.trenchContainerLength)
+				if (this.xwingZ >= this.currentTrenchContainerTransform.position.z + this.trenchContainerLength)
 				{
 					UnityEngine.Debug.Log("       ^^^^^^^^^^^^^^^^^^^^ SHOULD MOVE CONTAINER: " + this.currentTrenchContainer.assignedState + ", container: " + this.currentTrenchContainerTransform.gameObject.name);
 					// Index 1 is the next section because the current one is still at index 0
 					// until the rotation below.
-					this.t_check = (GameObject) Boo.Lang.Runtime.RuntimeServices.Coerce(this.trenchList[1], typeof(GameObject));
+					this.nextTrench = (GameObject) Boo.Lang.Runtime.RuntimeServices.Coerce(this.trenchList[1], typeof(GameObject));
 					this.tc_current = (TrenchContainer) this.currentTrenchContainer.GetComponent("TrenchContainer");
-					this.tc_next = (TrenchContainer) this.t_check.GetComponent("TrenchContainer");
+					this.tc_next = (TrenchContainer) this.nextTrench.GetComponent("TrenchContainer");
 					// Listeners are told only when the content type actually changes between
 					// sections.
 					if (this.tc_current.assignedState != this.tc_next.assignedState)
 					{
-						trenchManager.notifiyStateChangeListeners(this.tc_current.assignedState, this.tc_next.assignedState);
+						notifiyStateChangeListeners(this.tc_current.assignedState, this.tc_next.assignedState);
 					}
 					// Rotates the passed section to the end of the list before moving it, keeping
 					// list order equal to z order.
@@ -418,8 +407,8 @@ public class TrenchManager : MonoBehaviour
 					this.previousTrenchContainer = this.currentTrenchContainer;
 					this.currentTrenchContainer = this.tc_next;
 					this.currentTrenchContainerTransform = this.tc_next.transform;
-					trenchManager.notifiyMoveListeners(this.e);
-					trenchManager.notifyCurrentTrenchSectionListeners(this.tc_next);
+					notifiyMoveListeners(this.e);
+					notifyCurrentTrenchSectionListeners(this.tc_next);
 					// Obstacle checks are skipped on the frame a section is recycled.
 					return;
 				}
@@ -430,7 +419,7 @@ public class TrenchManager : MonoBehaviour
 				{
 					if (GameLevels.currentLevel != GameLevels.HAN_SOLO_ARCADE)
 					{
-						trenchManager.checkObstaclesAgainstXwingPosition();
+						checkObstaclesAgainstXwingPosition();
 					}
 				}
 			}
@@ -574,15 +563,14 @@ public class TrenchManager : MonoBehaviour
 	/// </summary>
 	public void resetRollinAfterDeath ()
 	{
-		if (typeof(ExhaustPortManager) != null && ExhaustPortManager.isPortInPlay && GameLevels.currentLevel == GameLevels.EXHAUST_PORT)
+		if (ExhaustPortManager.isPortInPlay && GameLevels.currentLevel == GameLevels.EXHAUST_PORT)
 		{
 			this.hasDiedAtExhaustPort = true;
 			// The roll-in section sits four lengths before the port, one before the three stacked
 			// sections.
-			float z = ExhaustPortManager.getInstance().trenchSection.transform.position.z - this.trenchContainerLength * 4;
-			Vector3 vector = this.trenchContainer_deathRollin.transform.position;
-			vector.z = z;
-			this.trenchContainer_deathRollin.transform.position = vector;
+			Vector3 rollinPosition = this.trenchContainer_deathRollin.transform.position;
+			rollinPosition.z = ExhaustPortManager.getInstance().trenchSection.transform.position.z - this.trenchContainerLength * 4;
+			this.trenchContainer_deathRollin.transform.position = rollinPosition;
 			// Counts down from 3, so the first section found lands three lengths before the port,
 			// the next two and the last one; epDeathSections therefore holds them in flight order.
 			int num = 3;
@@ -593,10 +581,9 @@ public class TrenchManager : MonoBehaviour
 				gameObject = (GameObject) Boo.Lang.Runtime.RuntimeServices.Coerce(enumerator.Current, typeof(GameObject));
 				if (gameObject != ExhaustPortManager.getInstance().trenchSection)
 				{
-					float z2 = ExhaustPortManager.getInstance().trenchSection.transform.position.z - this.trenchContainerLength * num;
-					Vector3 vector2 = gameObject.transform.position;
-					vector2.z = z2;
-					gameObject.transform.position = vector2;
+					Vector3 sectionPosition = gameObject.transform.position;
+					sectionPosition.z = ExhaustPortManager.getInstance().trenchSection.transform.position.z - this.trenchContainerLength * num;
+					gameObject.transform.position = sectionPosition;
 					UnityScript.Lang.UnityRuntimeServices.Update(enumerator, gameObject);
 					this.epDeathSections.Push(gameObject);
 					UnityScript.Lang.UnityRuntimeServices.Update(enumerator, gameObject);
@@ -622,20 +609,18 @@ public class TrenchManager : MonoBehaviour
 		{
 			// Outside the exhaust port the roll-in section goes one length behind the current
 			// section.
-			float z3 = this.currentTrenchContainerTransform.position.z - this.trenchContainerLength;
-			Vector3 vector3 = this.trenchContainer_deathRollin.transform.position;
-			vector3.z = z3;
-			this.trenchContainer_deathRollin.transform.position = vector3;
+			Vector3 rollinPosition = this.trenchContainer_deathRollin.transform.position;
+			rollinPosition.z = this.currentTrenchContainerTransform.position.z - this.trenchContainerLength;
+			this.trenchContainer_deathRollin.transform.position = rollinPosition;
 		}
 		CannonsManager.getInstance().resetForRollIn();
 		ObstaclesManager.getInstance().resetForRollIn();
 		DarthObstaclesManager.getInstance().resetForRollIn();
 		// Resets x and y to zero, then puts the fighter at the roll-in section's z.
 		XWingFlightControls.getInstance().gameObject.transform.position = Vector3.zero;
-		float z6 = this.trenchContainer_deathRollin.transform.position.z;
-		Vector3 vector4 = XWingFlightControls.getInstance().gameObject.transform.position;
-		vector4.z = z6;
-		XWingFlightControls.getInstance().gameObject.transform.position = vector4;
+		Vector3 xwingPosition = XWingFlightControls.getInstance().gameObject.transform.position;
+		xwingPosition.z = this.trenchContainer_deathRollin.transform.position.z;
+		XWingFlightControls.getInstance().gameObject.transform.position = xwingPosition;
 	}
 	
 	public void resetTrench ()
