@@ -9,8 +9,8 @@ using UnityEngine;
 static class ExampleRun {
 	public static string NewPrefs() { return Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt"); }
 
-	/// <summary>001_part, found from this source file, so that a build outside the tree still reads its files.</summary>
-	public static string GamePart([CallerFilePath] string source = "") { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "..", "001_part")); }
+	/// <summary>Game, found from this source file, so that a build outside the tree still reads its files.</summary>
+	public static string GamePart([CallerFilePath] string source = "") { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "..", "Game")); }
 
 	public static string Run(string commands, string prefsFile = null, Dictionary<string, string> env = null) {
 		var psi = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Example.dll")) {

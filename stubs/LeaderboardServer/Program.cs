@@ -1,5 +1,5 @@
 // Stand-in for the game's leaderboard server (leaderboard/addscore.jspx and leaderboard/json.jspx) and for the web
-// folder the game's page was served from (any path .../web/FILE -> 001_part/web/FILE). HTTP on 127.0.0.1 only;
+// folder the game's page was served from (any path .../web/FILE -> Game/web/FILE). HTTP on 127.0.0.1 only;
 // boards are kept in memory and, when a file is given, saved to it as JSON.
 // Usage: LeaderboardServer [port (8091)] [--file boards.json] [--salt SALT]... [--web DIR]
 using System;
@@ -151,7 +151,7 @@ static class Program
 	static string FindWeb(string dir)
 	{
 		for (DirectoryInfo d = new DirectoryInfo(dir); d != null; d = d.Parent) {
-			string web = Path.Combine(d.FullName, "001_part", "web");
+			string web = Path.Combine(d.FullName, "Game", "web");
 			if (Directory.Exists(web))
 				return web;
 		}

@@ -9,23 +9,23 @@ using System.IO;
 namespace UnityEngine {
 	/// <summary>Finds the project folders the engine reads from.</summary>
 	static class WorldPaths {
-		/// <summary>The environment variable's value, else the folder 001_part/&lt;sub&gt; found by walking up from the
+		/// <summary>The environment variable's value, else the folder Game/&lt;sub&gt; found by walking up from the
 		/// current directory and from the program's directory (else that path under the current directory).</summary>
 		internal static string Find(string envVar, string sub) {
 			string env = Environment.GetEnvironmentVariable(envVar);
 			if (!string.IsNullOrEmpty(env)) return env;
 			foreach (string start in new string[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory }) {
 				for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent) {
-					string candidate = Path.Combine(d.FullName, "001_part", sub);
+					string candidate = Path.Combine(d.FullName, "Game", sub);
 					if (Directory.Exists(candidate)) return candidate;
 				}
 			}
-			return Path.Combine(Directory.GetCurrentDirectory(), "001_part", sub);
+			return Path.Combine(Directory.GetCurrentDirectory(), "Game", sub);
 		}
 	}
 
 	public static class Resources {
-		/// <summary>The folder Load reads (env RESOURCES_ROOT, else 001_part/Resources).</summary>
+		/// <summary>The folder Load reads (env RESOURCES_ROOT, else Game/Resources).</summary>
 		public static string root = WorldPaths.Find("RESOURCES_ROOT", "Resources");
 		static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
 		/// <summary>Prefabs kept under Resources, by path: the host builds them (Engine.MakePrefab) from the project's components.</summary>

@@ -12,7 +12,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine {
 	public sealed class WWW : IDisposable {
-		/// <summary>The folder relative URLs are read from (env WEB_ROOT, else 001_part/web).</summary>
+		/// <summary>The folder relative URLs are read from (env WEB_ROOT, else Game/web).</summary>
 		public static string webRoot = WorldPaths.Find("WEB_ROOT", "web");
 		/// <summary>The HTTP proxy absolute URLs go through (env WWW_PROXY, else the leaderboard stand-in on this machine),
 		/// so that no run sends to an address the game names.</summary>
