@@ -6,7 +6,7 @@ public class DialogManager : MonoBehaviour
 {
 	private static DialogManager instance;
 	/// <summary>
-	/// Unused by the shown code; the alert id is passed to showDialog instead.
+	/// Unused: the alert id is passed to showDialog instead.
 	/// </summary>
 	public static int alertToShow;
 	public static GameObject currentDialog;

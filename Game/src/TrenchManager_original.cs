@@ -93,10 +93,6 @@ public class TrenchManager_original : MonoBehaviour
 		this.bottomAry.Push(this.bottom4);
 		this.obsAry.Push(this.obs0);
 		this.obsAry.Push(this.obs1);
-		int w = Screen.width;
-		int h = Screen.height;
-		float x = w * 0.5f;
-		float y = h * 0.5f;
 		this.trenchContainer_0 = new GameObject();
 		this.leftSideContainer = new GameObject();
 		this.rightSideContainer = new GameObject();
